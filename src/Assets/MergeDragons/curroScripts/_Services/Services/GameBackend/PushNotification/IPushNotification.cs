@@ -1,0 +1,9 @@
+using System;
+
+namespace BrataRen.Framework.Services.GameBackend.PushNotification
+{
+    public interface IPushNotification
+    {
+        void RegisterClient(string pushId, Action<string> onSuccess, Action<GameBackendServiceException> onError);
+    }
+}

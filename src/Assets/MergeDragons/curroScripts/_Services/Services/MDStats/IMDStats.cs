@@ -1,0 +1,7 @@
+namespace BrataRen.MergeDragons
+{
+    public interface IMDStats
+    {
+        void Reset();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace I2.Loc
+{ 
+	public enum eLanguageDataFlags
+	{
+		DISABLED = 1
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Component_SurvivesBetweenScenes : MonoBehaviour
+{
+    void Start()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+}

@@ -1,0 +1,10 @@
+namespace BrataRen.MergeDragons
+{
+    public class GGAppRateUtils
+    {
+        public static bool SupportsInsideAppReview()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BrataRen.MergeDragons
+{
+    public static class MDUtils
+    {
+        public static void InitStatValues()
+        {
+        }
+    }
+}
