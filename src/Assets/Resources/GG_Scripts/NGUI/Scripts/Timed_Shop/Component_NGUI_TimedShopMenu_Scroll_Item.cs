@@ -185,7 +185,7 @@ public class Component_NGUI_TimedShopMenu_Scroll_Item : MonoBehaviour {
 		DrawnObject.CreateIcon_ForNGUI(Currencies.CurrencyIconPrefabs[m_itemDefinition.CurrencyType], m_drawnCurrencyIcon, false);
 
 		//Only show rare item rays when we unlocked item and if not common
-		m_rays.SetActive(m_itemDefinition.Unlocked && m_itemDefinition.ObjectDef.Rarity.Rareness >= LootRarenessID.Rare? true : false);
+		m_rays.SetActive(m_itemDefinition.Unlocked && m_itemDefinition.ObjectDef.Rarity.Rareness >= RarityID.Rare? true : false);
 
 		UpdateInfo();
 	}

@@ -1,0 +1,5 @@
+public enum DataLoadStateID
+{
+	MoreDataToLoad,
+	AllDataLoaded
+}

@@ -1,0 +1,4 @@
+public enum KeyInputID
+{
+	MainAction
+}

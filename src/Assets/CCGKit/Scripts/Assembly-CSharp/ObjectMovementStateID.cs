@@ -1,0 +1,12 @@
+public enum ObjectMovementStateID
+{
+	None,
+	ObjectSelected_MouseDown,
+	ObjectSelected_NoMouseDown,
+	ObjectSwapTriggered_MouseStillDown,
+	ObjectSelected_ReclickMouseDownOnSameObject,
+	ObjectSelected_ReclickMouseDownOnNothingSelectable,
+	ObjectSelected_ReclickMouseDownOnNewSelectableObject,
+	MonsterSelected_ReclickMouseDownOnNonMonster,
+	ObjectDragging
+}

@@ -1,0 +1,10 @@
+public enum EnemyStateID
+{
+    Idle,
+    Spawning,
+    DropItem,
+    Wander,
+    BreakSomething,
+    StealSomething,
+    KillTile
+}

@@ -1,0 +1,9 @@
+public enum UIStateTransitionID
+{
+	FullyHidden,
+	DelayBeforeTransitionIn,
+	TransitionIn,
+	FullyVisible,
+	DelayBeforeTransitionOut,
+	TransitionOut
+}

@@ -1,0 +1,6 @@
+public enum YesNoUnsetID
+{
+	Unset,
+	Yes,
+	No
+}

@@ -1,0 +1,7 @@
+// Initializing until the store answers.
+public enum BillingStateID
+{
+	Initializing,
+	Ready,
+	Error
+}

@@ -1,0 +1,6 @@
+public enum InfoTextColorID
+{
+	Green,
+	Red,
+	Blue
+}

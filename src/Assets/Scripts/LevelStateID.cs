@@ -1,0 +1,8 @@
+public enum LevelStateID
+{
+	NONE,
+	Playing,
+	Complete,
+	Defeat,
+	Resetting
+}

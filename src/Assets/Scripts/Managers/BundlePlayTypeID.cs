@@ -1,0 +1,7 @@
+// How a clip is picked from a bundle of sound clips.
+public enum BundlePlayTypeID
+{
+    Random,
+    Sequential,
+    BasedOnItemLevel
+}

@@ -1,0 +1,5 @@
+public enum RewardTierID
+{
+    Elite,
+    Exalted
+}

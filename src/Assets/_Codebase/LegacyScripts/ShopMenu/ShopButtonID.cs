@@ -1,0 +1,6 @@
+public enum ShopButtonID
+{
+    NONE,
+    ChestShop,
+    EggShop
+}

@@ -1,0 +1,7 @@
+// Saved by name.
+public enum EnemyDirectorSpawnStateID
+{
+    LeadInToSpawnZone,
+    InSpawnZone,
+    FinishedNormalSpawns
+}

@@ -1,0 +1,7 @@
+public enum ModalDialogTypeID
+{
+	Simple_1Button,
+	Simple_2Button,
+	PurchaseConfirmation,
+	StarterPackPurchaseConfirmation
+}

@@ -1,0 +1,8 @@
+// Sprites face left unflipped.
+public enum FacingDirectionID
+{
+    Left,
+    Right,
+    FlippingLeft,
+    FlippingRight
+}

@@ -1,0 +1,5 @@
+public enum MaterialTypeID
+{
+	SharedMaterial,
+	InstancedMaterial
+}

@@ -1,0 +1,8 @@
+public enum GameStateID
+{
+	NULL,
+	LoadingWorldMap,
+	WorldMap,
+	LoadingLevel,
+	InLevel
+}

@@ -1,0 +1,32 @@
+// Steps of loading the game data: the data scripts from 1 in the order Game runs them, then the rest.
+public enum LoadScriptID
+{
+	Globals = 1,
+	TomeTips,
+	PrimeTilesets,
+	Currencies,
+	LootTables,
+	MatchRecipes,
+	MatchObjectDefinitions,
+	ProjectileDefinitions,
+	MonsterDefinitions,
+	EnemyDefinitions,
+	EnemyScenarioDefinitions,
+	LevelData,
+	BuildMenu_ItemDefinitions,
+	ShopMenu_ItemDefinitions,
+	Goals,
+	Shouts,
+	MatchRecipeCleanup,
+	RetentionChests,
+	SleepingTimeData,
+	ABTest,
+	Billing,
+	LoadPlayerData,
+	LoadAllOwnedMonsters,
+	LoadTutorial,
+	LoadObjectDefState,
+	LoadInnerMetrics,
+	LoadSettings,
+	Events
+}

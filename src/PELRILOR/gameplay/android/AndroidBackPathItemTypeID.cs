@@ -1,0 +1,6 @@
+// What pressing the Android back button returns to.
+public enum AndroidBackPathItemTypeID
+{
+    LoadWorldMap,
+    LoadLevel
+}

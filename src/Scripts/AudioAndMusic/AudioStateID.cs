@@ -1,0 +1,8 @@
+// State of the music player's track.
+public enum AudioStateID
+{
+	NotStarted,
+	PlayingNormally,
+	FadingOut,
+	Paused
+}

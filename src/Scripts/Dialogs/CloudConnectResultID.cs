@@ -1,0 +1,5 @@
+public enum CloudConnectResultID
+{
+	Success,
+	Fail
+}

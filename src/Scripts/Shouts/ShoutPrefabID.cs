@@ -1,0 +1,6 @@
+// The floating text prefabs for shouts, by prefab name.
+public enum ShoutPrefabID
+{
+	FloatingTextPro_ShoutYelloPurple,
+	FloatingTextPro_ShoutRed
+}

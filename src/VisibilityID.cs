@@ -1,0 +1,5 @@
+public enum VisibilityID
+{
+	Visible,
+	Invisible
+}

@@ -1,0 +1,6 @@
+public enum ChallengeLevelDifficultyID
+{
+    Level1,
+    Level2,
+    Level3
+}

@@ -1,0 +1,6 @@
+public enum DiscoveryItemStateID
+{
+	Undiscovered,
+	JustDiscoveredAndUnlockable,
+	Discovered
+}

@@ -1,0 +1,5 @@
+public enum HomeEnterReasonID
+{
+	Sleep,
+	Relax
+}

@@ -1,0 +1,12 @@
+public enum MonsterStateID
+{
+	Idle,
+	Harvest,
+	Build,
+	WorkOn,
+	DropItem,
+	Attack,
+	Wander,
+	Sleep,
+	Relax
+}
