@@ -154,7 +154,7 @@ public class Component_NGUI_ShopMenu_Scroll_Item : MonoBehaviour
 			m_unlockText.text = ScriptLocalization.Script.TapToUnlock;
 		}
 
-		m_rays.SetActive(m_itemDefinition.Unlocked && m_itemDefinition.ObjectDef.Rarity.Rareness >= ObjectRareness.Epic);
+		m_rays.SetActive(m_itemDefinition.Unlocked && m_itemDefinition.ObjectDef.Rarity.Rareness >= RarityID.Epic);
 
         m_currentShopFilter = shopFilter;
 
