@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using I2.Loc;
-using UnityEngine.Purchasing.Security;
 using BrataRen.MergeDragons;
 using BrataRen.Framework.Context;
 

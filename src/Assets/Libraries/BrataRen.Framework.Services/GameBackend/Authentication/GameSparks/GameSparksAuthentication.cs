@@ -1,5 +1,4 @@
 using System;
-using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using BrataRen.Framework.Services.Database;

@@ -7,7 +7,6 @@ using BrataRen.MergeDragons.Pumpkin;
 using Game.EventsKind2;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 using BrataRen.MergeDragons.Components;
-using UniRate;
 public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler> {
 	public Component_NGUI_ModalBoughtGems BoughtGemsModal;
 	public Component_NGUI_UITransition    SettingsDialogTransitioner;
@@ -74,8 +73,8 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler> {
 	private UniRate.OnPromptedForRatingDelegate m_ratingDelegate = ShowRateAppModal;
 	// Use this for initialization
 	void Start () {
-		if (!UniRate.UniRate.Instance.RatingDelegateSet) {
-			UniRate.UniRate.Instance.OnPromptedForRating += m_ratingDelegate;
+		if (!UniRate.Instance.RatingDelegateSet) {
+			UniRate.Instance.OnPromptedForRating += m_ratingDelegate;
 		}
 		UpdateStarCount();
         UpdateRateButtonState();
@@ -181,10 +180,10 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler> {
 	}
 
     public void UpdateRateButtonState() {
-        if (UniRate.UniRate.Instance.declinedAnyVersion == true) {
+        if (UniRate.Instance.declinedAnyVersion == true) {
             RateButtonObj.SetActive(false);
         }
-        else if (UniRate.UniRate.Instance.ratedThisVersion == false && UniRate.UniRate.Instance.waitingByRemindLater == true) {
+        else if (UniRate.Instance.ratedThisVersion == false && UniRate.Instance.waitingByRemindLater == true) {
             RateButtonObj.SetActive(true);
         }
         else {
@@ -211,7 +210,7 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler> {
 			return;
 		}
 		
-		if (UniRate.UniRate.Instance.ratedThisVersion) {
+		if (UniRate.Instance.ratedThisVersion) {
 			GuiManager.ErrorMessage("This version has already been rated, but something requested showing the Rate Modal.");
 			if (!Debug.isDebugBuild) {
 				return;
@@ -221,7 +220,7 @@ public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler> {
 	}
 
     public void RateButtonClicked(){
-		if (UniRate.UniRate.Instance.ratedThisVersion) {
+		if (UniRate.Instance.ratedThisVersion) {
 			GuiManager.ErrorMessage("This version has already been rated, but somehow the Rate Button was clicked in the World HUD.");
 			if (!Debug.isDebugBuild) {
 				return;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GameSparks.Api.Messages;
 using GameSparks.Api.Requests;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
