@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Spine.Unity;
 using I2.Loc;
 using BrataRen.MergeDragons.Components;
 using BrataRen.MergeDragons.Components.GGCompetition;

@@ -2,7 +2,6 @@ using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.BrataRen.Game;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class CompetitionEventButton : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using BrataRen.MergeDragons;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class EventButton : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using Helpshift;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class HUD_HelpshiftMailPip : MonoBehaviour
 {
