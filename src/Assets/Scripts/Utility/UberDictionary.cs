@@ -6,13 +6,13 @@ using System.Collections.Generic;
 /// </summary>
 public class UberDictionary<K, V> : Dictionary<K, V>
 {
-	string m_name;
-	string m_fileName;
+	public string m_nameForDebugging;
+	string m_fileNameForDebugging;
 
-	public UberDictionary(string name, string fileName)
+	public UberDictionary(string nameForDebugging, string fileNameForDebugging)
 	{
-		m_name = name;
-		m_fileName = fileName;
+		m_nameForDebugging = nameForDebugging;
+		m_fileNameForDebugging = fileNameForDebugging;
 	}
 
 	public new V this[K key]
@@ -22,7 +22,7 @@ public class UberDictionary<K, V> : Dictionary<K, V>
 			V value;
 			if (!TryGetValue(key, out value))
 			{
-				throw new KeyNotFoundException("Key [" + key + "] is not in the dictionary " + m_name + " (" + m_fileName + ").");
+				throw new KeyNotFoundException("Key [" + key + "] is not in the dictionary " + m_nameForDebugging + " (" + m_fileNameForDebugging + ").");
 			}
 			return value;
 		}
