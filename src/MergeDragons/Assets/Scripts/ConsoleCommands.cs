@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// The developer console's commands: test switches that the game reads (all off unless a developer turns them on)
 /// and test actions.
@@ -7,8 +5,8 @@ using UnityEngine;
 public class ConsoleCommands : Singleton<ConsoleCommands>
 {
 	public static bool TEST_SimulateAndroidBackButtonPress = false;		// Game treats the next frame as a back-button press; cleared once handled
-	public static bool TEST_ALWAYS_PROGRESSION_DUPE = false;			// every merge rolls a progression dupe
-	public static bool TEST_CHALLENGES_MODE_ENABLED = false;			// world map locations offer their challenge levels
+	public static bool TEST_ALWAYS_PROGRESSION_DUPE = false;			// every merge makes a progression dupe
+	public static bool TEST_CHALLENGES_MODE_ENABLED = false;			// world map locations open their challenge level
 
 	/// <summary>
 	/// Buys the first premium pack through Billing, as a player would.
