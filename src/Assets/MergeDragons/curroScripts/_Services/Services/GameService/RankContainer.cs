@@ -1,0 +1,17 @@
+using System;
+
+namespace BrataRen.Framework.Services.GameService
+{
+	/// <summary>
+	/// The player's rank, as the game service reports it when loaded.
+	/// </summary>
+	public class RankContainer : EventArgs
+	{
+		public readonly int rank;
+
+		public RankContainer (int i_rank)
+		{
+			rank = i_rank;
+		}
+	}
+}
