@@ -24,6 +24,11 @@ namespace UnityEngine
 			return default(ReturnType);
 		}
 
+		public FieldType Get<FieldType>(string fieldName)
+		{
+			return default(FieldType);
+		}
+
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
 			return default(FieldType);

@@ -229,7 +229,7 @@ namespace BrataRen.Framework.Services.Advertising
         private AdUnitInfo GetAdUnitInfo(string infoId)
         {
             bool adExists = false;
-            AdUnitInfo info = _adUnitIdStore.GetAdUnitInfo(infoId, out adExists);
+            AdUnitInfo info = _adUnitIdStore.GetAdUnitInfo(infoId, ref adExists);
             if (info == null && !adExists)
             {
                 _logWriter.Warning("This Info Id (" + infoId + ") is not registered to AdUnitIDStore. Please check your code!");

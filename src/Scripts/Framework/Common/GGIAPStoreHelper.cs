@@ -16,7 +16,7 @@ namespace BrataRen.MergeDragons
         private static bool initialized = false;
         public static void Init()
         {
-            iapVerifier = BrataRen.Framework.Services.Verification.VerifierFactory.create("android", new CoroutineContollerImpl());
+            iapVerifier = global::BrataRen.Framework.Services.Verification.VerifierFactory.create("android", new CoroutineContollerImpl());
             if (iapVerifier != null)
             {
                 initialized = true;
@@ -70,9 +70,9 @@ namespace BrataRen.MergeDragons
                         signature = (unityStorePayloadResolved.androidReceipt != null) ? unityStorePayloadResolved.androidReceipt.Signature : string.Empty;
 
                         var verifierReceipt = iapVerifier.createReceiptFromDictionary(new Dictionary<string, string> {
-                            {"appId", BrataRen.Framework.Context.Context.GetInstance().GetData("AnalyticsService", "ApplicationId").ToString() },
+                            {"appId", global::BrataRen.Framework.Context.Context.GetInstance().GetData("AnalyticsService", "ApplicationId").ToString() },
                             {"bundleId", Application.identifier },
-                            {"appVersion", BrataRen.Framework.Core.App.GGApp.AppVersion },
+                            {"appVersion", global::BrataRen.Framework.Core.App.GGApp.AppVersion },
                             {"userId", GGServices.GetUserService().GetUserID() },
                             {"productId", i_args.purchasedProduct.definition.storeSpecificId },
                             {"receipt", purchaseToken},                                        // Android only

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using BrataRen.Logging;
 
 namespace BrataRen.Framework.Services.Database
 {

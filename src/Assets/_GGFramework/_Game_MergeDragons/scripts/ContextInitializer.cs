@@ -4,10 +4,8 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using BrataRen.Framework.NotificationCenter;
 
 using BrataRen.Framework.Context;
-using BrataRen.Framework.GameBackend;
 
 using BrataRen.Framework.GGAnalytics.SDK;
 

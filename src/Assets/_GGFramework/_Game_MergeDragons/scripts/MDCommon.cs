@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 using BrataRen.Framework.Context;
-using BrataRen.Framework.GameBackend;
 
 namespace BrataRen.MergeDragons
 {

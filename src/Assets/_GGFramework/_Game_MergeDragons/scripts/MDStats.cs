@@ -1,8 +1,6 @@
 using UnityEngine;
 
 using BrataRen.Framework;
-using BrataRen.Framework.Game;
-using BrataRen.Framework.GameBackend;
 using BrataRen.Framework.GGAnalytics;
 using BrataRen.Framework.Context;
 using BrataRen.Framework.Common;

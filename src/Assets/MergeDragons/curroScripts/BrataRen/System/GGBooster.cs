@@ -1,4 +1,3 @@
-using BrataRen.MergeDragons.SIAssetManagement;
 
 namespace BrataRen.MergeDragons.BrataRen.Game.EventsKind2
 {

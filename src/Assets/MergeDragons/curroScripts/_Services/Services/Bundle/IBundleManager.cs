@@ -2,7 +2,7 @@ using System;
 
 namespace BrataRen.MergeDragons
 {
-    public interface IBundleManager : BrataRen.Framework.Services.IProvider, BrataRen.Framework.Services.IService
+    public interface IBundleManager : global::BrataRen.Framework.Services.IProvider, global::BrataRen.Framework.Services.IService
     {
         void AddBundle(BundleData i_bundle);
         BundleData GetBundle(String i_bundleId);

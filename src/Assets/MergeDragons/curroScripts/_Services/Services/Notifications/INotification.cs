@@ -1,4 +1,3 @@
-using BrataRen.Framework.Util.Enums;
 
 
 namespace BrataRen.Framework.Services.Notifications

@@ -2,7 +2,7 @@ using System;
 
 namespace BrataRen.MergeDragons
 {
-    public interface IStatsManager : BrataRen.Framework.Services.IProvider, BrataRen.Framework.Services.IService
+    public interface IStatsManager : global::BrataRen.Framework.Services.IProvider, global::BrataRen.Framework.Services.IService
     {
 
         void TrackStat(String i_statKey, Action<String, object> i_callback);

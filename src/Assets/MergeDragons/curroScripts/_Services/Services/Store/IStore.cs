@@ -1,7 +1,4 @@
-using Stores;
-using Stores.Requests;
 
-using BrataRen.Framework.Util.Log;
 
 namespace BrataRen.Framework.Services.Store
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 namespace BrataRen.MergeDragons{
-	public interface ITimerManager: BrataRen.Framework.Services.IProvider, BrataRen.Framework.Services.IService{
+	public interface ITimerManager: global::BrataRen.Framework.Services.IProvider, global::BrataRen.Framework.Services.IService{
 
 		void AddTimer(TimerData i_timerData, bool i_start = false);
 		TimerData GetTimer(String i_timerID);

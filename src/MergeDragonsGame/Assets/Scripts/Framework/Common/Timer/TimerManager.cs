@@ -75,7 +75,7 @@ namespace BrataRen.MergeDragons
             }
         }
 
-        void onGetCurrentServerUTCError(BrataRen.Framework.Services.GameBackend.GameBackendServiceException i_ex)
+        void onGetCurrentServerUTCError(global::BrataRen.Framework.Services.GameBackend.GameBackendServiceException i_ex)
         {
             UnityEngine.Debug.Log("--------------------->>> TimerManager.UpdateRemoteTime.Error " + i_ex);
             remoteTimerDityFlag = true; //let's go back to remote timing (its already dirty)

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 
 using BrataRen.Framework.Core.App;
-using BrataRen.Framework.Core.Utils;
 using BrataRen.Framework.SceneAttach;
 using BrataRen.Framework.Services;
 using BrataRen.Framework.Services.GameBackend;
-using BrataRen.Framework.Services.GameBackend.KeyValueStorage;
 
 using Object = System.Object;
 

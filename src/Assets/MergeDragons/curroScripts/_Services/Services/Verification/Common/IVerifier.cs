@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using BrataRen.Framework.Util;
 
 namespace BrataRen.Framework.Services.Verification
 {
@@ -23,7 +22,7 @@ namespace BrataRen.Framework.Services.Verification
         InvalidReceipt
     }
 
-    public delegate void VerificationHandler(bool i_isVerified, VerificationError i_error);
+    public delegate void VerificationHandler(bool isSuccessfull, VerificationError error);
 
     public interface IVerifier
     {

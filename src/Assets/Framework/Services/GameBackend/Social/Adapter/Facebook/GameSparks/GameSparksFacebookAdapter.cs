@@ -41,7 +41,7 @@ namespace BrataRen.Framework.Services.GameBackend.Social.Adapter.Facebook.GameSp
 			}
 			
 			// Getting Garvomex User ID
-			string userID = GameBackendServiceUtils.GetGarvomexUserID();
+			string userID = GameBackendServiceUtils.GetServogramUserID();
 			
 			if (null == userID || "" == userID)
 			{
