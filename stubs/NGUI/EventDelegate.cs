@@ -4,11 +4,13 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
 	/// <summary>The value handed to one parameter of the method.</summary>
+	[Serializable]
 	public class Parameter
 	{
 		public object value;

@@ -300,18 +300,48 @@ namespace UnityEngine
 
 		static void CopyFields(object original, object copy, Dictionary<Object, Object> map)
 		{
+			Dictionary<object, object> copies = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			for (Type t = original.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
-			{
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					object value = field.GetValue(original);
-					if (value is Object o && map.TryGetValue(o, out Object mapped))
-						value = mapped;
-					field.SetValue(copy, value);
-				}
-			}
+					field.SetValue(copy, CopyValue(field.GetValue(original), map, copies));
 			if (original is Behaviour b)
 				((Behaviour)copy).m_Enabled = b.m_Enabled;
+		}
+
+		/// <summary>As Unity serializes a copy: references into the copied tree point at the copies; lists, arrays and [Serializable] classes are copied by value.</summary>
+		static object CopyValue(object value, Dictionary<Object, Object> map, Dictionary<object, object> copies)
+		{
+			if (value == null || value is string || value is Delegate || value.GetType().IsValueType)
+				return value;
+			if (value is Object o)
+				return map.TryGetValue(o, out Object mapped) ? mapped : o;
+			if (copies.TryGetValue(value, out object done))
+				return done;
+			Type type = value.GetType();
+			if (value is Array array)
+			{
+				Array arrayCopy = Array.CreateInstance(type.GetElementType(), array.Length);
+				copies[value] = arrayCopy;
+				for (int i = 0; i < array.Length; i++)
+					arrayCopy.SetValue(CopyValue(array.GetValue(i), map, copies), i);
+				return arrayCopy;
+			}
+			if (value is System.Collections.IList list && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				System.Collections.IList listCopy = (System.Collections.IList)Activator.CreateInstance(type);
+				copies[value] = listCopy;
+				foreach (object item in list)
+					listCopy.Add(CopyValue(item, map, copies));
+				return listCopy;
+			}
+			if (!type.IsSerializable || type.Assembly == typeof(object).Assembly)
+				return value;
+			object objectCopy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			copies[value] = objectCopy;
+			for (Type t = type; t != null; t = t.BaseType)
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					field.SetValue(objectCopy, CopyValue(field.GetValue(value), map, copies));
+			return objectCopy;
 		}
 	}
 
