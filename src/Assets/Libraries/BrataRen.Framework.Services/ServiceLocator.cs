@@ -27,16 +27,12 @@ namespace BrataRen.Framework.Services
 		}
 
 		/// <summary>
-		/// Registers the services (a service already registered under the same type is destroyed and replaced), fills their
-		/// [ServiceDependency] fields, then wakes and starts them in the order given.
+		/// Registers the services (replacing any registered under the same type), fills their [ServiceDependency] fields, then wakes
+		/// and starts them in the order given.
 		/// </summary>
 		public void LoadServices (Dictionary<Type, IService> i_services)
 		{
 			foreach (KeyValuePair<Type, IService> pair in i_services) {
-				IService replaced;
-				if (services.TryGetValue (pair.Key, out replaced) && replaced != pair.Value) {
-					replaced.Destroy ();
-				}
 				services [pair.Key] = pair.Value;
 			}
 

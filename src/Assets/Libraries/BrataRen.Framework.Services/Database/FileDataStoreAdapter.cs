@@ -13,19 +13,15 @@ namespace BrataRen.Framework.Services.Database
 	/// </summary>
 	public class FileDataStoreAdapter : IDataStoreAdapter
 	{
-		private readonly string fileName;
+		private readonly string filePath;
 
 		// key -> [type name, value as invariant text]
 		private Dictionary<string, string[]> entries;
 
 		public FileDataStoreAdapter (string i_fileName)
 		{
-			fileName = i_fileName;
+			filePath = Path.Combine (Application.persistentDataPath, i_fileName);
 			Load ();
-		}
-
-		private string FilePath {
-			get { return Path.Combine (Application.persistentDataPath, fileName); }
 		}
 
 		public void SetInt (object key, int valueToSet, bool flush)
@@ -113,8 +109,8 @@ namespace BrataRen.Framework.Services.Database
 
 		public void PersistData ()
 		{
-			Directory.CreateDirectory (Path.GetDirectoryName (FilePath));
-			File.WriteAllText (FilePath, JsonConvert.SerializeObject (entries));
+			Directory.CreateDirectory (Path.GetDirectoryName (filePath));
+			File.WriteAllText (filePath, JsonConvert.SerializeObject (entries));
 		}
 
 		private void Put (object key, string typeName, string value, bool flush)
@@ -127,9 +123,8 @@ namespace BrataRen.Framework.Services.Database
 
 		private void Load ()
 		{
-			entries = null;
-			if (File.Exists (FilePath)) {
-				entries = JsonConvert.DeserializeObject<Dictionary<string, string[]>> (File.ReadAllText (FilePath));
+			if (File.Exists (filePath)) {
+				entries = JsonConvert.DeserializeObject<Dictionary<string, string[]>> (File.ReadAllText (filePath));
 			}
 			if (entries == null) {
 				entries = new Dictionary<string, string[]> ();
