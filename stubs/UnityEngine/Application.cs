@@ -15,13 +15,6 @@ namespace UnityEngine
 		LinuxEditor = 16
 	}
 
-	public enum NetworkReachability
-	{
-		NotReachable,
-		ReachableViaCarrierDataNetwork,
-		ReachableViaLocalAreaNetwork
-	}
-
 	public static class Application
 	{
 		internal static string s_PersistentDataPath = "";
@@ -42,11 +35,6 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool isMobilePlatform
-		{
-			get { return false; }
-		}
-
 		public static string version
 		{
 			get { return "1.0.0"; }
@@ -58,11 +46,6 @@ namespace UnityEngine
 		}
 
 		public static int targetFrameRate { get; set; } = -1;
-
-		public static NetworkReachability internetReachability
-		{
-			get { return NetworkReachability.NotReachable; }
-		}
 
 		public static string loadedLevelName
 		{

@@ -16,8 +16,6 @@ namespace UnityEngine
 
 		public float orthographicSize { get; set; } = 5f;
 
-		public bool orthographic { get; set; } = true;
-
 		public float aspect
 		{
 			get { return (float)Screen.width / Screen.height; }

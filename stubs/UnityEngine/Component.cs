@@ -91,11 +91,6 @@ namespace UnityEngine
 		{
 			m_GameObject.SendMessage(methodName, value, options);
 		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.BroadcastMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component
@@ -127,8 +122,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 
-		public bool useGUILayout { get; set; } = true;
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (!m_GameObject.activeInHierarchy)
@@ -140,17 +133,6 @@ namespace UnityEngine
 			m_Coroutines.Add(coroutine);
 			coroutine.MoveNext();
 			return coroutine;
-		}
-
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			IEnumerator routine = (IEnumerator)PlayerLoop.Invoke(this, methodName, value);
-			return StartCoroutine(routine);
 		}
 
 		public void StopCoroutine(Coroutine routine)
@@ -166,42 +148,10 @@ namespace UnityEngine
 					c.Stop();
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray())
-				if (c.m_MethodName == methodName)
-					c.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in m_Coroutines.ToArray())
 				c.Stop();
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			PlayerLoop.ScheduleInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			PlayerLoop.ScheduleInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			PlayerLoop.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			PlayerLoop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return PlayerLoop.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

@@ -45,7 +45,6 @@ namespace UnityEngine
 	{
 		readonly MonoBehaviour m_Owner;
 		internal readonly IEnumerator m_Routine;
-		internal readonly string m_MethodName;
 		readonly List<Coroutine> m_Waiters = new List<Coroutine>();
 		bool m_Done;
 		int m_ResumeFrame;
@@ -58,7 +57,6 @@ namespace UnityEngine
 		{
 			m_Owner = owner;
 			m_Routine = routine;
-			m_MethodName = routine.GetType().Name.Split('>')[0].TrimStart('<');
 		}
 
 		internal bool IsReady(bool endOfFrame)

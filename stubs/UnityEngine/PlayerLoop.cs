@@ -11,17 +11,8 @@ namespace UnityEngine
 		/// <summary>The fixed length of one frame, in seconds (30 frames a second).</summary>
 		public const float k_FrameTime = 1f / 30f;
 
-		class Invocation
-		{
-			public MonoBehaviour m_Target;
-			public string m_MethodName;
-			public float m_Time;
-			public float m_RepeatRate;
-		}
-
 		static readonly List<GameObject> s_GameObjects = new List<GameObject>();
 		static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
-		static readonly List<Invocation> s_Invocations = new List<Invocation>();
 		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 		static string s_PendingScene;
 
@@ -33,7 +24,6 @@ namespace UnityEngine
 					DestroyNow(go);
 			s_GameObjects.Clear();
 			s_DestroyQueue.Clear();
-			s_Invocations.Clear();
 			s_PendingScene = null;
 			Time.Reset();
 			Application.s_PersistentDataPath = persistentDataPath;
@@ -41,22 +31,10 @@ namespace UnityEngine
 			PlayerPrefs.Load();
 		}
 
-		/// <summary>Runs one frame: invocations, Start, Update, coroutines, LateUpdate, end of frame, destruction, scene loading.</summary>
+		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end of frame, destruction, scene loading.</summary>
 		public static void Step()
 		{
 			Time.Advance(k_FrameTime);
-
-			foreach (Invocation invocation in s_Invocations.ToArray())
-			{
-				if (invocation.m_Time > Time.time)
-					continue;
-				if (invocation.m_RepeatRate < 0f)
-					s_Invocations.Remove(invocation);
-				else
-					invocation.m_Time += Math.Max(invocation.m_RepeatRate, k_FrameTime);
-				if (invocation.m_Target)
-					SendMessage(invocation.m_Target, invocation.m_MethodName);
-			}
 
 			List<MonoBehaviour> behaviours = ActiveBehaviours();
 			foreach (MonoBehaviour b in behaviours)
@@ -210,7 +188,6 @@ namespace UnityEngine
 			if (c.m_Awoken)
 				SendMessage(c, "OnDestroy");
 			c.m_Destroyed = true;
-			s_Invocations.RemoveAll(i => i.m_Target == c);
 		}
 
 		/// <summary>Sends Awake the first time a component is active, then OnEnable if it is enabled.</summary>
@@ -244,14 +221,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static object Invoke(Component c, string methodName, object value)
-		{
-			MethodInfo method = FindMethod(c.GetType(), methodName);
-			if (method == null)
-				throw new MissingMethodException(c.GetType().Name, methodName);
-			return method.Invoke(c, method.GetParameters().Length == 0 ? null : new[] { value });
-		}
-
 		static MethodInfo FindMethod(Type type, string methodName)
 		{
 			string key = type.FullName + "." + methodName;
@@ -271,21 +240,6 @@ namespace UnityEngine
 			}
 			s_Methods[key] = found;
 			return found;
-		}
-
-		internal static void ScheduleInvoke(MonoBehaviour target, string methodName, float time, float repeatRate)
-		{
-			s_Invocations.Add(new Invocation { m_Target = target, m_MethodName = methodName, m_Time = Time.time + time, m_RepeatRate = repeatRate });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour target, string methodName)
-		{
-			s_Invocations.RemoveAll(i => i.m_Target == target && (methodName == null || i.m_MethodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string methodName)
-		{
-			return s_Invocations.Exists(i => i.m_Target == target && i.m_MethodName == methodName);
 		}
 	}
 }
