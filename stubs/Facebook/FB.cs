@@ -20,8 +20,6 @@ namespace Facebook.Unity
 
 		public static string AppId { get; private set; } = "";
 
-		public static bool IsInitialized { get; private set; }
-
 		/// <summary>False: no one is signed in.</summary>
 		public static bool IsLoggedIn
 		{
@@ -30,7 +28,6 @@ namespace Facebook.Unity
 
 		public static void Init(InitDelegate onInitComplete = null)
 		{
-			IsInitialized = true;
 			if (onInitComplete != null)
 				onInitComplete();
 		}
