@@ -325,7 +325,7 @@ public class Globals : Singleton<Globals> {
 		return MoveDropToFreeMetaCell_OrShoveIntoOrb(obj, wasObjectCreatedThisFrame, ObjectPlacementMoveTypeID.Swoop);
 	}
 
-	public static DrawnObject JumpDropToFreeMetaCell_OrShoveIntoOrb(DrawnObject obj, bool wasObjectCreatedThisFrame, GameObject particlesPrefab, bool parentParticles, bool shakeCameraVerticalImpact) {
+	public static DrawnObject JumpDropToFreeMetaCell_OrShoveIntoOrb(DrawnObject obj, bool wasObjectCreatedThisFrame, GameObject particlesPrefab, bool parentParticles = false, bool shakeCameraVerticalImpact = false) {
 		// calls MoveDropToFreeMetaCell() which calls TrySwitchToSwooping() 
 		DrawnObject newObject = MoveDropToFreeMetaCell_OrShoveIntoOrb(obj, wasObjectCreatedThisFrame, ObjectPlacementMoveTypeID.Jump);
 		

@@ -93,5 +93,11 @@ namespace UnityEngine
 			m_Center = (lo + hi) * 0.5f;
 			m_Extents = (hi - lo) * 0.5f;
 		}
+
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.min);
+			Encapsulate(bounds.max);
+		}
 	}
 }

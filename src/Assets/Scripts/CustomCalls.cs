@@ -182,7 +182,7 @@ static public class CustomCalls
 			return;
 		}
 
-        var dragon = DrawnObject.LoadFromSave_Entity( monsterSaveData, playParticles: false );
+        var dragon = DrawnObject.LoadFromSave_Entity( monsterSaveData );
 
         if( dragon == null )
         {

@@ -631,7 +631,7 @@ public class Board : Singleton<Board> {
     }
 
     public Vector2 GetEmptyWorldPointNear(Vector2 nearPosition, int searchCellRadius,
-        CellProximitySearchTypeID searchType, bool allowDeadCells) {
+        CellProximitySearchTypeID searchType, bool allowDeadCells = false) {
         Cell cell = GetEmptyCellNear(nearPosition, searchCellRadius, searchType, allowDeadCells);
 
         if (cell == null) {
@@ -997,7 +997,7 @@ public class Board : Singleton<Board> {
         return new MetaCell(lowerLeftMetaX, lowerLeftMetaY, metaWidth, metaHeight);
     }
 
-    public MetaCell GetMetaCell_CenteredOn(float worldX, float worldY, DrawnObject forObject, bool errorIfOverNullCell) {
+    public MetaCell GetMetaCell_CenteredOn(float worldX, float worldY, DrawnObject forObject, bool errorIfOverNullCell = false) {
         return GetMetaCell_CenteredOn(worldX, worldY, forObject.Definition.WidthInTiles, forObject.Definition.HeightInTiles, errorIfOverNullCell);
     }
 
@@ -1403,7 +1403,7 @@ public class Board : Singleton<Board> {
         return InBounds((int)xCellSpace, (int)yCellSpace, alsoCheckForNullInternalCells);
     }
 
-    public bool InBounds_WorldSpace(float xWorld, float yWorld, bool alsoCheckForNullInternalCells) {
+    public bool InBounds_WorldSpace(float xWorld, float yWorld, bool alsoCheckForNullInternalCells = false) {
         Vector2 cellSpace = MapWorldToGrid(new Vector2(xWorld, yWorld));
         return InBounds(cellSpace.x, cellSpace.y, alsoCheckForNullInternalCells);
     }

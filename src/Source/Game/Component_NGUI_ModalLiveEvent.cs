@@ -279,7 +279,7 @@ public class Component_NGUI_ModalLiveEvent : MonoBehaviour
         }
     }
 
-    public void Show(bool isEntryPopup, Action enterLevelCallback, Action cancelCallback)
+    public void Show(bool isEntryPopup, Action enterLevelCallback, Action cancelCallback = null)
     {
         this.isEntryPopup = isEntryPopup;
         this.cancelCallback = cancelCallback;

@@ -4683,7 +4683,7 @@ public class DrawnObject : MonoBehaviour, IComparable
     /// the given label text based on the progress (if one was provided).
     /// </summary>
     /// <returns></returns>
-    public Component_ProgressMeter AttachProgressBar( string barPrefabName, Component_ProgressMeter.Delegate_UpdateProgress progressDelegate, bool searchForLabelToUpdate, float verticalOffset = 0, GameObject overrideRelativePosition = null )
+    public Component_ProgressMeter AttachProgressBar( string barPrefabName, Component_ProgressMeter.Delegate_UpdateProgress progressDelegate, bool searchForLabelToUpdate = false, float verticalOffset = 0, GameObject overrideRelativePosition = null )
     {
         m_meter = GetComponent<Component_ProgressMeter>();
 
@@ -4818,12 +4818,12 @@ public class DrawnObject : MonoBehaviour, IComparable
         return data;
     }
 
-    public static DrawnObject CreateIcon_ForNGUI( GameObject prefab, Component_NGUI_DrawnObjectIcon NGUI_Container, bool anchorToBottomOfBounds )
+    public static DrawnObject CreateIcon_ForNGUI( GameObject prefab, Component_NGUI_DrawnObjectIcon NGUI_Container, bool anchorToBottomOfBounds = false )
     {
         return CreateIcon_ForNGUI( prefab, NGUI_Container, anchorToBottomOfBounds, false );
     }
 
-    public static DrawnObject CreateIcon_ForNGUI(GameObject prefab, Component_NGUI_DrawnObjectIcon NGUI_Container, bool anchorToBottomOfBounds, bool removeParticleSystems, RenderQueueModifierID renderQueueModifier = RenderQueueModifierID.FRONT)
+    public static DrawnObject CreateIcon_ForNGUI(GameObject prefab, Component_NGUI_DrawnObjectIcon NGUI_Container, bool anchorToBottomOfBounds, bool removeParticleSystems = false, RenderQueueModifierID renderQueueModifier = RenderQueueModifierID.FRONT)
     {
         // Is there already an object inside the NGUI container? If so, and it's of the same
         // prefab type that is being requested, return it. Otherwise, destroy the old one and make a new one.

@@ -874,7 +874,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         if (!FogGoals_PremiumLand_InfoPanel.activeSelf)
         {
             FogGoals_PremiumLand_InfoPanel.GetComponent<Component_NGUI_PremiumLand>().ShowForPremiumLandId(premiumLandId, isGoalComplete);
-            Singleton<AudioManager>.Instance.Play(Singleton<AudioManager>.Instance.SFX_Bundle_PageFlipSound);
+            Singleton<AudioManager>.Instance.Play(Singleton<AudioManager>.Instance.SFX_Bundle_PageFlipSound, BundlePlayTypeID.Random);
         }
     }
 
@@ -1184,7 +1184,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         if (!Game.InAHomeArea)
             yield break;
 
-        LevelDataManager.ReTallyNumStarsEarned();
+        LevelDataManager.ReTallyNumStarsEarned(checkForMasteryUpgrade:true);
     }
 
     public void OpenEventTimedOffer()

@@ -217,7 +217,7 @@ public class OwnedMonsterManager
         FloatingText.CreateInfoText(ScriptLocalization.Script.Info_ReturningToCamp, InfoTextColorID.Green, monster);
         DrawnObject.CreateMatchParticlesFor(monster);
 
-        bool success = monster.TrySetToSetToDying(DeathReasonID.UnSummoned, onlyIfAtTargetLevel: false, timerOverride: k_unSummonTime);
+        bool success = monster.TrySetToSetToDying(DeathReasonID.UnSummoned, instakillOverride: false, timeToShrinkAndDie: k_unSummonTime);
         if (success == false)
         {
             monster.DestroyDrawnObject(DeathReasonID.UnSummoned);

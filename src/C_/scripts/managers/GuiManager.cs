@@ -197,7 +197,7 @@ public class GuiManager : Singleton<GuiManager>
         ModalDialogs.Enqueue(modalDef);
     }
 
-    public static void ShowModal_1Button(string headerText, string bodyText, string closeButtonText, bool obscureScreen, string focalObjectPrefabName, bool useRaysForFocalObj, System.Action modalClosedCallback)
+    public static void ShowModal_1Button(string headerText, string bodyText, string closeButtonText, bool obscureScreen, string focalObjectPrefabName, bool useRaysForFocalObj = false, System.Action modalClosedCallback = null)
     {
         ModalDialogDefinition modalDef = ModalDialogDefinition.GetNew_Simple1Button(headerText, bodyText, closeButtonText, obscureScreen, focalObjectPrefabName, useRaysForFocalObj, modalClosedCallback, null, null);
         ModalDialogs.Enqueue(modalDef);
@@ -215,13 +215,13 @@ public class GuiManager : Singleton<GuiManager>
         ModalDialogs.Enqueue(modalDef);
     }
 
-    public static void ShowModal_2Button(string headerText, string bodyText, string greenButtonText, string redButtonText, System.Action greenButtonCallback, System.Action redButtonCallback, System.Action closedCallback, bool closeWithExternalTap, bool obscureScreen)
+    public static void ShowModal_2Button(string headerText, string bodyText, string greenButtonText, string redButtonText, System.Action greenButtonCallback, System.Action redButtonCallback = null, System.Action closedCallback = null, bool closeWithExternalTap = true, bool obscureScreen = true)
     {
         ModalDialogDefinition modalDef = ModalDialogDefinition.GetNew_Simple2Button(headerText, bodyText, greenButtonText, redButtonText, greenButtonCallback, redButtonCallback, closedCallback, closeWithExternalTap, obscureScreen);
         ModalDialogs.Enqueue(modalDef);
     }
 
-    public static void ShowModal_2Button(string headerText, string bodyText, string greenButtonText, string redButtonText, System.Action greenButtonCallback, System.Action redButtonCallback, System.Action closedCallback, bool closeWithExternalTap, bool obscureScreen, string focalObjectPrefabName, bool showSpinningRaysForFocalObject)
+    public static void ShowModal_2Button(string headerText, string bodyText, string greenButtonText, string redButtonText, System.Action greenButtonCallback, System.Action redButtonCallback, System.Action closedCallback, bool closeWithExternalTap, bool obscureScreen, string focalObjectPrefabName, bool showSpinningRaysForFocalObject = false)
     {
         ModalDialogDefinition modalDef = ModalDialogDefinition.GetNew_Simple2Button(headerText, bodyText, greenButtonText, redButtonText, greenButtonCallback, redButtonCallback, closedCallback, closeWithExternalTap, obscureScreen, focalObjectPrefabName, showSpinningRaysForFocalObject);
         ModalDialogs.Enqueue(modalDef);

@@ -580,12 +580,12 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
         bool glow = ( drawnObj.Definition.Rarity.Rareness > Rareness.RARE );
 
         GuiManager.ShowModal_1Button(
-            title: drawnObj.Definition.Name,
-            body: drawnObj.Definition.DescriptionShort_Base,
-            buttonText: I2.Loc.ScriptLocalization.Script.Button_Okay,
-            deactivateOnButtonPressed: true,
-            drawnObjectPrefab: drawnObj.Definition.PrefabName,
-            shouldGlow: glow
+            headerText: drawnObj.Definition.Name,
+            bodyText: drawnObj.Definition.DescriptionShort_Base,
+            closeButtonText: I2.Loc.ScriptLocalization.Script.Button_Okay,
+            obscureScreen: true,
+            focalObjectPrefabName: drawnObj.Definition.PrefabName,
+            useRaysForFocalObj: glow
         );
     }
 }

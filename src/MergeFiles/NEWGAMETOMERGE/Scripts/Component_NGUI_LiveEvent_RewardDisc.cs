@@ -20,7 +20,7 @@ public class Component_NGUI_LiveEvent_RewardDisc : MonoBehaviour
 
     public void SetRewardIcon(string rewardId)
     {
-        DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(rewardId), rewardIcon, isIcon: false, renderQueueModifier: RenderQueueModifierID.BACK);
+        DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(rewardId), rewardIcon, anchorToBottomOfBounds: false, renderQueueModifier: RenderQueueModifierID.BACK);
         rewardIcon.enabled = true;
     }
 

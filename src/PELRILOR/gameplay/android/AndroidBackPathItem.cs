@@ -62,7 +62,7 @@ class AndroidBackPathItem
         }
         else if(lastItem.Type == AndroidBackPathItemTypeID.LoadLevel)
         {
-            bool wasEnter = WorldMapManager.TryEnterLevelAndChargeProperEnergyCost(lastItem.TargetLevelID);
+            bool wasEnter = WorldMapManager.TryEnterLevelAndChargeProperEnergyCost(lastItem.TargetLevelID, false);
 
             // if we failed to enter (aka charge energy)
             if (!wasEnter)

@@ -19,7 +19,7 @@ namespace BrataRen.Framework.Services.Database
 
 		string GetString (object key, string def = null);
 
-		bool GetBool (object key, bool def);
+		bool GetBool (object key, bool def = false);
 
 		bool HasKey (object key);
 

@@ -91,7 +91,7 @@ namespace BrataRen.MergeDragons
 
 		// Gathers all the local save files and sends them to the cloud one-by-one.
 		// This should be used after an account change. Saves from the older account should replace everything for the new account.
-		public static void CloudSaveAll(Action<bool> callback) {
+		public static void CloudSaveAll(Action<bool> callback = null) {
 			if (cloudManager.CanSave()) {
 				Debug.Log($"[Save] Saving all save data to cloud.");
 				var allData = localManager.LoadAll();
@@ -104,7 +104,7 @@ namespace BrataRen.MergeDragons
 
 		// Start from root. Check pending files. Open those as data and put serialized data to the pack.
 		// Send that up to the cloud.
-		public static void CloudSavePending(Action<bool> callback) {
+		public static void CloudSavePending(Action<bool> callback = null) {
 			if (cloudManager.CanSave()) {
 				var pendingData = GetCloudPendingData(new string[] { });
 				if (pendingData.Count > 0) {

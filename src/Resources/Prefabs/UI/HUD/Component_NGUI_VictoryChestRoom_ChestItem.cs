@@ -251,7 +251,7 @@ namespace BrataRen.MergeDragons.Components
                 {
                     labelProgressBar.text = actualVO.GetFormattedTimeRemaining();
                     const float k_PREFILLVALUE = 0.01f;
-                    slider.value = k_PREFILLVALUE + actualVO.GetRemainingTimePercentage();
+                    slider.value = k_PREFILLVALUE + (float)actualVO.GetRemainingTimePercentage();
                 } else
                 {
                     SetReadyState();

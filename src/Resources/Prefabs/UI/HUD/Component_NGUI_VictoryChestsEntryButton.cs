@@ -146,7 +146,7 @@ namespace BrataRen.MergeDragons.Components
                 this.slider.gameObject.SetActive(true);
                 VictoryChestVO currentUnlockingVO = VictoryChestManager.GetChestCurrentlyUnlocking();
                 labelTimer.text = currentUnlockingVO.GetFormattedTimeRemaining();
-                this.slider.value = k_TimerSliderPrefillValue + currentUnlockingVO.GetRemainingTimePercentage();
+                this.slider.value = k_TimerSliderPrefillValue + (float)currentUnlockingVO.GetRemainingTimePercentage();
                 wasJustUnlocking = true;
             } else
             {

@@ -126,15 +126,15 @@ public class Modal_CloudSaveFound : MonoBehaviour
 		string button1 = I2.Loc.ScriptLocalization.Script.RetrieveCloudSave_ConfirmButton;
 		string cancelButton = I2.Loc.ScriptLocalization.Script.Button_Cancel;
 
-		GuiManager.ShowModal_2Button(title			: header, 
-		                             body			: body, 
-		                             button1  		: button1, 
-		                             button2 		: cancelButton, 
-		                             onButton1Pressed	: Event_RetrieveCloudSave_Confirmed_Step1, 
-		                             onButton2Pressed	: null, 
-		                             onCancelPressed 	: Event_RetrieveCloudSave_DialogCancelled1, 
-		                             showCancelButton	: true, 
-		                             playConfirmSound	: true);
+		GuiManager.ShowModal_2Button(headerText		: header, 
+		                             bodyText		: body, 
+		                             greenButtonText	: button1, 
+		                             redButtonText	: cancelButton, 
+		                             greenButtonCallback	: Event_RetrieveCloudSave_Confirmed_Step1, 
+		                             redButtonCallback	: null, 
+		                             closedCallback 	: Event_RetrieveCloudSave_DialogCancelled1, 
+		                             closeWithExternalTap	: true, 
+		                             obscureScreen	: true);
 	}
 
 	public void Event_RetrieveCloudSave_Confirmed_Step1()
@@ -146,15 +146,15 @@ public class Modal_CloudSaveFound : MonoBehaviour
 		string button1 = I2.Loc.ScriptLocalization.Script.Button_Continue;
 		string cancelButton = I2.Loc.ScriptLocalization.Script.Button_Cancel;
 
-		GuiManager.ShowModal_2Button(title			: header, 
-		                             body			: body, 
-		                             button1  		: button1, 
-		                             button2 		: cancelButton, 
-		                             onButton1Pressed	: Event_RetrieveCloudSave_Confirmed_Step2, 
-		                             onButton2Pressed	: null, 
-		                             onCancelPressed 	: Event_RetrieveCloudSave_DialogCancelled2, 
-		                             showCancelButton	: true, 
-		                             playConfirmSound	: true);
+		GuiManager.ShowModal_2Button(headerText		: header, 
+		                             bodyText		: body, 
+		                             greenButtonText	: button1, 
+		                             redButtonText	: cancelButton, 
+		                             greenButtonCallback	: Event_RetrieveCloudSave_Confirmed_Step2, 
+		                             redButtonCallback	: null, 
+		                             closedCallback 	: Event_RetrieveCloudSave_DialogCancelled2, 
+		                             closeWithExternalTap	: true, 
+		                             obscureScreen	: true);
 	}
 
 	private void Event_RetrieveCloudSave_DialogCancelled1()

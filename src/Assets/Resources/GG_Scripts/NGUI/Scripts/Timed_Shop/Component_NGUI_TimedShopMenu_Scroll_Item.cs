@@ -116,7 +116,7 @@ public class Component_NGUI_TimedShopMenu_Scroll_Item : MonoBehaviour {
 
 			return;
 		}
-		float shopBGHeight = Component_NGUI_ShopMenu.s_mostRecentShopButton == ShopButtonID.EggShop ?
+		int shopBGHeight = Component_NGUI_ShopMenu.s_mostRecentShopButton == ShopButtonID.EggShop ?
 			InLevel_UIEventHandler.Instance.EggMenu_BG.height : InLevel_UIEventHandler.Instance.ShopMenu_BG.height;
 		int shopBGscreenHeight = (int)(GuiManager.GuiPixelsToScreenPixels(shopBGHeight));
 		int shopBGscreenHeightNormalized = (shopBGscreenHeight / 2);

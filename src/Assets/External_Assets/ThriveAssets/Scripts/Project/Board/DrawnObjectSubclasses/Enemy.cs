@@ -421,7 +421,7 @@ public class Enemy : Being {
         ParticleManager.AddLoopedParticlesTo(EnemyDef.ChannelSpellPrefabEffectName, m_projectileLauncher.gameObject, GUID_String);
         BeingSubState_InteractingWithCellState = BeingSubState_InteractWithCellID.Interacting;
         Singleton<AudioManager>.Instance.PlayAt(Singleton<AudioManager>.Instance.SFX_Bundle_EnemyChamberDarkMagic, BundlePlayTypeID.Random, gameObject);
-        m_darkMagicAudioLoopID = Singleton<AudioManager>.Instance.LoopAt(Singleton<AudioManager>.Instance.SFX_EnemyChannelMagic_LOOP, gameObject);
+        m_darkMagicAudioLoopID = Singleton<AudioManager>.Instance.LoopAt(Singleton<AudioManager>.Instance.SFX_EnemyChannelMagic_LOOP, gameObject, true);
     }
 
     private void Update_InteractWithCell_Interacting() {

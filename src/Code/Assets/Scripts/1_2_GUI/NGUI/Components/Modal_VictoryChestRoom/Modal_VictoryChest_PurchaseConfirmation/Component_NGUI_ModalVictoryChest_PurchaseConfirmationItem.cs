@@ -162,8 +162,8 @@ namespace BrataRen.MergeDragons.Components
                 instance.SetDrawnPosition(GuiManager.GetScreenCenterInWorldSpace());
 
                 Globals.JumpDropToFreeMetaCell_OrShoveIntoOrb(instance, 
-                                                              shouldTrackEvents: true, 
-                                                              objectPrefab: PrefabDB.GetPrefab("ParticleRoot_ShopBuyImpact"));
+                                                              wasObjectCreatedThisFrame: true, 
+                                                              particlesPrefab: PrefabDB.GetPrefab("ParticleRoot_ShopBuyImpact"));
             }
 
             VictoryChestManager.CollectChest(chestIndex, true);

@@ -275,7 +275,7 @@ namespace BrataRen.MergeDragons
             return isReady && isActive;
         }
 
-        public void ResolveMismatch(GGCloudSaveMismatch mismatchData, GGCloudSaveMismatch.Action chosenOption, Action<bool> callback)
+        public void ResolveMismatch(GGCloudSaveMismatch mismatchData, GGCloudSaveMismatch.Action chosenOption, Action<bool> callback = null)
         {
             switch (chosenOption)
             {
