@@ -346,7 +346,7 @@ public class Billing : IStoreListener {
 		}
 		else if (pack.IsTimedBundle) {
             var timerData = GGServices.GetTimerManager().GetTimer(pack.UnityID.ToLower());
-            GGServices.GetDB().SetInt(pack.UnityID.ToLower(), (int)BundleProgress.Finished, false);
+            GGServices.GetDB().SetInt(pack.UnityID.ToLower(), (int)BundleStatus.PURCHASED, false);
 
 			GGAnalyticsHelper.SendTimedBundleEvent("timed_bundle", "purchase_success", pack.UnityID, timerData.RemainingTime);
 			GGServices.GetBundleManager().StopBundleTimer(pack.SaveID);

@@ -218,7 +218,7 @@ static public class CustomCalls
 		{
 			for (int i = 0; i < data.BundleItems.Count; ++i)
 			{
-				if (data.BundleItems[i].Type == BrataRen.MergeDragons.EnumBundleItem.GEM)
+				if (data.BundleItems[i].Type == BrataRen.MergeDragons.BundleItemType.GEM)
 				{
 					i_drawnObjectCreated.CustomLootBundle.AddLoot(PrefabDB.GetPrefab(data.BundleItems[i].BundleItemID));
 				}
@@ -255,7 +255,7 @@ static public class CustomCalls
 						{
 							if (i_timerStatus == BrataRen.MergeDragons.EnumTimerStatus.EXPIRED)
 							{
-								BrataRen.MergeDragons.GGServices.GetDB().SetInt(i_timerID, (int)BrataRen.MergeDragons.EnumShopSaveTimedBundle.STATUS_EXPIRED, false);
+								BrataRen.MergeDragons.GGServices.GetDB().SetInt(i_timerID, (int)BrataRen.MergeDragons.BundleStatus.EXPIRED, false);
 								BrataRen.MergeDragons.GGAnalyticsHelper.SendTimedBundleEvent(offerType, "expired", chestId, timerData.RemainingTime);
 
 								BrataRen.MergeDragons.GGServices.GetTimerManager().StopTimer(i_timerID);

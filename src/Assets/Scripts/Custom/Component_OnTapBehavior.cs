@@ -537,7 +537,7 @@ public class Component_OnTapBehavior : MonoBehaviour
 				{
 					for (var i = 0; i < expiredBundleData.BundleItems.Count; i++)
 					{
-						if (expiredBundleData.BundleItems[i].Type == BundleItemType.ITEM)
+						if (expiredBundleData.BundleItems[i].Type == BundleItemType.IN_GAME_ITEM)
 						{
 							m_owner.CustomLootBundle.AddLoot(PrefabDB.GetPrefab(expiredBundleData.BundleItems[i].BundleItemID));
 							

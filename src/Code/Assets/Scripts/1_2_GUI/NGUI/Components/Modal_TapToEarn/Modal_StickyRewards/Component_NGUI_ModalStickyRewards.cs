@@ -166,7 +166,7 @@ public class Component_NGUI_ModalStickyRewards : MonoBehaviour
             return;
         }
         Currencies.Charge(CurrencyID.Premium, purchaseCost);
-        EnumEconSpendType spendType = _isPremiumWheel ? EnumEconSpendType.SPIN_EVENT_STICKY_REWARD_PREMIUM : EnumEconSpendType.SPIN_EVENT_STICKY_REWARD_STANDARD;
+        EnumEconSpendType spendType = _isPremiumWheel ? EnumEconSpendType.SPINNER_PREMIUM : EnumEconSpendType.SPINNER_STANDARD;
         GGAnalyticsHelper.SendEconSpendEvent(CurrencyID.Premium, 
                                              spendType, 
                                              Singleton<BrataRen.MergeDragons.GGEventManager>.Instance.GetCompetitionDefinition().levelId, 
