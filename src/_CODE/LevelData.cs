@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using BrataRen.MergeDragons;
 using I2.Loc;
-using FullInspector;
 
 public class LevelData {
 

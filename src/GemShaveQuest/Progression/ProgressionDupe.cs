@@ -1,6 +1,4 @@
 using UnityEngine;
-using Stores;
-using Stores.Events;
 using I2.Loc;
 
 public class ProgressionDupe : MonoBehaviour

@@ -2,7 +2,6 @@ using System;
 using BrataRen.Framework.Core;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.Components;
-using BrataRen.Framework.Event;
 using UnityEngine;
 using I2.Loc;
 

@@ -1,5 +1,4 @@
 using BrataRen.Framework.Core;
-using BrataRen.Framework.Core.Loot;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.Components;
 using UnityEngine;

@@ -1,7 +1,5 @@
-using BrataRen.MergeDragons.Logic;
 using BrataRen.Framework.Core;
 using UnityEngine;
-using BrataRen.Framework.Core.Loot;
 
 namespace BrataRen.MergeDragons.Components
 {

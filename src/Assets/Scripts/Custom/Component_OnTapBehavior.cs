@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
-using BrataRen.MergeDragons.BrataRen.Game.EventsKind2.Api;
 
 
 public class Component_OnTapBehavior : MonoBehaviour
@@ -89,7 +88,7 @@ public class Component_OnTapBehavior : MonoBehaviour
 			if (m_owner.Definition.Rarity.Rareness != RarityID.Common)
 			{
 				GGAnalyticsHelper.SendUseEvent(Game.Instance.CurrentLevel.ID, m_owner.Definition,
-					m_owner.GUID, Game.InAHomeArea);
+					(long)m_owner.GUID, Game.InAHomeArea);
 			}
 		}
 	}

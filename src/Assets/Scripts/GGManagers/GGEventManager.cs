@@ -312,7 +312,7 @@ namespace BrataRen.MergeDragons
             }
         }
 
-        private void OnEventError(GameBackendServiceException i_ex)
+        private void OnEventError(global::BrataRen.Framework.Services.GameBackend.GameBackendServiceException i_ex)
         {
             Debug.Log("--------------------->>> GetLiveEvent-->onError " + i_ex);
             _isEventLoaded = true;

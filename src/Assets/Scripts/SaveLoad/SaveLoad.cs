@@ -2,7 +2,6 @@ using I2.Loc;
 using System.Collections.Generic;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.BrataRen.Game;
-using BrataRen.MergeDragons.Game.Saving;
 
 public class SaveLoad
 {

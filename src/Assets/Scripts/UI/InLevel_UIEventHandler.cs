@@ -5,10 +5,8 @@ using System;
 using I2.Loc;
 using BrataRen.MergeDragons.Components;
 using BrataRen.MergeDragons.Components.GGCompetition;
-using BrataRen.Framework.Data;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.Data;
 
 public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using gLib.Util;
 using I2.Loc;
 using BrataRen.MergeDragons;
 using System;

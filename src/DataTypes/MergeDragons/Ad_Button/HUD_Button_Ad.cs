@@ -1,5 +1,6 @@
 using UnityEngine;
 using BrataRen;
+using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 using I2.Loc;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BrataRen;
-using BrataRen.MergeDragons.Interface;
 using I2.Loc;
 
 

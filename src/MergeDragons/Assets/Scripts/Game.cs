@@ -5,11 +5,6 @@ using System;
 using BrataRen.Framework.Services.Analytics;
 using BrataRen.Framework.Services.GameBackend;
 using BrataRen.Framework.Services.GameBackend.Common;
-using BrataRen.Framework.Services.GameBackend.GameSparksRealtime;
-using BrataRen.Framework.Services.GameBackend.Gameplay;
-using BrataRen.Framework.Services.InAppPurchase;
-using BrataRen.Framework.Services.Social;
-using BrataRen.Core;
 using BrataRen.MergeDragons;
 
 using I2.Loc;
@@ -303,14 +298,14 @@ public class Game : MonoBehaviour {
 		}
 		
 		//Tutorial data
-		BrataRen.MergeDragons.SaveData_Tutorial tutorial = BrataRen.MergeDragons.GGSaveLoad.LoadTutorial();
+		SaveData_Tutorial tutorial = BrataRen.MergeDragons.GGSaveLoad.LoadTutorial();
 		if(tutorial != null)
 		{
 			TomeTip.InitFromSaveData(tutorial);
 		}
 		
 		//ObjectDef Unlock State
-		BrataRen.MergeDragons.SaveData_ObjectDefState objectStates = BrataRen.MergeDragons.GGSaveLoad.LoadObjectStates();
+		SaveData_ObjectDefState objectStates = BrataRen.MergeDragons.GGSaveLoad.LoadObjectStates();
 		if(objectStates != null)
 		{
 			objectStates.InitObjectDefStateFromSaveData();
@@ -443,7 +438,7 @@ public class Game : MonoBehaviour {
 		LoadScript.IncLoadProgress(LoadScriptID.LoadAllOwnedMonsters, 1f); yield return null;
 		
 		//Tutorial data
-		BrataRen.MergeDragons.SaveData_Tutorial tutorial = BrataRen.MergeDragons.GGSaveLoad.LoadTutorial();
+		SaveData_Tutorial tutorial = BrataRen.MergeDragons.GGSaveLoad.LoadTutorial();
 		if(tutorial != null)
 		{
 			TomeTip.InitFromSaveData(tutorial);			
@@ -451,7 +446,7 @@ public class Game : MonoBehaviour {
 		LoadScript.IncLoadProgress(LoadScriptID.LoadTutorial, 1f); yield return null;
 		
 		//ObjectDef Unlock State
-		BrataRen.MergeDragons.SaveData_ObjectDefState objectStates = BrataRen.MergeDragons.GGSaveLoad.LoadObjectStates();
+		SaveData_ObjectDefState objectStates = BrataRen.MergeDragons.GGSaveLoad.LoadObjectStates();
 		if(objectStates != null)
 		{
 			objectStates.InitObjectDefStateFromSaveData();			

@@ -1,9 +1,7 @@
-using LegacyScripts.Constants;
 using System.Collections.Generic;
 using System.Linq;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.BrataRen.Game;
-using BrataRen.MergeDragons.Game.Saving;
 using BrataRen.MergeDragons.Saving;
 using UnityEngine;
 

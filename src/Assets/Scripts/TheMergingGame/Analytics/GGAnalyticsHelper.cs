@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BrataRen.Framework.GGAnalytics;
 using BrataRen.Framework.GGAnalytics.SDK;
-using BrataRen.Framework.GGUtil;
 using UnityEngine.Purchasing;
 using Newtonsoft.Json;
 
@@ -285,7 +284,7 @@ namespace BrataRen.MergeDragons
 			GGServices.GetAnalytics().TrackEvent(EVENT_NAME__SCORE_ATTACK_ENDGAME, eventDataMap);
 		}
 
-		public static void SendScoreAttackObjects(string levelId, int levelIndex, MatchObjectDefinition i_objectDef, long i_itemIID)
+		public static void SendScoreAttackObjects(string levelId, int levelIndex, MatchObjectDefinition i_objectDef, long i_itemIID = -1)
 		{
 			Dictionary<string, string> eventDataMap = new Dictionary<string, string>() 
 			{
@@ -373,7 +372,7 @@ namespace BrataRen.MergeDragons
 		
 		#region Send Event
 
-		public static void SendRewardChestEvent(string i_chestType, string i_step, string i_chestId, int i_chest_room_slot, int i_cooldown)
+		public static void SendRewardChestEvent(string i_chestType, string i_step, string i_chestId, int i_chest_room_slot, int i_cooldown = -1)
 		{
 			Dictionary<string, string> eventDataMap = new Dictionary<string, string>() {
 				{ EVENT_DATA_KEY__CHEST_TYPE, i_chestType },
@@ -646,7 +645,7 @@ namespace BrataRen.MergeDragons
 						{ "transactionID", i_product.transactionID }, { "isoCurrencyCode", i_product.metadata.isoCurrencyCode }, { "productId", i_product.definition.id }, { "productStoreId", i_product.definition.storeSpecificId }, { "productType", i_product.definition.type.ToString() }, { "receipt", androidReceipt }, { "signature", androidSignature }
 					};
 					GGAnalyticsHelper.addPackFields(eventDataMap, i_premiumPackDef);
-					var serverRevenueEvent = GGServices.GetAnalytics().CreateServerRevenueEvent("GramAnalytics", revenueUnits, eventDataMap) as BrataRen.Framework.GGAnalytics.SDK.Event;
+					var serverRevenueEvent = GGServices.GetAnalytics().CreateServerRevenueEvent("GramAnalytics", revenueUnits, eventDataMap) as global::BrataRen.Framework.GGAnalytics.SDK.Event;
 					result = JsonConvert.SerializeObject(serverRevenueEvent);
 				}
 			}

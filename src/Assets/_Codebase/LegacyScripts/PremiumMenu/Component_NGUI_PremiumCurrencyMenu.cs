@@ -1,5 +1,4 @@
 using UnityEngine;
-using BrataRen.Mechanics.Recipes;
 using BrataRen.MergeDragons;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BrataRen.Mechanics.Recipes;
 
 public class Component_NGUI_PremiumLand : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BrataRen.MergeDragons;
-using BrataRen.Mechanics.Recipes;
 
 public class Component_NGUI_PremiumMenuScrollItem : MonoBehaviour
 {

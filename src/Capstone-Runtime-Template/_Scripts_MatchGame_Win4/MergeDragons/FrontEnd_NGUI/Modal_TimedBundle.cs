@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BrataRen.Monetization;
-using BrataRen.MergeDragons.Monetization;
 using BrataRen.MergeDragons;
 using UnityEngine;
 

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
-using BrataRen.Framework.Events;
 using BrataRen.Framework.Logger;
 using BrataRen.Framework.SceneAttach;
 using BrataRen.Framework.Services;
-using BrataRen.Framework.Services.GameBackend.KeyValueStorage;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

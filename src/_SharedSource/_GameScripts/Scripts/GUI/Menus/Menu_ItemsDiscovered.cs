@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BrataRen.MergeDragons;
-using BrataRen.Framework.Core.App.Extensions;
 
 public class Menu_ItemsDiscovered : MonoBehaviour
 {

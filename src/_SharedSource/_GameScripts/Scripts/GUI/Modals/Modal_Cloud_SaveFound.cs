@@ -3,8 +3,6 @@ using UnityEngine;
 
 using BrataRen.MergeDragons;
 using BrataRen.Framework.Core.App;
-using BrataRen.Framework.Core.App.Extensions;
-using BrataRen.Framework.Core.Cloud;
 
 public class Modal_CloudSaveFound : MonoBehaviour
 {

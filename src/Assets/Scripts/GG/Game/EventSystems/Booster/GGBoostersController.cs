@@ -1,6 +1,5 @@
 using System;
 
-using Extensions;
 using BrataRen.MergeDragons;
 using UnityEngine;
 using Object = System.Object;

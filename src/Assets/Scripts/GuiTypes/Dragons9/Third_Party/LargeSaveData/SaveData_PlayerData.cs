@@ -334,7 +334,7 @@ public class SaveData_PlayerData : IBinarySerialization
         GGAlarmClockManager.OnSave(ret);
         GGEventManager.OnSave(ret);
         GGDailyChestsManager.OnSave(ret);
-        BrataRen.Game.RetentionChests.Victory.VictoryChestManager.OnSave(ret);
+        BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.OnSave(ret);
         GGChallengeLevelController.OnSave(ret);
         GGDragonSleepingController.OnSave(ret);
         return ret;
@@ -394,7 +394,7 @@ public class SaveData_PlayerData : IBinarySerialization
         GGAlarmClockManager.OnLoad(this);
         GGEventManager.OnLoad(this);
         GGDailyChestsManager.OnLoad(this);
-        BrataRen.Game.RetentionChests.Victory.VictoryChestManager.OnLoad(this);
+        BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.OnLoad(this);
         GGChallengeLevelController.OnLoad(this);
         GGDragonSleepingController.OnLoad(this);
     }

@@ -90,7 +90,7 @@ public class SaveData_Settings : IBinarySerialization
             m_performanceVsBatteryRatio = Modal_Battery.GetPerformanceAsFloat(),
             m_tapConfirmOn      = Game.TapConfirmSettingOn,
             m_campAutonomyOn    = Game.CampAutonomyOn,
-            m_playerName = BrataRen.Game.EventsKind2.GGLeaderboardController.PlayerName,
+            m_playerName = BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController.PlayerName,
         };
     }
 
@@ -103,7 +103,7 @@ public class SaveData_Settings : IBinarySerialization
         Modal_Battery.InitPerformanceWithFloat(m_performanceVsBatteryRatio);
         Game.TapConfirmSettingOn               = m_tapConfirmOn;
         Game.CampAutonomyOn                    = m_campAutonomyOn;
-        BrataRen.Game.EventsKind2.GGLeaderboardController.PlayerName = m_playerName;
+        BrataRen.MergeDragons.BrataRen.Game.EventsKind2.GGLeaderboardController.PlayerName = m_playerName;
     }
 }
 // END OF FILE

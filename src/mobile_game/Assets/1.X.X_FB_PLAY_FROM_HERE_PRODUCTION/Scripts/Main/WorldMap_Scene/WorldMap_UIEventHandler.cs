@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.Pumpkin;
-using Game.EventsKind2;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 using BrataRen.MergeDragons.Components;
 public class WorldMap_UIEventHandler : Singleton<WorldMap_UIEventHandler> {

@@ -1,6 +1,4 @@
 using BrataRen.MergeDragons;
-using BrataRen.MergeDragons.Core;
-using BrataRen.MergeDragons.Core.Prefabs;
 using BrataRen.MergeDragons.BrataRen.Game.EventsKind2;
 
 using System;

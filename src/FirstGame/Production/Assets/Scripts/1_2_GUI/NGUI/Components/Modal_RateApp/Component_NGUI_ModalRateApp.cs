@@ -1,4 +1,3 @@
-using BrataRen.MergeDragons.Core;
 using UnityEngine;
 
 public class Component_NGUI_ModalRateApp : MonoBehaviour
