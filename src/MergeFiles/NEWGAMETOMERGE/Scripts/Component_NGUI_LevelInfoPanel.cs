@@ -577,7 +577,7 @@ public class Component_NGUI_LevelInfoPanel : MonoBehaviour
             return;
         }
 
-        bool glow = ( drawnObj.Definition.Rarity.Rareness > Rareness.RARE );
+        bool glow = ( drawnObj.Definition.Rarity.Rareness > RarityID.Rare );
 
         GuiManager.ShowModal_1Button(
             title: drawnObj.Definition.Name,

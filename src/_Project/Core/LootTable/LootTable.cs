@@ -211,7 +211,7 @@ public class LootTable
 		return LootTables[LevelAndSuffix];
 	}
 
-	public DrawnObject TryDropWithinRadius(DrawnObject originator, int cellRadius, bool useSwoop)
+	public DrawnObject TryDropWithinRadius(DrawnObject originator, int cellRadius = -1, bool useSwoop = true)
     {
 		GameObject prefabToDrop = DropPrefab();
 		MatchObjectDefinition def = MatchObjectDefinition.Definitions[prefabToDrop.name];
