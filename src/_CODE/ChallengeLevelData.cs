@@ -11,14 +11,14 @@ public class ChallengeLevelData {
     public ChallengeLevelData() { }
 
     /// <summary>
-    /// Reads the stage's reward columns ("v2 Reward 1", "v2 Dupe Cost 1", ...) from the level's row.
+    /// Reads the stage's reward columns ("Challenge 1 Reward", "Challenge 1 Dupe Cost", ...) from the level's row.
     /// </summary>
     public ChallengeLevelData(ExcelRow row, string challengeNumber, float timeLimit, ChallengeLevelDifficultyID difficulty, float maxChallengeTime)
     {
         Init(
             timeLimit,
-            (string)row["v2 Reward " + challengeNumber],
-            (int)row["v2 Dupe Cost " + challengeNumber],
+            (string)row["Challenge " + challengeNumber + " Reward"],
+            (int)row["Challenge " + challengeNumber + " Dupe Cost"],
             difficulty,
             maxChallengeTime
         );

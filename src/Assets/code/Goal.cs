@@ -12,20 +12,20 @@ public class Goal
 
     private const float k_completeFeedbackDelay = 0.5f;
 
-    public string LevelID;
     public string LocalID;
     public GoalTypeID GoalType;
     public GoalChainID ChainID;
-    public FogGroupID FogGroup;
     public int ChainQuestNumber;
     public string PrefabName;
     public CategoryID TargetCategory;
     public string IconPrefabName;
     public int TimesToComplete;
-    public int StarIndexOverride;
     public int SkipCostGems;
     public bool EverViewed;
 
+    private string m_levelID;
+    private FogGroupID m_fogGroup;
+    private int m_starIndexOverride;
     private string m_locKey_text = string.Empty;
     private string m_locKey_help = string.Empty;
     private int m_timesDoneSoFar;
@@ -38,18 +38,18 @@ public class Goal
     public Goal(string levelID, string localID, GoalTypeID goalType, GoalChainID chainID, FogGroupID fogGroup, string locKeyText, string locKeyHelp,
                 string targetPrefabName, CategoryID targetCategory, string iconPrefabName, int timesToComplete, int starIndexOverride, int skipCostGems)
     {
-        LevelID = levelID;
+        m_levelID = levelID;
         LocalID = localID;
         GoalType = goalType;
         ChainID = chainID;
-        FogGroup = fogGroup;
+        m_fogGroup = fogGroup;
         m_locKey_text = locKeyText;
         m_locKey_help = locKeyHelp;
         PrefabName = targetPrefabName;
         TargetCategory = targetCategory;
         IconPrefabName = iconPrefabName;
         TimesToComplete = timesToComplete;
-        StarIndexOverride = starIndexOverride;
+        m_starIndexOverride = starIndexOverride;
         SkipCostGems = skipCostGems;
 
         AddToLevelData();
@@ -60,26 +60,26 @@ public class Goal
     /// </summary>
     private void AddToLevelData()
     {
-        LevelData levelData = LevelDataManager.LevelData[LevelID];
+        LevelData levelData = LevelDataManager.LevelData[m_levelID];
 
         levelData.TryVerifyUniqueLocalID_AndAddToGoalIDMap(this);
 
-        if (FogGroup != FogGroupID.NONE)
+        if (m_fogGroup != FogGroupID.NONE)
         {
-            if (levelData.FogGoals.ContainsKey(FogGroup))
+            if (levelData.FogGoals.ContainsKey(m_fogGroup))
             {
-                GuiManager.ErrorMessage("HUMAN ERROR: 2+ goals in level " + LevelID + " are set for fog group " + FogGroup);
+                GuiManager.ErrorMessage("HUMAN ERROR: 2+ goals in level " + m_levelID + " are set for fog group " + m_fogGroup);
                 return;
             }
-            levelData.FogGoals.Add(FogGroup, this);
+            levelData.FogGoals.Add(m_fogGroup, this);
         }
         else if (ChainID != GoalChainID.NONE)
         {
             levelData.AddChainGoal(this);
         }
-        else if (StarIndexOverride >= 0 && StarIndexOverride < levelData.ActiveStarGoals.Count)
+        else if (m_starIndexOverride >= 0 && m_starIndexOverride < levelData.ActiveStarGoals.Count)
         {
-            levelData.ActiveStarGoals.Insert(StarIndexOverride, this);
+            levelData.ActiveStarGoals.Insert(m_starIndexOverride, this);
         }
         else
         {
@@ -128,7 +128,7 @@ public class Goal
     {
         get
         {
-            if (Game.Instance.CurrentLevel == null || Game.Instance.CurrentLevel.ID != LevelID || !Singleton<InLevel_UIEventHandler>.Exists)
+            if (Game.Instance.CurrentLevel == null || Game.Instance.CurrentLevel.ID != m_levelID || !Singleton<InLevel_UIEventHandler>.Exists)
             {
                 return -1;
             }
@@ -212,7 +212,7 @@ public class Goal
 
     public GameObject GetNormalRewardPrefab()
     {
-        return LevelDataManager.LevelData[LevelID].GoalRewardPrefab;
+        return LevelDataManager.LevelData[m_levelID].GoalRewardPrefab;
     }
 
     public void DropReward()
@@ -252,6 +252,6 @@ public class Goal
 
     public override string ToString()
     {
-        return "Goal " + LevelID + "/" + LocalID + " (" + GoalType + ")";
+        return "Goal " + m_levelID + "/" + LocalID + " (" + GoalType + ")";
     }
 }
