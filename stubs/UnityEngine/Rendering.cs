@@ -1,4 +1,5 @@
 // Stand-in for Unity: renderers, materials and particle systems; nothing is drawn, they keep the values the code sets.
+using System.Collections.Generic;
 namespace UnityEngine
 {
 	public class Material : Object
@@ -7,9 +8,24 @@ namespace UnityEngine
 		{
 			name = source != null ? source.name : "";
 			renderQueue = source != null ? source.renderQueue : 2000;
+			if (source != null)
+				m_Floats = new Dictionary<string, float>(source.m_Floats);
 		}
 
 		public int renderQueue { get; set; }
+
+		Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+
+		public void SetFloat(string name, float value)
+		{
+			m_Floats[name] = value;
+		}
+
+		public float GetFloat(string name)
+		{
+			float value;
+			return m_Floats.TryGetValue(name, out value) ? value : 0f;
+		}
 	}
 
 	public class Renderer : Component
