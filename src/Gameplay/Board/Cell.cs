@@ -37,7 +37,8 @@ public class Cell : MonoBehaviour {
     private DrawnObject m_overlapOccupant;
     private List<DrawnObject> m_offGridMatchObjects = new List<DrawnObject>();
     private Component_KeyObject m_keyObjectSilhoutte;
-    private bool m_hasPendingKeyholeParticles;
+    private GameObject m_pendingKeyholeParticles;
+    private GameObject m_deadeningParticles;
     private float m_deadeningProgress;
 
     public int XIndex { get; private set; }
@@ -126,9 +127,8 @@ public class Cell : MonoBehaviour {
         set {
             m_keyObjectSilhoutte = value;
 
-            if (m_keyObjectSilhoutte != null && !IsUnlocked && !m_hasPendingKeyholeParticles) {
-                ParticleManager.AddLoopedParticlesAt(k_keyholePendingParticlesPrefabName, transform.position, ParticlesKey(k_keyholePendingParticlesPrefabName));
-                m_hasPendingKeyholeParticles = true;
+            if (m_keyObjectSilhoutte != null && !IsUnlocked && m_pendingKeyholeParticles == null) {
+                m_pendingKeyholeParticles = CreateParticles(k_keyholePendingParticlesPrefabName);
             }
         }
     }
@@ -184,8 +184,8 @@ public class Cell : MonoBehaviour {
             return;
         }
 
-        if (m_deadeningProgress <= 0f) {
-            ParticleManager.AddLoopedParticlesAt(k_tileDeadeningParticlesPrefabName, transform.position, ParticlesKey(k_tileDeadeningParticlesPrefabName));
+        if (m_deadeningParticles == null) {
+            m_deadeningParticles = CreateParticles(k_tileDeadeningParticlesPrefabName);
         }
 
         m_deadeningProgress += progress;
@@ -195,7 +195,7 @@ public class Cell : MonoBehaviour {
         }
 
         m_deadeningProgress = 0f;
-        ParticleManager.RemoveLoopedParticlesFrom(k_tileDeadeningParticlesPrefabName, ParticlesKey(k_tileDeadeningParticlesPrefabName), false);
+        RemoveParticles(ref m_deadeningParticles);
         Globals.CreateFromPrefabAt(PrefabDB.GetPrefab(k_tileDeadenedParticlesPrefabName), transform.position);
 
         Component_FilledWithDeath death = m_board.AddDeathComponentToCell(this);
@@ -280,12 +280,7 @@ public class Cell : MonoBehaviour {
 
     #region Keyhole
     public void TryRemovePendingKeyholeParticles() {
-        if (!m_hasPendingKeyholeParticles) {
-            return;
-        }
-
-        ParticleManager.RemoveLoopedParticlesFrom(k_keyholePendingParticlesPrefabName, ParticlesKey(k_keyholePendingParticlesPrefabName), false);
-        m_hasPendingKeyholeParticles = false;
+        RemoveParticles(ref m_pendingKeyholeParticles);
     }
     #endregion
 
@@ -324,7 +319,10 @@ public class Cell : MonoBehaviour {
                     continue;
                 }
 
-                if (candidate.Definition != forObject.Definition || candidate.Dead || !candidate.TryClaimForMatch(master)) {
+                if (candidate.Definition != forObject.Definition || candidate.Dead || m_board.GetCell(candidate.X, candidate.Y) != cell) {
+                    continue; // Not alike, dead, or moved on since the board last sorted the off-grid objects.
+                }
+                if (!candidate.TryClaimForMatch(master)) {
                     continue;
                 }
 
@@ -384,7 +382,19 @@ public class Cell : MonoBehaviour {
     }
     #endregion
 
-    private string ParticlesKey(string particlePrefabName) {
-        return "Cell[" + XIndex + "," + YIndex + "]" + particlePrefabName;
+    // Looped particles kept on this cell until taken away.
+    private GameObject CreateParticles(string particlePrefabName) {
+        GameObject particles = Globals.CreateFromPrefabAt(PrefabDB.GetPrefab(particlePrefabName), transform.position);
+        if (particles != null) {
+            particles.transform.parent = transform;
+        }
+        return particles;
+    }
+
+    private static void RemoveParticles(ref GameObject particles) {
+        if (particles != null) {
+            Destroy(particles);
+            particles = null;
+        }
     }
 }

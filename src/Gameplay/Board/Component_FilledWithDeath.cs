@@ -15,6 +15,7 @@ public class Component_FilledWithDeath : MonoBehaviour {
     private const float k_secondsToShowMeter = 3f;
 
     private static GameObject s_healLandMeterPrefab;
+    private static bool s_healLandMeterPrefabCached;
 
     private DeadLevel m_deadLevel;
     private int m_HP_Target;
@@ -63,13 +64,16 @@ public class Component_FilledWithDeath : MonoBehaviour {
         }
 
         GuiManager.ErrorMessage("No Dead Level " + level + " was read from the tileset data. Using a plain one.");
-        DeadLevel plain = new DeadLevel(level, 1, 1f, 1f, 0);
-        return plain;
+        return new DeadLevel(level, 1, 1f, 1f, 0);
     }
 
+    /// <summary>
+    /// Looks up the heal meter prefab once, so that touching dead land later finds it at hand.
+    /// </summary>
     public void CacheProgressBar() {
-        if (s_healLandMeterPrefab == null) {
+        if (!s_healLandMeterPrefabCached) {
             s_healLandMeterPrefab = PrefabDB.GetPrefab(k_healLandMeterPrefabName);
+            s_healLandMeterPrefabCached = true;
         }
     }
 
