@@ -93,5 +93,16 @@ namespace UnityEngine
 			m_Center = (lo + hi) * 0.5f;
 			m_Extents = (hi - lo) * 0.5f;
 		}
+
+		public bool Intersects(Bounds bounds)
+		{
+			return min.x <= bounds.max.x && max.x >= bounds.min.x && min.y <= bounds.max.y && max.y >= bounds.min.y && min.z <= bounds.max.z && max.z >= bounds.min.z;
+		}
+
+		public void Encapsulate(Bounds bounds)
+		{
+			Encapsulate(bounds.min);
+			Encapsulate(bounds.max);
+		}
 	}
 }

@@ -173,5 +173,10 @@ namespace UnityEngine
 		{
 			m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
 		}
+
+		public void Rotate(float xAngle, float yAngle, float zAngle)
+		{
+			Rotate(new Vector3(xAngle, yAngle, zAngle));
+		}
 	}
 }
