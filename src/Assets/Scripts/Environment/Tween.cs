@@ -27,11 +27,10 @@ public static class Tween
 
 	#region Running Tweens
 	/// <summary>
-	/// One running tween: LeanTween's tween that times it, and how to put back what it changed.
+	/// One running tween: how to put back what it changed.
 	/// </summary>
 	class RunningTween
 	{
-		public LTDescr Descr;
 		public Action Restore;
 	}
 
@@ -47,9 +46,8 @@ public static class Tween
 		Stop(target, name);
 		ForgetDestroyedObjects();
 
-		RunningTween running = new RunningTween();
-		running.Restore = restore;
-		running.Descr = LeanTween.value(target, 0f, 1f, seconds)
+		RunningTween running = new RunningTween { Restore = restore };
+		LeanTween.value(target, 0f, 1f, seconds)
 			.setOnUpdate((float ratio) =>
 			{
 				if (IsRunning(target, name, running))
@@ -72,7 +70,7 @@ public static class Tween
 	/// <summary>
 	/// True while a tween of that name runs on the object.
 	/// </summary>
-	public static bool IsRunning(GameObject target, string name)
+	static bool IsRunning(GameObject target, string name)
 	{
 		return target != null && s_running.ContainsKey(target) && s_running[target].ContainsKey(name);
 	}

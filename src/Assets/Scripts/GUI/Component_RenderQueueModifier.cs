@@ -9,19 +9,12 @@ public class Component_RenderQueueModifier : MonoBehaviour
 	// NGUI panels draw their widgets from this render queue on.
 	const int k_NGUI_StartingRenderQueue = 3000;
 
-	private UIWidget m_target;
-	private RenderQueueModifierID m_type;
-
+	/// <summary>
+	/// Puts this object's renderers in front of or behind the widget.
+	/// </summary>
 	public void Init(UIWidget target, RenderQueueModifierID type)
 	{
-		m_target = target;
-		m_type = type;
-		ApplyRenderQueue();
-	}
-
-	private void ApplyRenderQueue()
-	{
-		int renderQueue = m_type == RenderQueueModifierID.FRONT ? k_NGUI_StartingRenderQueue + 1 : k_NGUI_StartingRenderQueue - 1;
+		int renderQueue = type == RenderQueueModifierID.FRONT ? k_NGUI_StartingRenderQueue + 1 : k_NGUI_StartingRenderQueue - 1;
 		foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
 		{
 			if (renderer.material != null)
