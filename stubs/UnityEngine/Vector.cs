@@ -25,10 +25,9 @@ namespace UnityEngine
 			get { float m = magnitude; return m > 1E-05f ? this / m : zero; }
 		}
 
-		public void Normalize()
-		{
-			this = normalized;
-		}
+		public float SqrMagnitude() { return x * x + y * y; }
+
+		public void Normalize() { this = normalized; }
 
 		public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 

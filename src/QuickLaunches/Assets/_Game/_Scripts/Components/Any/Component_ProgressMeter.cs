@@ -11,7 +11,7 @@ public class Component_ProgressMeter : MonoBehaviour
     /// <summary>
     /// Fills in the bar for the progress made, and the label (if the meter was asked to search for one).
     /// </summary>
-    public delegate void Delegate_UpdateProgress( UIProgressBar uiProgressBar, UILabel optionalLabel );
+    public delegate void Delegate_UpdateProgress( UISlider uiProgressBar, UILabel optionalLabel );
 
     // In-world NGUI widgets are sized in pixels; this brings them to the size of world units.
     public static readonly Vector3 k_NGUItoWorldProgressMeterScale = new Vector3( 0.01f, 0.01f, 1f );
@@ -21,7 +21,7 @@ public class Component_ProgressMeter : MonoBehaviour
     private GameObject m_relativePosition;
     private float m_heightOffset;
     private Delegate_UpdateProgress m_updateProgress;
-    private UIProgressBar m_uiProgressBar;
+    private UISlider m_uiProgressBar;
     private UILabel m_optionalLabel;
     private Component_SpeedUpButton m_speedUpButton;
     private Action m_speedUpClicked;
@@ -38,7 +38,7 @@ public class Component_ProgressMeter : MonoBehaviour
         m_progressBar = NGUITools.AddChild( Board.InWorldUIRoot, PrefabDB.GetPrefab( barPrefabName ) );
         m_progressBar.transform.localScale = k_NGUItoWorldProgressMeterScale;
 
-        m_uiProgressBar = m_progressBar.GetComponentInChildren<UIProgressBar>( true );
+        m_uiProgressBar = m_progressBar.GetComponentInChildren<UISlider>( true );
         if ( searchForLabelToUpdate )
         {
             m_optionalLabel = m_progressBar.GetComponentInChildren<UILabel>( true );
