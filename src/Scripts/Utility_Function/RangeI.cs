@@ -6,6 +6,8 @@ public class RangeI
     private int m_min;
     private int m_max;
 
+    public int Max { get { return m_max; } }
+
     public RangeI(int min, int max)
     {
         m_min = min;

@@ -248,7 +248,7 @@ public class GGProgressionDupeController : Singleton<GGProgressionDupeController
         //Deals with victory in the mean time.
         if (currentLevel != Game.Instance.CurrentLevel || obj.Verify() == false) yield break;
 
-        DrawnObject purchased = obj.DestroyAndReplaceWith(MatchObjectDefinition.Definitions[GetLoot(obj).name]);
+        DrawnObject purchased = obj.DestroyAndReplaceWith(MatchObjectDefinition.Definitions[GetLoot(obj).name], false);
         Flasher.FlashWhite(purchased);
     }
 }

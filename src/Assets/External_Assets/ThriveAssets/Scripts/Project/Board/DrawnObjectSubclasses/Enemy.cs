@@ -434,7 +434,7 @@ public class Enemy : Being {
     }
 
     private void KillTile_StopAndCleanUp() {
-        ParticleManager.RemoveLoopedParticlesFrom(EnemyDef.ChannelSpellPrefabEffectName, m_projectileLauncher.gameObject, GUID_String);
+        ParticleManager.RemoveLoopedParticlesFrom(EnemyDef.ChannelSpellPrefabEffectName, m_projectileLauncher.gameObject, GUID_String, false);
         Singleton<AudioManager>.Instance.StopLoop(m_darkMagicAudioLoopID);
     }
 
