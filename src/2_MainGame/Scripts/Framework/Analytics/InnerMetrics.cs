@@ -24,7 +24,6 @@ public static class InnerMetrics
 	public static bool eventSentDay7;
 
 	// saved along, though nothing reads them now
-	static bool s_metricsOn = true;
 	static int s_numAdsWatched;
 	static int s_dollarsSpent;
 
@@ -56,7 +55,15 @@ public static class InnerMetrics
 		eventSentDay30 = data.eventSentDay30;
 		eventSentDay7 = data.eventSentDay7;
 
-		s_metricsOn = data.MetricsOn;
+		// the player's choice of sending metrics (Modal_Settings) is Track's switch
+		if (data.MetricsOn)
+		{
+			Track.Enable();
+		}
+		else
+		{
+			Track.Disable();
+		}
 		s_numAdsWatched = data.NumAdsWatched;
 		s_dollarsSpent = data.DollarsSpent;
 	}
@@ -83,7 +90,7 @@ public static class InnerMetrics
 		data.eventSentDay30 = eventSentDay30;
 		data.eventSentDay7 = eventSentDay7;
 
-		data.MetricsOn = s_metricsOn;
+		data.MetricsOn = Track.Enabled;
 		data.NumAdsWatched = s_numAdsWatched;
 		data.DollarsSpent = s_dollarsSpent;
 
