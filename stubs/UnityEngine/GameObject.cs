@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal readonly List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true;
 		internal bool m_DontDestroyOnLoad;
+		internal bool m_IsAsset;
 		readonly Transform m_Transform;
 
 		public GameObject() : this("New Game Object")
@@ -129,7 +130,7 @@ namespace UnityEngine
 					if (required != null && GetComponent(required) == null)
 						AddComponent(required);
 			Component c = AttachComponent(componentType);
-			if (activeInHierarchy)
+			if (activeInHierarchy && !m_IsAsset)
 				PlayerLoop.Awaken(c);
 			return c;
 		}

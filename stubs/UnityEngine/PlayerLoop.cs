@@ -29,6 +29,7 @@ namespace UnityEngine
 			Application.s_PersistentDataPath = persistentDataPath;
 			Application.s_LoadedLevelName = "";
 			PlayerPrefs.Load();
+			Resources.UnloadPrefabs();
 		}
 
 		/// <summary>Runs one frame: Start, Update, coroutines, LateUpdate, end of frame, destruction, scene loading.</summary>
@@ -138,6 +139,27 @@ namespace UnityEngine
 		internal static void Register(GameObject go)
 		{
 			s_GameObjects.Add(go);
+		}
+
+		internal static void Unregister(GameObject go)
+		{
+			s_GameObjects.Remove(go);
+		}
+
+		/// <summary>Adds an object of the first scene (the start builds it): its components, with the reference fields the editor would have filled, woken at once.</summary>
+		public static GameObject AddSceneObject(string name, Transform parent, params Type[] components)
+		{
+			return Prefab.SceneObject(name, parent, components);
+		}
+
+		/// <summary>The objects of the scene at the top of the hierarchy, in the order they were made.</summary>
+		public static List<GameObject> RootGameObjects()
+		{
+			List<GameObject> roots = new List<GameObject>();
+			foreach (GameObject go in AllGameObjects())
+				if (go.transform.parent == null)
+					roots.Add(go);
+			return roots;
 		}
 
 		internal static IEnumerable<GameObject> AllGameObjects()

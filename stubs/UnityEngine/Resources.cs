@@ -1,5 +1,6 @@
-// Stand-in for Unity: UnityEngine.Resources and TextAsset; data files are read from the Resources/ folder beside the program.
+// Stand-in for Unity: UnityEngine.Resources and TextAsset; data files and prefabs (see Prefab.cs) are read from the Resources/ folder beside the program.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -31,6 +32,8 @@ namespace UnityEngine
 
 	public static class Resources
 	{
+		static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
+
 		static string Root
 		{
 			get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
@@ -46,7 +49,7 @@ namespace UnityEngine
 			return Load(path, typeof(T)) as T;
 		}
 
-		/// <summary>A data file at Resources/path.ext as a TextAsset, or null when there is none.</summary>
+		/// <summary>A prefab at Resources/path.prefab (the same asset each time), else a data file at Resources/path.ext as a TextAsset, or null when there is none.</summary>
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			string folder = Path.Combine(Root, Path.GetDirectoryName(path) ?? "");
@@ -56,11 +59,25 @@ namespace UnityEngine
 			{
 				if (Path.GetFileNameWithoutExtension(file) != Path.GetFileName(path))
 					continue;
+				if (Path.GetExtension(file) == ".prefab")
+				{
+					if (!systemTypeInstance.IsAssignableFrom(typeof(GameObject)))
+						continue;
+					if (!s_Prefabs.TryGetValue(file, out GameObject prefab))
+						s_Prefabs[file] = prefab = Prefab.Read(Path.GetFileName(path), File.ReadAllText(file));
+					return prefab;
+				}
 				Object asset = new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
 				if (systemTypeInstance.IsInstanceOfType(asset))
 					return asset;
 			}
 			return null;
+		}
+
+		/// <summary>Forgets the prefabs read so far (the player loop is reset).</summary>
+		internal static void UnloadPrefabs()
+		{
+			s_Prefabs.Clear();
 		}
 	}
 }
