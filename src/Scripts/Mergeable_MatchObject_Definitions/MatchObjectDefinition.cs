@@ -210,6 +210,7 @@ public class MatchObjectDefinition
 		if (s_dbForLoad == null)
 		{
 			s_dbForLoad = new ExcelTextDatabase(k_DataResourceFileName, k_TabName);
+			s_currentLoadRow = 0;
 		}
 
 		loadState = DataLoadStateID.AllDataLoaded;
