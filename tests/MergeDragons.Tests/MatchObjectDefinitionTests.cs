@@ -12,7 +12,7 @@ namespace MergeDragons.Tests
 		{
 			"Match Input Item", "Chest AB Test: INCLUDE v2&3", "Chest AB Test: INCLUDE v3", "Chest AB Test: EXCLUDE", "Default Output",
 			"Also Drop Default Even if Chance Drops", "Chance of a Chance Drop", "Merge Category",
-			"Chance Item 1", "Weight 1", "Drop Count 1", "Chance Item 2", "Weight 2", "Drop Count 2"
+			"Chance Item 1", "Weight 1", "Drop Count 1", "Chance Item 2", "Weight 2", "Drop Count 2", "Chance Item 3"
 		};
 
 		static readonly string[] k_MonsterColumns = k_ObjectColumns.Concat(new[]
@@ -30,7 +30,7 @@ namespace MergeDragons.Tests
 		{
 			List<Dictionary<string, string>> rows = new List<Dictionary<string, string>>();
 			rows.Add(Row("Prefab", "Egg_1", "English Name", "Dragon Egg", "Level", "1", "Categories", "Eggs, Nests", "Height in Tiles", "2",
-				"Rarity", "Rare", "Starting HP", "30", "Harvest Loot", "Coin_1", "Num Taps", "2, 4"));
+				"Rarity", "Rare", "Starting HP", "30", "Harvest Loot", "Coin_1", "Num Taps", "2, 4", "Destroyed Function", "Destroyed_CurrencyStorage"));
 			rows.Add(Row("English Name", "no prefab: not an object"));
 			for (int i = 1; i <= 22; i++)
 				rows.Add(Row("Prefab", "Rock_" + i, "Level", i.ToString(), "Starting HP", "10"));
@@ -54,6 +54,7 @@ namespace MergeDragons.Tests
 			Assert.Equal("Coin_1", egg.HarvestLoot.DropPrefab().name);	// a prefab named as loot: a table that drops just it
 			Assert.Null(egg.DeathLootTable);
 			Assert.False(egg.Matchable);
+			Assert.Equal("Destroyed_CurrencyStorage", egg.Event_DestroyedFunction.Name);
 		}
 
 		[Fact]
@@ -124,7 +125,8 @@ namespace MergeDragons.Tests
 				Row("Match Input Item", "Egg_1", "Default Output", "Egg_2"),
 				Row("Match Input Item", "Egg_2", "Default Output", "Egg_3", "Also Drop Default Even if Chance Drops", "x",
 					"Chance of a Chance Drop", "1", "Chance Item 1", "Loot_Gems", "Drop Count 1", "2"),
-				Row("Match Input Item", "Egg_3", "Default Output", "Egg_1", "Chance of a Chance Drop", "1", "Chance Item 1", "Coin_1"),
+				Row("Match Input Item", "Egg_3", "Default Output", "Egg_1", "Chance of a Chance Drop", "1",
+					"Chance Item 1", "Gem_1", "Weight 1", "0", "Chance Item 2", "Coin_1"),
 				Row("Match Input Item", "Coin_1", "Default Output", "Gem_1", "Chest AB Test: INCLUDE v3", "x"));
 			WriteSheet("_Data_Objects", k_ObjectColumns,
 				Row("Prefab", "Egg_1"), Row("Prefab", "Egg_2"), Row("Prefab", "Egg_3"), Row("Prefab", "Coin_1"), Row("Prefab", "Gem_1"));
@@ -138,7 +140,7 @@ namespace MergeDragons.Tests
 			UberDictionary<string, MatchObjectDefinition> defs = MatchObjectDefinition.Definitions;
 			Assert.Equal(new[] { "Egg_2" }, Names(defs["Egg_1"].GetMatchOutputList()));
 			Assert.Equal(new[] { "Egg_3", "Gem_1", "Gem_1" }, Names(defs["Egg_2"].GetMatchOutputList()));
-			Assert.Equal(new[] { "Coin_1" }, Names(defs["Egg_3"].GetMatchOutputList()));	// the chance drop replaces the default
+			Assert.Equal(new[] { "Coin_1" }, Names(defs["Egg_3"].GetMatchOutputList()));	// the chance drop, by weight, replaces the default
 			Assert.False(defs["Coin_1"].Matchable);				// its combo is for a chest test group, not the control group
 			Assert.Empty(defs["Gem_1"].GetMatchOutputList());
 		}
