@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using BrataRen.Framework.Logger;
 using BrataRen.Framework.Logger.Plugin;
+using BrataRen.Framework.Services;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.Components;
 using Newtonsoft.Json.Linq;
@@ -37,6 +39,7 @@ namespace MergeDragons.Tests
 			"Shovel Bundle Size", "0", "Bomb Bundle Size", "0", "Swapper Bundle Size", "0" };
 
 		readonly string m_resources = Path.Combine(AppContext.BaseDirectory, "Resources");
+		readonly Dictionary<string, string> m_replacedSheets = new Dictionary<string, string>();
 		readonly Game m_game;
 		readonly TestPlugin m_log;
 
@@ -45,9 +48,8 @@ namespace MergeDragons.Tests
 			List<string> lines = new List<string> { "Num Columns: 2", "Variable", "Value" };
 			for (int i = 0; i < s_globals.Length; i += 2)
 				lines.AddRange(new[] { "ROW:" + (i / 2 + 1), "d:" + s_globals[i], "d:" + s_globals[i + 1] });
-			Directory.CreateDirectory(m_resources);
-			File.WriteAllText(Path.Combine(m_resources, "_Data_Globals.txt"), string.Join("\r\n", lines) + "\r\n");
-			File.WriteAllText(Path.Combine(m_resources, "_Data_DailyQuests.txt"), "Num Columns: 1\r\nQuest ID\r\n");
+			WriteSheet("_Data_Globals", string.Join("\r\n", lines) + "\r\n");
+			WriteSheet("_Data_DailyQuests", "Num Columns: 1\r\nQuest ID\r\n");
 
 			m_game = new GameObject("Game").AddComponent<Game>();
 			m_game.gameObject.SetActive(false);		// its own load needs every data sheet: the steps below are the ones of the wallet
@@ -61,11 +63,32 @@ namespace MergeDragons.Tests
 			m_log.Clear();
 		}
 
+		/// <summary>Writes a data sheet to the output's Resources folder, keeping any sheet it replaces to put back afterwards.</summary>
+		void WriteSheet(string name, string text)
+		{
+			string path = Path.Combine(m_resources, name + ".txt");
+			Directory.CreateDirectory(m_resources);
+			m_replacedSheets[path] = File.Exists(path) ? File.ReadAllText(path) : null;
+			File.WriteAllText(path, text);
+		}
+
 		public override void Dispose()
 		{
-			File.Delete(Path.Combine(m_resources, "_Data_Globals.txt"));
-			File.Delete(Path.Combine(m_resources, "_Data_DailyQuests.txt"));
+			foreach (KeyValuePair<string, string> sheet in m_replacedSheets)
+			{
+				if (sheet.Value == null)
+					File.Delete(sheet.Key);
+				else
+					File.WriteAllText(sheet.Key, sheet.Value);
+			}
+			ForgetServices();
 			base.Dispose();
+		}
+
+		/// <summary>The services that Game's Awake registered (GGServices.Init) end with the run, so that the next test starts without them.</summary>
+		internal static void ForgetServices()
+		{
+			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>What Game's load does for the wallet: the Currencies step, then the saved player data (or a new game), the metrics, the daily quests.</summary>

@@ -26,6 +26,12 @@ namespace MergeDragons.Tests
 			m_log.Clear();
 		}
 
+		public override void Dispose()
+		{
+			CurrenciesTests.ForgetServices();
+			base.Dispose();
+		}
+
 		/// <summary>Saves the metrics as Game does and loads them again as the next launch's load does.</summary>
 		static void SaveAndRelaunch()
 		{
@@ -62,6 +68,7 @@ namespace MergeDragons.Tests
 		{
 			Track.SettingChanged("Metrics", false);		// as the settings' red button does, then turns them off
 			Track.Disable();
+			Assert.Equal("False", (string)LastEvent()["data"]["value"]);
 			SaveAndRelaunch();
 			m_log.Clear();
 
