@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using BrataRen.Framework.Logger;
 using BrataRen.Framework.Logger.Plugin;
 using BrataRen.Framework.Services;
@@ -241,17 +242,23 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
-		public void LivesComeBackInTheLifeAppointmentsFramesUpToTheCap()
+		public void LivesComeBackInTheLifeAppointmentsFramesWhileAwayAndWhilePlayingUpToTheCap()
 		{
 			Currencies.Charge(CurrencyID.Life, 4);		// from full: the next life is due in 30 minutes
-			SaveAndComeBackAfter(61 * 60);
+			SaveAndComeBackAfter(60 * 60 - 2);		// that one came while away; the one after is due 2 seconds after coming back
 			Assert.Equal(1, Currencies.Life);		// lives are given by the appointment component, not on reading
 
 			new GameObject("LifeAppointment").AddComponent<Component_LifeAppointment>();
 			PlayerLoop.Step(1);
+			Assert.Equal(2, Currencies.Life);
+			Assert.Equal(3, Currencies.LifeDepleted);
+			for (int frame = 0; frame < 150 && Currencies.Life == 2; frame++)		// at most 5 s, the frames keeping to the clock
+			{
+				PlayerLoop.Step();
+				Thread.Sleep(34);
+			}
 			Assert.Equal(3, Currencies.Life);
-			Assert.Equal(2, Currencies.LifeDepleted);
-			PlayerLoop.Step(120);
+			PlayerLoop.Step(60);		// the next is half an hour away
 			Assert.Equal(3, Currencies.Life);
 
 			SaveAndComeBackAfter(10 * 60 * 60);
