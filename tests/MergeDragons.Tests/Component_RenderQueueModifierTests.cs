@@ -1,0 +1,31 @@
+using UnityEngine;
+using Xunit;
+
+namespace MergeDragons.Tests
+{
+	public class Component_RenderQueueModifierTests : PlayerLoopFixture
+	{
+		[Fact]
+		public void RenderersDrawJustInFrontOfOrBehindTheWidgetWithoutTouchingTheSharedMaterial()
+		{
+			Material shared = new Material(null);
+			GameObject particles = new GameObject("Particles");
+			Renderer glow = particles.AddComponent<Renderer>();
+			glow.sharedMaterial = shared;
+			GameObject sparks = new GameObject("Sparks");
+			sparks.transform.parent = particles.transform;
+			sparks.SetActive(false);
+			Renderer spark = sparks.AddComponent<Renderer>();
+			spark.sharedMaterial = shared;
+			UIWidget widget = new GameObject("Button").AddComponent<UIWidget>();
+
+			particles.AddComponent<Component_RenderQueueModifier>().Init(widget, RenderQueueModifierID.FRONT);
+			Assert.Equal(3001, glow.material.renderQueue);
+			Assert.Equal(3001, spark.material.renderQueue);		// switched-off children too, for when they come on
+			Assert.Equal(2000, shared.renderQueue);
+
+			particles.GetComponent<Component_RenderQueueModifier>().Init(widget, RenderQueueModifierID.BACK);
+			Assert.Equal(2999, glow.material.renderQueue);
+		}
+	}
+}
