@@ -108,7 +108,7 @@ public class Component_PlayingAudio : MonoBehaviour
 			m_source.Play();
 
 		if ( fadeIn )
-			StartFade( fadeInTime, volume, delayBeforeStart );
+			StartFade( fadeInTime, volume, 0f );		// Update waits out the start delay first
 	}
 
 	void Begin( AudioClip clip, float percentOfBaselineVolume, bool loop )
