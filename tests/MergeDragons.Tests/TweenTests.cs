@@ -64,7 +64,7 @@ namespace MergeDragons.Tests
 			Assert.Contains(seen, y => y != 4f);
 
 			PlayerLoop.Step(4);
-			Assert.Equal(new Vector3(3f, 4f, 0f), CameraManager.Camera.transform.position);
+			Assert.True(CameraManager.Camera.transform.position == new Vector3(3f, 4f, 0f));
 		}
 
 		[Fact]
