@@ -105,5 +105,19 @@ namespace MergeDragons.Tests
 			PlayerLoop.Step(2);
 			Assert.False(loop);
 		}
+
+		[Fact]
+		public void WithSoundOffAudioManagerMakesNoPlayers()
+		{
+			new GameObject("Main Camera").AddComponent<CameraManager>();
+			AudioManager audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+			audio.SoundToggled(false);
+
+			audio.Play(Clip("Button Click", 0.2f));
+			audio.PlayAt(new[] { Clip("Swoop", 0.3f) }, BundlePlayTypeID.Random, new GameObject("Dragon"));
+			Assert.Equal(-1, audio.LoopAt(Clip("Channel Magic", 1f), Vector3.zero, true));
+
+			Assert.Null(Object.FindObjectOfType(typeof(Component_PlayingAudio)));
+		}
 	}
 }
