@@ -1,6 +1,4 @@
 using System.IO;
-using System.Reflection;
-using BrataRen.Framework.Services;
 using UnityEngine;
 using Xunit;
 
@@ -23,8 +21,6 @@ namespace MergeDragons.Tests
 		public override void Dispose()
 		{
 			Game.GameState = GameStateID.NULL;
-			// Game's Awake put the game's services on the locator; the tests after this one start without them
-			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			base.Dispose();
 		}
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using BrataRen.Framework.Logger;
 using BrataRen.Framework.Logger.Plugin;
-using BrataRen.Framework.Services;
 using BrataRen.MergeDragons;
 using BrataRen.MergeDragons.Components;
 using Newtonsoft.Json.Linq;
@@ -82,14 +80,7 @@ namespace MergeDragons.Tests
 				else
 					File.WriteAllText(sheet.Key, sheet.Value);
 			}
-			ForgetServices();
 			base.Dispose();
-		}
-
-		/// <summary>The services that Game's Awake registered (GGServices.Init) end with the run, so that the next test starts without them.</summary>
-		internal static void ForgetServices()
-		{
-			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>What Game's load does for the wallet: the Currencies step, then the saved player data (or a new game), the metrics, the daily quests.</summary>

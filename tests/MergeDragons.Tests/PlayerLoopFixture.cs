@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using BrataRen.Framework.Services;
 using UnityEngine;
 using Xunit;
 
@@ -22,6 +24,8 @@ namespace MergeDragons.Tests
 		public virtual void Dispose()
 		{
 			PlayerLoop.Reset("");
+			// a Game's Awake put the game's services on the locator (GGServices.Init); the tests after this one start without them
+			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			if (Directory.Exists(m_PersistentDataPath))
 				Directory.Delete(m_PersistentDataPath, true);
 		}

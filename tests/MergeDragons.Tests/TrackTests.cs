@@ -26,12 +26,6 @@ namespace MergeDragons.Tests
 			m_log.Clear();
 		}
 
-		public override void Dispose()
-		{
-			CurrenciesTests.ForgetServices();
-			base.Dispose();
-		}
-
 		/// <summary>Saves the metrics as Game does and loads them again as the next launch's load does.</summary>
 		static void SaveAndRelaunch()
 		{
