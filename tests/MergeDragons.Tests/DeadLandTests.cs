@@ -31,7 +31,7 @@ namespace MergeDragons.Tests
 				"<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<map width=\"2\" height=\"1\"><tileset firstgid=\"1\" source=\"" + k_tileset + ".tsx\"/>" +
 				"<layer name=\"Death\" width=\"2\" height=\"1\"><data><tile gid=\"0\"/><tile gid=\"0\"/></data></layer></map>");
 
-			new GameObject("Game").AddComponent<Game>();
+			Game.Instance = InactiveGame();
 			Singleton<AudioManager>.Instance.IsSoundOn = false;		// a sound needs the audio player prefab
 			m_board = Board.Instance;
 			m_board.SetUpGridCoordinateSystem();
@@ -43,6 +43,14 @@ namespace MergeDragons.Tests
 			string file = Path.Combine(m_resources, path);
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
 			File.WriteAllText(file, text);
+		}
+
+		// The scene's Game with no level loaded; left inactive so that its launch (the framework's services) does not run.
+		static Game InactiveGame()
+		{
+			GameObject game = new GameObject("Game");
+			game.SetActive(false);
+			return game.AddComponent<Game>();
 		}
 
 		public override void Dispose()

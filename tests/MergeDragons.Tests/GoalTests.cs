@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using BrataRen.Framework.Core.App;
+using BrataRen.MergeDragons;
 using UnityEngine;
 using Xunit;
 
@@ -38,7 +40,10 @@ namespace MergeDragons.Tests
 				new[] { "d:" + k_levelID, "d:have", "d:Have", "d:1", "d:1", "e:8" },
 				new[] { "d:" + k_levelID, "d:fog", "d:Create", "d:3", "e:1", "d:Key_A", "e:7" },
 				new[] { "d:Level_Nowhere", "d:lost", "d:Create", "d:1", "e:9" });
-			new GameObject("Game").AddComponent<Game>();
+			Game.Instance = InactiveGame();
+			ContextInitializer.Initialize();		// the framework's core services, which level data asks for the A/B tests' settings
+			GGApp.Init(new GGAppConfig("mergedragonsa", test => { }, (code, message) => { }, (key, payload) => { }, () => { }));
+			GGSaveLoad.localManager = new GGLocalSaveManager("saves");	// as the launch sets it: levels read their stats from it
 
 			LevelDataManager.LoadLevelData();
 			GoalManager.LoadGoals();
@@ -57,6 +62,14 @@ namespace MergeDragons.Tests
 			File.WriteAllText(Path.Combine(m_resources, name + ".txt"), string.Join("\r\n", lines) + "\r\n");
 		}
 
+		// The scene's Game with no level loaded; left inactive so that its launch (the framework's services) does not run.
+		static Game InactiveGame()
+		{
+			GameObject game = new GameObject("Game");
+			game.SetActive(false);
+			return game.AddComponent<Game>();
+		}
+
 		public override void Dispose()
 		{
 			File.Delete(Path.Combine(m_resources, "_Data_Levels.txt"));
@@ -64,6 +77,7 @@ namespace MergeDragons.Tests
 			LevelDataManager.LevelData.Clear();
 			GoalManager.AllGoals.Clear();
 			Game.Instance = null;
+			GGSaveLoad.localManager = null;
 			base.Dispose();
 		}
 
