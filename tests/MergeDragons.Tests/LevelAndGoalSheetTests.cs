@@ -9,10 +9,14 @@ using Xunit;
 
 namespace MergeDragons.Tests
 {
-	/// <summary>Goals as the load script files them from the level and goal sheets, their progress, and their save data.</summary>
-	public class GoalTests : PlayerLoopFixture
+	/// <summary>
+	/// Levels and their goals as the load script reads them from the level and goal sheets: goals filed with their level,
+	/// their progress and save data, and the stages of a challenge level.
+	/// </summary>
+	public class LevelAndGoalSheetTests : PlayerLoopFixture
 	{
 		const string k_levelID = "Level_GoalTest";
+		const string k_challengeLevelID = "Level_ChallengeTest";
 
 		// Every column the level sheet's reader asks for; the ones a test fills come first.
 		static readonly string[] k_levelColumns = {
@@ -24,7 +28,8 @@ namespace MergeDragons.Tests
 			"Start X", "Start Y", "Zoom 16x9", "Zoom 4x3", "Enemy Scenario ID", "Wind Loot", "Timed Chest Prefix", "Basic Reward Egg",
 			"Rare Reward Egg", "Free Coin 1", "Free Coin Count Range", "Free Reward Chance 1", "Free Reward Chance 2", "Premium Loot",
 			"Premium Loot Chance", "Disable Creation Loot?", "Elite Reward: Egg Nest", "Exalted Reward: Egg Nest", "Max Free Loot",
-			"Progress Reward 1" };
+			"Progress Reward 1", "Challenge 1 Reward", "Challenge 1 Dupe Cost", "Challenge 2 Reward", "Challenge 2 Dupe Cost",
+			"Challenge 3 Reward", "Challenge 3 Dupe Cost" };
 
 		static readonly string[] k_goalColumns = {
 			"Level ID", "Goal ID", "Objective Type", "Count", "Override Star Index", "Fog Group", "Key - Text", "Key - Help",
@@ -32,9 +37,13 @@ namespace MergeDragons.Tests
 
 		readonly string m_resources = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-		public GoalTests()
+		public LevelAndGoalSheetTests()
 		{
-			WriteSheet("_Data_Levels", k_levelColumns, new[] { "d:" + k_levelID, "d:1", "d:1", "e:" + (k_levelColumns.Length - 3) });
+			WriteSheet("_Data_Levels", k_levelColumns,
+				LevelRow("Level ID", k_levelID, "Level Complete Sound Index", "1"),
+				LevelRow("Level ID", k_challengeLevelID, "Level Complete Sound Index", "1", "Challenge?", "x",
+					"Good Mins", "5", "Great Mins", "3", "Epic Mins", "1", "Epic Secs", "30", "v1 Mins", "4", "v1 Dupe Cost", "5",
+					"Challenge 1 Dupe Cost", "10", "Challenge 2 Dupe Cost", "20", "Challenge 3 Dupe Cost", "30"));
 			WriteSheet("_Data_Goals", k_goalColumns,
 				new[] { "d:" + k_levelID, "d:heal", "d:HealLandCell", "d:2", "e:9" },
 				new[] { "d:" + k_levelID, "d:have", "d:Have", "d:1", "d:1", "e:8" },
@@ -47,6 +56,15 @@ namespace MergeDragons.Tests
 
 			LevelDataManager.LoadLevelData();
 			GoalManager.LoadGoals();
+		}
+
+		// A row of the level sheet with the named columns filled, the others empty.
+		static string[] LevelRow(params string[] columnsAndValues)
+		{
+			return Array.ConvertAll(k_levelColumns, column => {
+				int named = Array.IndexOf(columnsAndValues, column);
+				return (named >= 0 && named % 2 == 0) ? "d:" + columnsAndValues[named + 1] : "e:1";
+			});
 		}
 
 		void WriteSheet(string name, string[] columns, params string[][] rows)
@@ -150,6 +168,20 @@ namespace MergeDragons.Tests
 			Assert.True(heal.EverViewed);
 			Assert.False(heal.Complete);
 			Assert.True(GoalNamed("have").Complete);
+		}
+
+		[Fact]
+		public void AChallengeLevelHasThreeStagesTimedByItsTargets_NeverLongerThanItsLongestChallengeTime()
+		{
+			LevelData level = LevelDataManager.LevelData[k_challengeLevelID];
+
+			Assert.True(level.IsChallenge);
+			Assert.Equal(new[] { 240f, 180f, 90f }, new[] { level.GetChallengeTimeLimit(0), level.GetChallengeTimeLimit(1), level.GetChallengeTimeLimit(2) });
+			Assert.Equal(new[] { 10, 20, 30 }, Array.ConvertAll(level.ChallengeData, stage => stage.RewardDupeCostGems));
+			Assert.Equal(ChallengeLevelDifficultyID.Level2, level.ChallengeData[1].Difficulty);
+			Assert.Null(level.GetChallengeReward(0));			// no object is named as its reward
+			Assert.Equal((240f, 5), (level.ChallengeData_Version1.TimeLimit, level.ChallengeData_Version1.RewardDupeCostGems));
+			Assert.Equal(600f, level.GetChallengeTimeLimit(3));
 		}
 
 		static byte[] Save(params SaveData_Goal[] goals)
