@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
 using BrataRen.Framework.Context;
 using BrataRen.MergeDragons;
 using Xunit;
@@ -8,9 +5,8 @@ using Xunit;
 namespace MergeDragons.Tests
 {
 	/// <summary>The dragon sleeping data as the load script reads it, asked for by the A/B test's variant the way the camps ask.</summary>
-	public class SleepingTimeDataTests : PlayerLoopFixture
+	public class SleepingTimeDataTests : GameDataFixture
 	{
-		readonly string m_resources = Path.Combine(AppContext.BaseDirectory, "Resources");
 		readonly object m_variantBefore = Context.GetInstance().GetData(MDConsts.SETTINGS__CONTEXT_KEY, MDConsts.SETTINGS__KEY__DRAGON_SLEEPING_VARIANT);
 
 		public SleepingTimeDataTests()
@@ -28,23 +24,8 @@ namespace MergeDragons.Tests
 			SleepingTimeData.LoadData();
 		}
 
-		void WriteSheet(string name, string[] columns, params string[][] rows)
-		{
-			List<string> lines = new List<string> { "Num Columns: " + columns.Length };
-			lines.AddRange(columns);
-			for (int i = 0; i < rows.Length; i++)
-			{
-				lines.Add("ROW:" + (i + 1));
-				lines.AddRange(rows[i]);
-			}
-			Directory.CreateDirectory(m_resources);
-			File.WriteAllText(Path.Combine(m_resources, name + ".txt"), string.Join("\r\n", lines) + "\r\n");
-		}
-
 		public override void Dispose()
 		{
-			File.Delete(Path.Combine(m_resources, "_Data_Sleeping Time.txt"));
-			File.Delete(Path.Combine(m_resources, "_Data_Sleeping Skip Cost.txt"));
 			Context.GetInstance().PutData(MDConsts.SETTINGS__CONTEXT_KEY, MDConsts.SETTINGS__KEY__DRAGON_SLEEPING_VARIANT, m_variantBefore);
 			base.Dispose();
 		}
