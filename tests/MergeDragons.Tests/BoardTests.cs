@@ -175,6 +175,7 @@ namespace MergeDragons.Tests
 			cell.DeathComponent.SetOriginalDeadLevelValue(1);
 			Assert.Equal(1, cell.DeathComponent.DeadLevel.Level);
 			Assert.False(cell.DeathComponent.IsImmune());
+			Assert.True(cell.DeathComponent.NeedsMoreHealing);				// saved immune, it now has the level's HP to heal
 			cell.DeathComponent.SetOriginalDeadLevelValue(2);				// never raised by the map
 			Assert.Equal(1, cell.DeathComponent.DeadLevel.Level);
 		}

@@ -111,7 +111,7 @@ public class Component_FilledWithDeath : MonoBehaviour {
 
         m_deadLevel = GetDeadLevel(originalDeadLevel);
         m_maxHP = m_deadLevel.HP;
-        m_HP_Target = Mathf.Min(m_HP_Target, m_maxHP);
+        m_HP_Target = (m_HP_Target < 0) ? m_maxHP : Mathf.Min(m_HP_Target, m_maxHP); // land saved immune now needs the new level's HP
         DrawDead();
     }
 
