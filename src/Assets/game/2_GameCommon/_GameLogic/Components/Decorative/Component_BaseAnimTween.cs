@@ -23,6 +23,7 @@ public class Component_BaseAnimTween : MonoBehaviour
     private float m_time;
     private Vector3 m_appliedMovement = Vector3.zero;
     private float m_appliedScalePulse;
+    private Vector3 m_leftAt;
 
     // ==================================================
     // PROPERTIES
@@ -107,10 +108,16 @@ public class Component_BaseAnimTween : MonoBehaviour
     /// </summary>
     void Apply(Vector3 movement, float scalePulse)
     {
+        if (m_drawnObject != null && m_animated.localPosition != m_leftAt)
+        {
+            // A drawn object's own animations set its anim target outright: the motion applied before is gone.
+            m_appliedMovement = Vector3.zero;
+        }
         m_animated.localPosition += movement - m_appliedMovement;
         float pulseChange = scalePulse - m_appliedScalePulse;
         m_animated.localScale += new Vector3(pulseChange, pulseChange, 0f);
         m_appliedMovement = movement;
         m_appliedScalePulse = scalePulse;
+        m_leftAt = m_animated.localPosition;
     }
 }
