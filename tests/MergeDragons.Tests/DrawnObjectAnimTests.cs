@@ -31,13 +31,17 @@ namespace MergeDragons.Tests
 				LoadObjectDefinitions();
 				new GameObject("Game").AddComponent<Game>();
 
-				// The editor saves the body's link up to its root and leaves its optional links empty; the text form can do neither.
+				// The editor saves the body's link up to its root and leaves its optional links empty; the text form can do
+				// neither and fills them all with blank children (a spawner, a home, a launcher...), which go here.
 				GameObject prefab = PrefabDB.GetPrefab("Rock_1");
 				DrawnObject body = prefab.GetComponentInChildren<DrawnObject>();
+				foreach (Transform blank in body.transform)
+					UnityEngine.Object.Destroy(blank.gameObject);
 				foreach (FieldInfo field in typeof(DrawnObject).GetFields())
 					if (field.GetValue(body) is UnityEngine.Object)
 						field.SetValue(body, null);
 				body.m_root = prefab;
+				PlayerLoop.Step();
 			}
 			DrawnObject rock = MatchObjectDefinition.Definitions["Rock_1"].CreateInstance();
 			PlayerLoop.Step();
@@ -166,6 +170,22 @@ namespace MergeDragons.Tests
 			Vector3 position = AnimTargetPosition(icon);
 			Assert.Equal(bounds.Left, position.x, 5);
 			Assert.InRange(position.y, bounds.Bottom - 1e-5f, bounds.Top + 1e-5f);
+		}
+
+		[Fact]
+		public void PushedItLeansAwayFromTheDropZoneUntilStopped()
+		{
+			DrawnObject rock = CreateRock();
+			MetaCell zone = new MetaCell(0, 0, 1, 1);
+			rock.Root.transform.position = new Vector3(zone.Center.x, zone.Center.y - 1f, 0f);
+
+			ObjectAnim.PlayPushed(rock, zone);
+			PlayerLoop.Step(5);
+			Assert.True(AnimTargetPosition(rock).y < rock.m_originalPosition.y - 0.02f);
+			Assert.Equal(rock.m_originalPosition.x, AnimTargetPosition(rock).x, 5);
+
+			ObjectAnim.StopPushed(rock);
+			Assert.True(rock.AtOriginalLocalTransform);
 		}
 	}
 }
