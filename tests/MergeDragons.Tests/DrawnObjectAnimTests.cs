@@ -13,6 +13,7 @@ namespace MergeDragons.Tests
 	public class DrawnObjectAnimTests : GameDataFixture
 	{
 		readonly string m_prefabPath = Path.Combine(AppContext.BaseDirectory, "Resources", "Rock_1.prefab");
+		bool m_prefabWritten;
 
 		public override void Dispose()
 		{
@@ -24,8 +25,9 @@ namespace MergeDragons.Tests
 		/// <summary>The rock's prefab: its body under its root, as the game's prefabs are; the body's components after the given ones.</summary>
 		DrawnObject CreateRock(string moreComponents = "")
 		{
-			if (!File.Exists(m_prefabPath))
+			if (!m_prefabWritten)
 			{
+				m_prefabWritten = true;
 				File.WriteAllText(m_prefabPath, "Rock_1\n\tBody: DrawnObject, SpriteRenderer, BoxCollider2D" + moreComponents + "\n");
 				WriteSheet("_Data_Objects", k_ObjectColumns, Row("Prefab", "Rock_1", "English Name", "Rock", "Z Push", "-0.5"));
 				LoadObjectDefinitions();
