@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,21 +27,14 @@ namespace MergeDragons.Tests
 			if (!m_prefabWritten)
 			{
 				m_prefabWritten = true;
-				File.WriteAllText(m_prefabPath, "Rock_1\n\tBody: DrawnObject, SpriteRenderer, BoxCollider2D" + moreComponents + "\n");
+				// as the editor saves it: the body's link up to its root, its optional links empty
+				File.WriteAllText(m_prefabPath, "Rock_1\n\tBody: DrawnObject(m_root=/, m_tapVisualizer=none, m_lock=none, m_tapArrow=none, "
+					+ "ObjectLabel=none, DeathComponent=none, m_spawnComponent=none, m_projectileLauncher=none, m_homeComponent=none, "
+					+ "Constructible=none, WorkableComponent=none, Icon_SuperRootForAnchor=none, ObjContainer=none), SpriteRenderer, BoxCollider2D"
+					+ moreComponents + "\n");
 				WriteSheet("_Data_Objects", k_ObjectColumns, Row("Prefab", "Rock_1", "English Name", "Rock", "Z Push", "-0.5"));
 				LoadObjectDefinitions();
 				new GameObject("Game").AddComponent<Game>();
-
-				// The editor saves the body's link up to its root and leaves its optional links empty; the text form can do
-				// neither and fills them all with blank children (a spawner, a home, a launcher...), which go here.
-				GameObject prefab = PrefabDB.GetPrefab("Rock_1");
-				DrawnObject body = prefab.GetComponentInChildren<DrawnObject>();
-				foreach (Transform blank in body.transform)
-					UnityEngine.Object.Destroy(blank.gameObject);
-				foreach (FieldInfo field in typeof(DrawnObject).GetFields())
-					if (field.GetValue(body) is UnityEngine.Object)
-						field.SetValue(body, null);
-				body.m_root = prefab;
 				PlayerLoop.Step();
 			}
 			DrawnObject rock = MatchObjectDefinition.Definitions["Rock_1"].CreateInstance();
