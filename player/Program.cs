@@ -49,7 +49,7 @@ static class Program
 		return 0;
 	}
 
-	/// <summary>The objects the first scene holds: the cameras, NGUI's root with its camera, the loader and the game.</summary>
+	/// <summary>The objects the first scene holds: the cameras, NGUI's root with its camera, the loader, and the game, which lives on through the scenes.</summary>
 	static void BuildFirstScene()
 	{
 		GameObject mainCamera = PlayerLoop.AddSceneObject("Main Camera", null, typeof(Camera));
@@ -57,7 +57,7 @@ static class Program
 		GameObject uiRoot = PlayerLoop.AddSceneObject("UI Root", null, typeof(UIRoot));
 		PlayerLoop.AddSceneObject("Camera", uiRoot.transform, typeof(Camera));
 		PlayerLoop.AddSceneObject("GameLoader", uiRoot.transform, typeof(GameLoader));
-		PlayerLoop.AddSceneObject("Game", null, typeof(Game));
+		PlayerLoop.AddSceneObject("Game", null, typeof(Game), typeof(Component_SurvivesBetweenScenes));
 	}
 
 	/// <summary>A tap on the object at the path, as NGUI gives it: its OnClick.</summary>
