@@ -20,7 +20,7 @@ namespace MergeDragons.Tests
 	public class CurrenciesTests : PlayerLoopFixture
 	{
 		// caps: coins 100, stone 50, gems 10, chalices 20, lives 5; a chalice every 3 minutes, a life every 30
-		static readonly string[] s_globals = {
+		internal static readonly string[] s_globals = {
 			"Base Coin Storage", "100", "Base Stone Storage", "50", "Base Premium Storage", "10", "Base Energy Storage", "20",
 			"Base Life Storage", "5", "Energy Every N Minutes", "3", "Life Every N Minutes", "30", "Premium Cost per Energy", "2",
 			"Booster_Initial_Value_Shovel", "3", "Booster_Initial_Value_Bomb", "2", "Booster_Initial_Value_Swapper", "1",

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace MergeDragons.Tests
+{
+	/// <summary>The launch as the start plays it: the first scene's loader and game, Game's own load of every data step.</summary>
+	public class GameLaunchTests : GameDataFixture
+	{
+		[Fact]
+		public void TheFirstSceneLoadsEveryDataStepWithItsBarThenGoesToTheWorldMap()
+		{
+			List<Dictionary<string, string>> globals = new List<Dictionary<string, string>>();
+			for (int i = 0; i < CurrenciesTests.s_globals.Length; i += 2)
+				globals.Add(Row("Variable", CurrenciesTests.s_globals[i], "Value", CurrenciesTests.s_globals[i + 1]));
+			WriteSheet("_Data_Globals", new[] { "Variable", "Value" }, globals.ToArray());
+
+			PlayerLoop.AddSceneObject("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+			GameObject uiRoot = PlayerLoop.AddSceneObject("UI Root", null, typeof(UIRoot));
+			PlayerLoop.AddSceneObject("Camera", uiRoot.transform, typeof(Camera));
+			GameLoader loader = PlayerLoop.AddSceneObject("GameLoader", uiRoot.transform, typeof(GameLoader)).GetComponent<GameLoader>();
+			Game game = PlayerLoop.AddSceneObject("Game", null, typeof(Game), typeof(Component_SurvivesBetweenScenes)).GetComponent<Game>();
+
+			PlayerLoop.Step(2);
+			Assert.True(loader.m_splash_16x9.activeSelf || loader.m_splash_4x3.activeSelf);
+			Assert.InRange(loader.m_loadProgressBar.value, 0.01f, 0.99f);
+
+			for (int frame = 0; frame < 300 && Application.loadedLevelName != SceneID.Scene_WorldMap.ToString(); frame++)
+				PlayerLoop.Step();
+
+			Assert.True(game.m_gameDataLoaded);
+			Assert.Equal(SceneID.Scene_WorldMap.ToString(), Application.loadedLevelName);
+			Assert.Equal(100, Currencies.CurrencyCaps[CurrencyID.Emblems]);
+			Assert.True(game != null && Game.Instance == game);		// lives on through the scene change
+			Assert.True(loader == null);							// the loader stays with the first scene
+		}
+	}
+}
