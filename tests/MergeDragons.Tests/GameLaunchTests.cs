@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -26,7 +28,8 @@ namespace MergeDragons.Tests
 			Assert.True(loader.m_splash_16x9.activeSelf || loader.m_splash_4x3.activeSelf);
 			Assert.InRange(loader.m_loadProgressBar.value, 0.01f, 0.99f);
 
-			for (int frame = 0; frame < 300 && Application.loadedLevelName != SceneID.Scene_WorldMap.ToString(); frame++)
+			// the A/B test config is asked of this machine over HTTP first: the frames go on until it has answered
+			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 10 && Application.loadedLevelName != SceneID.Scene_WorldMap.ToString(); Thread.Sleep(1))
 				PlayerLoop.Step();
 
 			Assert.True(game.m_gameDataLoaded);
