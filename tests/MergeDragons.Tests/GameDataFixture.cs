@@ -175,6 +175,7 @@ namespace MergeDragons.Tests
 
 		static void ClearLoadedData()
 		{
+			Globals.CurrencyBaseStorageAmounts.Clear();
 			MatchObjectDefinition.CleanUpAfterLoad();
 			MatchObjectDefinition.Definitions.Clear();
 			MatchObjectDefinition.s_maxStartingHPFound = 0;
