@@ -134,16 +134,18 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
-		public void WalletCapsAndMetricsComeBackFromTheSaveOnTheNextLaunch()
+		public void WalletCapsEventCurrencyAndMetricsComeBackFromTheSaveOnTheNextLaunch()
 		{
 			Currencies.UpdateCurrencyCap(CurrencyID.Stone, 25, false);		// a storage built
 			Currencies.Credit(CurrencyID.Stone, 60);
 			Currencies.Credit(CurrencyID.Premium, 8);
 			Currencies.Charge(CurrencyID.Premium, 3);
 			Currencies.Charge(CurrencyID.Booster_Bomb, 2);
+			GGCurrencyManager.AdjustCurrency(GGCurrencyManager.GGCurrencyId.EventCurrency, 7);
 			ulong nextLife = Currencies.s_nextLifeTime;
 
 			GGSaveLoad.SaveEssentials();
+			GGCurrencyManager.SetNewGameData();
 			Launch();
 
 			Assert.Equal(75, Currencies.CurrencyCaps[CurrencyID.Stone]);
@@ -152,6 +154,7 @@ namespace MergeDragons.Tests
 			Assert.Equal(0, Currencies.Booster_Bomb);
 			Assert.Equal(20, Currencies.Energy);
 			Assert.Equal(3, InnerMetrics.GemsSpent);
+			Assert.Equal(7, GGCurrencyManager.GetCurrencyValue(GGCurrencyManager.GGCurrencyId.EventCurrency));
 			Assert.Equal(nextLife, (ulong)Currencies.s_nextLifeTime);
 		}
 

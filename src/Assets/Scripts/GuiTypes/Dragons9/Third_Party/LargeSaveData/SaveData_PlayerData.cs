@@ -332,6 +332,7 @@ public class SaveData_PlayerData : IBinarySerialization
         ret.m_boosterBombQuantity         = Currencies.Booster_Bomb;
         ret.m_boosterSwapperQuantity      = Currencies.Booster_Swapper;
         GGAlarmClockManager.OnSave(ret);
+        GGCurrencyManager.OnSave(ret);
         GGEventManager.OnSave(ret);
         GGDailyChestsManager.OnSave(ret);
         BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.OnSave(ret);
@@ -392,6 +393,7 @@ public class SaveData_PlayerData : IBinarySerialization
         Game.Instance.NotificationPermissionPromptShown_2 = m_notificationsPermission_asked_2;
 
         GGAlarmClockManager.OnLoad(this);
+        GGCurrencyManager.OnLoad(this);
         GGEventManager.OnLoad(this);
         GGDailyChestsManager.OnLoad(this);
         BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.OnLoad(this);
