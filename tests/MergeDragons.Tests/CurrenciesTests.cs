@@ -109,10 +109,15 @@ namespace MergeDragons.Tests
 			Launch();
 		}
 
-		/// <summary>The last event the analytics service sent, or null.</summary>
 		JObject LastEvent()
 		{
-			LogFormatter entry = m_log.Pop();
+			return LastEvent(m_log);
+		}
+
+		/// <summary>The last event the analytics service sent (it writes them to the log), or null.</summary>
+		internal static JObject LastEvent(TestPlugin log)
+		{
+			LogFormatter entry = log.Pop();
 			if (entry == null)
 				return null;
 			string message = entry.BuildMessage();

@@ -35,11 +35,7 @@ namespace MergeDragons.Tests
 
 		JObject LastEvent()
 		{
-			LogFormatter entry = m_log.Pop();
-			if (entry == null)
-				return null;
-			string message = entry.BuildMessage();
-			return message.Contains("[AnalyticsService]") ? JObject.Parse(message.Substring(message.IndexOf('{'))) : null;
+			return CurrenciesTests.LastEvent(m_log);
 		}
 
 		[Fact]
