@@ -1,4 +1,5 @@
-// Stand-in for GameSparks: the base of the requests; the server is never reachable, so every request is answered with the SDK's timeout error.
+// Stand-in for GameSparks: the base of the requests; a request is answered with what the run gives the server for it (see GS),
+// else with the SDK's timeout error, as when the server can't be reached.
 using System.Collections.Generic;
 
 namespace GameSparks.Core
@@ -13,8 +14,23 @@ namespace GameSparks.Core
 			JSONData["@class"] = requestClass;
 		}
 
+		/// <summary>The response the run gives for this request (by its event key, else its type), with its type; else the SDK's timeout error.</summary>
+		protected GSData Response(string responseClass)
+		{
+			IDictionary<string, object> answers = GS.Answers;
+			object key;
+			if (!JSONData.TryGetValue("eventKey", out key))
+				key = ((string)JSONData["@class"]).TrimStart('.');
+			object answer;
+			if (answers == null || !answers.TryGetValue((string)key, out answer) || !(answer is IDictionary<string, object>))
+				return NotConnectedResponse(responseClass);
+			Dictionary<string, object> response = new Dictionary<string, object>((IDictionary<string, object>)answer);
+			response["@class"] = responseClass;
+			return new GSData(response);
+		}
+
 		/// <summary>The answer the SDK gives when the server can't be reached: the response type with an "error" of "timeout".</summary>
-		protected GSData NotConnectedResponse(string responseClass)
+		GSData NotConnectedResponse(string responseClass)
 		{
 			return new GSData(new Dictionary<string, object>
 			{

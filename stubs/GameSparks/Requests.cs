@@ -1,4 +1,4 @@
-// Stand-in for GameSparks: the requests the game sends; each answers through its callback that the server can't be reached.
+// Stand-in for GameSparks: the requests the game sends; each answers through its callback, as the run gives it or with the SDK's error (see GSRequest).
 using System;
 using GameSparks.Api.Responses;
 using GameSparks.Core;
@@ -38,7 +38,7 @@ namespace GameSparks.Api.Requests
 		public void Send(Action<LogEventResponse> callback)
 		{
 			if (callback != null)
-				callback(new LogEventResponse(NotConnectedResponse(".LogEventResponse")));
+				callback(new LogEventResponse(Response(".LogEventResponse")));
 		}
 	}
 
@@ -51,7 +51,7 @@ namespace GameSparks.Api.Requests
 		public void Send(Action<AuthenticationResponse> callback)
 		{
 			if (callback != null)
-				callback(new AuthenticationResponse(NotConnectedResponse(".AuthenticationResponse")));
+				callback(new AuthenticationResponse(Response(".AuthenticationResponse")));
 		}
 	}
 
@@ -94,7 +94,7 @@ namespace GameSparks.Api.Requests
 		public void Send(Action<AuthenticationResponse> callback)
 		{
 			if (callback != null)
-				callback(new AuthenticationResponse(NotConnectedResponse(".AuthenticationResponse")));
+				callback(new AuthenticationResponse(Response(".AuthenticationResponse")));
 		}
 	}
 }

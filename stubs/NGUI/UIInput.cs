@@ -1,9 +1,12 @@
-// Stand-in for NGUI: UIInput, a text field; its label shows the value typed, or the default text while it is empty.
+// Stand-in for NGUI: UIInput, a text field; its label shows the value typed, or the default text while it is empty; a submit runs its onSubmit delegates.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
+
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	string m_Value = "";
 	string m_DefaultText = "";
@@ -32,5 +35,11 @@ public class UIInput : MonoBehaviour
 	{
 		if (label != null)
 			label.text = m_Value.Length > 0 ? m_Value : m_DefaultText;
+	}
+
+	/// <summary>The keyboard's done key: the typed text is submitted.</summary>
+	public void Submit()
+	{
+		EventDelegate.Execute(onSubmit);
 	}
 }

@@ -16,7 +16,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
 		static string s_PendingScene;
 
-		/// <summary>Destroys every object, sets time back to zero and points Application.persistentDataPath at the given folder.</summary>
+		/// <summary>Set by the start, which plays Unity's part in loading a scene: called with the scene's name to add its objects, once the old scene is gone and before OnLevelWasLoaded.</summary>
+		public static Action<string> BuildScene;
+
+		/// <summary>Destroys every object, forgets the scene builder, sets time back to zero and points Application.persistentDataPath at the given folder.</summary>
 		public static void Reset(string persistentDataPath)
 		{
 			foreach (GameObject go in s_GameObjects.ToArray())
@@ -25,7 +28,9 @@ namespace UnityEngine
 			s_GameObjects.Clear();
 			s_DestroyQueue.Clear();
 			s_PendingScene = null;
+			BuildScene = null;
 			Time.Reset();
+			Input.Reset();
 			Application.s_PersistentDataPath = persistentDataPath;
 			Application.s_LoadedLevelName = "";
 			PlayerPrefs.Load();
@@ -54,6 +59,7 @@ namespace UnityEngine
 				if (b.m_Started && b.isActiveAndEnabled && !b.m_Destroyed)
 					SendMessage(b, "LateUpdate");
 			StepCoroutines(true);
+			Input.EndFrame();
 
 			foreach (KeyValuePair<Object, float> pending in s_DestroyQueue.ToArray())
 			{
@@ -107,6 +113,8 @@ namespace UnityEngine
 				if (go.transform.parent == null && !go.m_DontDestroyOnLoad && !go.m_Destroyed)
 					DestroyNow(go);
 			Application.s_LoadedLevelName = sceneName;
+			if (BuildScene != null)
+				BuildScene(sceneName);
 			foreach (MonoBehaviour b in ActiveBehaviours())
 				SendMessage(b, "OnLevelWasLoaded", 0);
 		}

@@ -1,5 +1,9 @@
 // Stand-in for Unity IAP: the store's controller, its extensions and the listener the game implements.
 using System;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
 
 namespace UnityEngine.Purchasing
 {
@@ -79,9 +83,35 @@ namespace UnityEngine.Purchasing
 				m_Listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 				return;
 			}
-			product.transactionID = Guid.NewGuid().ToString();
-			product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"{}\"}";
+			product.transactionID = "GPA." + Guid.NewGuid().ToString();
+			product.receipt = GooglePlayReceipt(product);
 			m_Listener.ProcessPurchase(new PurchaseEventArgs(product));
+		}
+
+		/// <summary>The receipt in Google Play's form: the purchase's JSON and its signature in the payload, inside Unity IAP's receipt.
+		/// The signature is not Google's (there is no Google Play here): it is base64 like one, and no key verifies it.</summary>
+		static string GooglePlayReceipt(Product product)
+		{
+			string purchase = JsonConvert.SerializeObject(new Dictionary<string, object>
+			{
+				{ "orderId", product.transactionID },
+				{ "packageName", Application.identifier },
+				{ "productId", product.definition.storeSpecificId },
+				{ "purchaseTime", DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() },
+				{ "purchaseState", 0 },
+				{ "purchaseToken", Guid.NewGuid().ToString("N") }
+			});
+			string payload = JsonConvert.SerializeObject(new Dictionary<string, object>
+			{
+				{ "json", purchase },
+				{ "signature", Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(purchase))) }
+			});
+			return JsonConvert.SerializeObject(new Dictionary<string, object>
+			{
+				{ "Store", GooglePlay.Name },
+				{ "TransactionID", product.transactionID },
+				{ "Payload", payload }
+			});
 		}
 	}
 

@@ -18,11 +18,9 @@ namespace MergeDragons.Tests
 				globals.Add(Row("Variable", CurrenciesTests.s_globals[i], "Value", CurrenciesTests.s_globals[i + 1]));
 			WriteSheet("_Data_Globals", new[] { "Variable", "Value" }, globals.ToArray());
 
-			PlayerLoop.AddSceneObject("Main Camera", null, typeof(Camera)).tag = "MainCamera";
-			GameObject uiRoot = PlayerLoop.AddSceneObject("UI Root", null, typeof(UIRoot));
-			PlayerLoop.AddSceneObject("Camera", uiRoot.transform, typeof(Camera));
-			GameLoader loader = PlayerLoop.AddSceneObject("GameLoader", uiRoot.transform, typeof(GameLoader)).GetComponent<GameLoader>();
-			Game game = PlayerLoop.AddSceneObject("Game", null, typeof(Game), typeof(Component_SurvivesBetweenScenes)).GetComponent<Game>();
+			Scenes.BuildFirstScene();
+			GameLoader loader = UnityEngine.Object.FindObjectOfType<GameLoader>();
+			Game game = Game.Instance;
 
 			PlayerLoop.Step(2);
 			Assert.True(loader.m_splash_16x9.activeSelf || loader.m_splash_4x3.activeSelf);
