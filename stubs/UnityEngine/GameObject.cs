@@ -11,6 +11,7 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_DontDestroyOnLoad;
 		internal bool m_IsAsset;
+		internal bool m_IsBlank;
 		readonly Transform m_Transform;
 
 		public GameObject() : this("New Game Object")

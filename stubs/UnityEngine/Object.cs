@@ -93,10 +93,7 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
 		{
-			T copy = Instantiate(original);
-			GameObject go = copy as GameObject ?? (copy as Component)?.gameObject;
-			go.transform.SetParent(parent, worldPositionStays);
-			return copy;
+			return (T)Clone(original, parent, worldPositionStays);
 		}
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
@@ -110,22 +107,21 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			if (original is GameObject go)
-			{
-				GameObject copy = go.CloneTree(null);
-				copy.name = go.name + "(Clone)";
-				copy.ActivateTree();
-				return copy;
-			}
-			if (original is Component c)
-			{
-				GameObject copy = c.gameObject.CloneTree(null);
-				copy.name = c.gameObject.name + "(Clone)";
-				copy.ActivateTree();
-				return copy.GetComponent(c.GetType());
-			}
-			Object clone = (Object)original.MemberwiseClone();
-			return clone;
+			return Clone(original, null, false);
+		}
+
+		/// <summary>A copy of the object's tree, put below the parent before it wakes, as Unity does; the copy of a component is that component of the copied tree.</summary>
+		static Object Clone(Object original, Transform parent, bool worldPositionStays)
+		{
+			GameObject go = original as GameObject ?? (original as Component)?.gameObject;
+			if (go == null)
+				return (Object)original.MemberwiseClone();
+			GameObject copy = go.CloneTree(null);
+			copy.name = go.name + "(Clone)";
+			if (parent != null)
+				copy.transform.SetParent(parent, worldPositionStays);
+			copy.ActivateTree();
+			return original is Component c ? copy.GetComponent(c.GetType()) : copy;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object

@@ -160,6 +160,12 @@ namespace UnityEngine
 			return Prefab.SceneObject(name, parent, components);
 		}
 
+		/// <summary>Adds a scene's objects from its text (see Prefab.cs), as Unity loads them from the scene's file.</summary>
+		public static void AddSceneObjects(string sceneName, string text)
+		{
+			Prefab.AddScene(sceneName, text);
+		}
+
 		/// <summary>The objects of the scene at the top of the hierarchy, in the order they were made.</summary>
 		public static List<GameObject> RootGameObjects()
 		{

@@ -10,7 +10,7 @@ namespace MergeDragons.Tests
 {
 	/// <summary>
 	/// For tests that load the game's data: writes data sheets (objects, loot tables, combos, loot lists, levels, goals...)
-	/// and other data files into the output's Resources/ folder in the Excel export's text form (deleted afterwards), gives
+	/// and other data files into the output's Resources/ folder in the Excel export's text form (the shipped ones put back afterwards), gives
 	/// the prefabs they name, readies what the launch readies before levels load, and empties the tables the load steps
 	/// fill, before and after.
 	/// </summary>
@@ -59,7 +59,7 @@ namespace MergeDragons.Tests
 			"Level ID", "Goal ID", "Objective Type", "Count", "Override Star Index", "Fog Group", "Key - Text", "Key - Help",
 			"Object Target Prefab Name", "Icon Prefab", "Skip Cost", "Chain", "Object Target Category" };
 
-		readonly List<string> m_writtenFiles = new List<string>();
+		readonly Dictionary<string, string> m_writtenFiles = new Dictionary<string, string>();
 
 		protected GameDataFixture()
 		{
@@ -68,8 +68,11 @@ namespace MergeDragons.Tests
 
 		public override void Dispose()
 		{
-			foreach (string file in m_writtenFiles)
-				File.Delete(file);
+			foreach (KeyValuePair<string, string> file in m_writtenFiles)
+				if (file.Value == null)
+					File.Delete(file.Key);
+				else
+					File.WriteAllText(file.Key, file.Value);
 			ClearLoadedData();
 			LevelDataManager.LevelData.Clear();
 			GoalManager.AllGoals.Clear();
@@ -82,8 +85,9 @@ namespace MergeDragons.Tests
 		{
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
 			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			if (!m_writtenFiles.ContainsKey(file))
+				m_writtenFiles[file] = File.Exists(file) ? File.ReadAllText(file) : null;
 			File.WriteAllText(file, text);
-			m_writtenFiles.Add(file);
 		}
 
 		/// <summary>A data sheet in the text form of the game's Excel export: cells "d:value", "e:N" for N empty cells.</summary>
