@@ -1,40 +1,126 @@
-using System;
-using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
 namespace MergeDragons.Tests
 {
-	/// <summary>The launch as the start plays it: the first scene's loader and game, Game's own load of every data step.</summary>
+	/// <summary>
+	/// The game as the start plays it, on the data and scenes it ships: the first scene's loader and game, Game's own load
+	/// of every data step, the world map, a level entered from its node and left again, and the modal queue.
+	/// </summary>
 	public class GameLaunchTests : GameDataFixture
 	{
-		[Fact]
-		public void TheFirstSceneLoadsEveryDataStepWithItsBarThenGoesToTheWorldMap()
-		{
-			List<Dictionary<string, string>> globals = new List<Dictionary<string, string>>();
-			for (int i = 0; i < CurrenciesTests.s_globals.Length; i += 2)
-				globals.Add(Row("Variable", CurrenciesTests.s_globals[i], "Value", CurrenciesTests.s_globals[i + 1]));
-			WriteSheet("_Data_Globals", new[] { "Variable", "Value" }, globals.ToArray());
+		const string k_worldMapUI = "UI Root/Camera/WorldMap_UIEventHandler";
 
+		public override void Dispose()
+		{
+			TilesetManager.Instance.Tilesets.Remove("Land");
+			Component_FilledWithDeath.LowToHighDeadLevels.Clear();
+			GuiManager.ModalDialogs.Clear();
+			base.Dispose();
+		}
+
+		/// <summary>The start's first scene, then frames until the scene is loaded (the A/B test request to this machine is answered first, however long it takes).</summary>
+		static void LaunchTo(SceneID scene)
+		{
+			if (Game.Instance == null)
+				Scenes.BuildFirstScene();
+			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 20 && (Application.loadedLevelName != scene.ToString() || Game.IsChangingScenes); Thread.Sleep(1))
+				PlayerLoop.Step();
+			PlayerLoop.Step(30);
+		}
+
+		/// <summary>A tap on the active object at the path, as the start gives it.</summary>
+		static void Tap(string path)
+		{
+			GameObject target = GameObject.Find(path);
+			Assert.True(target != null, "nothing active at " + path);
+			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			PlayerLoop.Step(10);
+		}
+
+		static void EnterLevel(string nodePath)
+		{
+			Tap(nodePath);
+			Tap(k_worldMapUI + "/LevelInfoPanel/PlayButton");
+			LaunchTo(SceneID.Scene_Level);
+		}
+
+		[Fact]
+		public void TheFirstSceneLoadsEveryDataStepWithItsBarThenGoesToTheWorldMapsNodes()
+		{
 			Scenes.BuildFirstScene();
 			GameLoader loader = UnityEngine.Object.FindObjectOfType<GameLoader>();
 			Game game = Game.Instance;
-
 			PlayerLoop.Step(2);
 			Assert.True(loader.m_splash_16x9.activeSelf || loader.m_splash_4x3.activeSelf);
 			Assert.InRange(loader.m_loadProgressBar.value, 0.01f, 0.99f);
 
-			// the A/B test config is asked of this machine over HTTP first: the frames go on until it has answered
-			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 10 && Application.loadedLevelName != SceneID.Scene_WorldMap.ToString(); Thread.Sleep(1))
-				PlayerLoop.Step();
+			LaunchTo(SceneID.Scene_WorldMap);
 
 			Assert.True(game.m_gameDataLoaded);
-			Assert.Equal(SceneID.Scene_WorldMap.ToString(), Application.loadedLevelName);
 			Assert.Equal(100, Currencies.CurrencyCaps[CurrencyID.Emblems]);
+			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Energy]);
 			Assert.True(game != null && Game.Instance == game);		// lives on through the scene change
 			Assert.True(loader == null);							// the loader stays with the first scene
+			Assert.Equal(new[] { "Level_Home", "Level_Grasslands_1", "Level_Grasslands_2", "Level_Grasslands_3", "Level_Grove_1" },
+				WorldMapManager.Instance.WorldMapLocations.ConvertAll(location => location.m_levelID));
+			Assert.Equal("Grasslands 1", GameObject.Find("WorldMapManager/EzrasLevel/TextToggler_LevelName/m_textMeshPro").GetComponent<TMPro.TextMeshPro>().text);
+		}
+
+		[Fact]
+		public void PlayOnALevelsNodeChargesItsChalicesAndLaysOutItsBoard()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap("WorldMapManager/Level_Grasslands_2");
+			Assert.Equal("Grasslands 2", GameObject.Find(k_worldMapUI + "/LevelInfoPanel/Label_LevelName").GetComponent<UILabel>().text);
+			Assert.Equal("2", GameObject.Find(k_worldMapUI + "/LevelInfoPanel/Label_EnergyCost").GetComponent<UILabel>().text);
+
+			Tap(k_worldMapUI + "/LevelInfoPanel/PlayButton");
+			LaunchTo(SceneID.Scene_Level);
+
+			Assert.Equal(18, Currencies.CurrencyAmounts[CurrencyID.Energy]);
+			Assert.Equal("Level_Grasslands_2", Game.Instance.CurrentLevel.ID);
+			Assert.Equal(LevelStateID.Playing, Game.Instance.CurrentLevel.State);
+			Assert.Equal(30, Board.Instance.AllCells.Count);
+			Assert.Equal(3, Board.Instance.DeadCells.Count);
+			Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length);
+		}
+
+		[Fact]
+		public void TheBackButtonLeavesALevelForTheMapAndSavesIt()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/EzrasLevel");
+
+			Input.ReleaseKey(KeyCode.Escape);
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			Assert.Equal(GameStateID.WorldMap, Game.GameState);
+			Assert.True(File.Exists(Path.Combine(m_PersistentDataPath, "Level_Grasslands_1.txt")));
+			Assert.Equal(1, LevelDataManager.LevelData["Level_Grasslands_1"].TimesExitedWithoutEnd);
+		}
+
+		[Fact]
+		public void AModalOfTheQueueShowsItsTextsAndClosesByItsButtonOrAnOutsideTap()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/StarCountButton");
+			const string modal = "UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)";
+			Assert.Equal("Stars Earned", GameObject.Find(modal + "/m_header").GetComponent<UILabel>().text);
+
+			Tap(modal + "/Button");
+			PlayerLoop.Step(10);
+			Assert.Null(GameObject.Find(modal));
+
+			Tap(k_worldMapUI + "/StarCountButton");
+			Input.PutFingerAt(new Vector3(10f, 10f, 0f));
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			PlayerLoop.Step(10);
+			Assert.Null(GameObject.Find(modal));
 		}
 	}
 }
