@@ -8,7 +8,7 @@ namespace MergeDragons.Tests
 		[Fact]
 		public void ParticlesStayOverTheirWidgetOnTheEffectsCameraAndGoWithIt()
 		{
-			new GameObject("Main Camera").AddComponent<CameraManager>();
+			new GameObject("Main Camera").AddComponent<CameraManager>().UIVFXCamera = new GameObject("UIVFXCamera").AddComponent<Camera>();	// as the scene links it
 			GameObject uiRoot = new GameObject("UI Root");
 			uiRoot.AddComponent<UIRoot>();
 			GameObject uiCamera = new GameObject("Camera");

@@ -63,8 +63,8 @@ public class Component_FilledWithDeath : MonoBehaviour {
             }
         }
 
-        GuiManager.ErrorMessage("No Dead Level " + level + " was read from the tileset data. Using a plain one.");
-        return new DeadLevel(level, 1, 1f, 1f, 0);
+        GuiManager.ErrorMessage("No Dead Level " + level + " was read from the tileset data.");
+        return null;
     }
 
     /// <summary>

@@ -87,12 +87,6 @@ public class CameraManager : Singleton<CameraManager>
     void Awake() {
         m_camera = GetComponent<Camera>();
         m_defaultOrthographicSize = m_camera.orthographicSize;
-
-        if (UIVFXCamera == null) {
-            GameObject vfxCameraObject = new GameObject("UIVFX_Camera");
-            UIVFXCamera = vfxCameraObject.AddComponent<Camera>();
-            UIVFXCamera.orthographicSize = m_defaultOrthographicSize;
-        }
     }
 
     #region Placement

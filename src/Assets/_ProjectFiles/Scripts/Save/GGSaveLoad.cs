@@ -161,7 +161,7 @@ namespace BrataRen.MergeDragons
 
 			// Get Home stats save object
 			SaveData_HomeStats homeStats = camp.GetHomeStatsSaveDataObject();
-			saveObjs.Add(HOME_STATS, homeStats);
+			saveObjs.Add(GetCampStatsFileName(camp.ID), homeStats);
 
 			Save(saveObjs);
 		}
