@@ -89,6 +89,12 @@ public class LeanTween : MonoBehaviour
 				tween.m_Paused = false;
 	}
 
+	/// <summary>Stops the tween without calling its completion callback.</summary>
+	public static void cancel(int uniqueId)
+	{
+		s_Tweens.RemoveAll(tween => tween.id == uniqueId);
+	}
+
 	/// <summary>Stops every tween without calling its completion callback.</summary>
 	public static void cancelAll()
 	{

@@ -54,6 +54,19 @@ public class UIWidget : MonoBehaviour
 		set { Color c = color; c.a = value; color = c; }
 	}
 
+	/// <summary>The widget's place in its panel's drawing order: deeper widgets draw in front.</summary>
+	public int depth { get; set; }
+
+	/// <summary>The draw call the widget is drawn in: its panel's first render queue, then one a step of depth.</summary>
+	public UIDrawCall drawCall
+	{
+		get
+		{
+			UIPanel panel = GetComponentInParent<UIPanel>();
+			return new UIDrawCall { renderQueue = (panel != null ? panel.startingRenderQueue : UIPanel.k_DefaultStartingRenderQueue) + depth };
+		}
+	}
+
 	public int width { get; set; } = 100;
 
 	public int height { get; set; } = 100;

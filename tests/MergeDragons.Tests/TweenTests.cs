@@ -86,5 +86,19 @@ namespace MergeDragons.Tests
 			PlayerLoop.Step(10);
 			Assert.Equal(3, heard.Count);		// a tween ends with its object
 		}
+
+		[Fact]
+		public void AStoppedMoveGoesBackToWhereItStarted()
+		{
+			GameObject target = new GameObject("Target");
+			target.transform.position = new Vector3(1f, 2f, 3f);
+			Tween.MoveTo(target, "Move", true, 1f, 5f, 6f);
+			PlayerLoop.Step(5);
+			Assert.NotEqual(1f, target.transform.position.x);
+
+			Tween.Stop(target, "Move");
+			PlayerLoop.Step(40);
+			Assert.Equal(new Vector3(1f, 2f, 3f), target.transform.position);
+		}
 	}
 }

@@ -27,10 +27,11 @@ public static class Tween
 
 	#region Running Tweens
 	/// <summary>
-	/// One running tween: how to put back what it changed.
+	/// One running tween: its LeanTween, and how to put back what it changed.
 	/// </summary>
 	class RunningTween
 	{
+		public int TweenId;
 		public Action Restore;
 	}
 
@@ -47,7 +48,7 @@ public static class Tween
 		ForgetDestroyedObjects();
 
 		RunningTween running = new RunningTween { Restore = restore };
-		LeanTween.value(target, 0f, 1f, seconds)
+		running.TweenId = LeanTween.value(target, 0f, 1f, seconds)
 			.setOnUpdate((float ratio) =>
 			{
 				if (IsRunning(target, name, running))
@@ -60,7 +61,7 @@ public static class Tween
 				s_running[target].Remove(name);
 				if (onComplete != null)
 					onComplete();
-			});
+			}).id;
 
 		if (!s_running.ContainsKey(target))
 			s_running[target] = new Dictionary<string, RunningTween>();
@@ -81,7 +82,7 @@ public static class Tween
 	}
 
 	/// <summary>
-	/// Stops the tween of that name on the object, putting back what it changed.
+	/// Stops the tween of that name on the object, cancelling its LeanTween and putting back what it changed.
 	/// </summary>
 	public static void Stop(GameObject target, string name)
 	{
@@ -89,6 +90,7 @@ public static class Tween
 			return;
 		RunningTween running = s_running[target][name];
 		s_running[target].Remove(name);
+		LeanTween.cancel(running.TweenId);
 		if (running.Restore != null)
 			running.Restore();
 	}
@@ -145,7 +147,7 @@ public static class Tween
 		{
 			float eased = easeInOut ? EaseInOut(ratio) : EaseOut(ratio);
 			target.transform.position = Vector3.Lerp(from, to, eased);
-		}, null, null);
+		}, () => target.transform.position = from, null);
 	}
 	#endregion
 
@@ -271,7 +273,14 @@ public static class Tween
 				float light = 1f - ratio;
 				sprites[i].color = new Color(start.r * light, start.g * light, start.b * light, start.a);
 			}
-		}, null, null);
+		}, () =>
+		{
+			for (int i = 0; i < sprites.Length; i++)
+			{
+				if (sprites[i] != null)
+					sprites[i].color = startColors[i];
+			}
+		}, null);
 	}
 	#endregion
 

@@ -6,15 +6,13 @@ using UnityEngine;
 /// </summary>
 public class Component_RenderQueueModifier : MonoBehaviour
 {
-	// NGUI panels draw their widgets from this render queue on.
-	const int k_NGUI_StartingRenderQueue = 3000;
-
 	/// <summary>
 	/// Puts this object's renderers in front of or behind the widget.
 	/// </summary>
 	public void Init(UIWidget target, RenderQueueModifierID type)
 	{
-		int renderQueue = type == RenderQueueModifierID.FRONT ? k_NGUI_StartingRenderQueue + 1 : k_NGUI_StartingRenderQueue - 1;
+		int widgetRenderQueue = target.drawCall.renderQueue;
+		int renderQueue = type == RenderQueueModifierID.FRONT ? widgetRenderQueue + 1 : widgetRenderQueue - 1;
 		foreach (Renderer renderer in GetComponentsInChildren<Renderer>(true))
 		{
 			if (renderer.material != null)

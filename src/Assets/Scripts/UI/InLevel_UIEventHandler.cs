@@ -1182,7 +1182,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
         if (!Game.InAHomeArea)
             yield break;
 
-        LevelDataManager.ReTallyNumStarsEarned(checkForMasteryUpgrade:true);
+        LevelDataManager.ReTallyNumStarsEarned(false);
     }
 
     public void OpenEventTimedOffer()

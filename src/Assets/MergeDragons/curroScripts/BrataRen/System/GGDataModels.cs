@@ -88,7 +88,8 @@ namespace BrataRen.MergeDragons
 		DEACTIVE,
 		ACTIVE,
 		PURCHASED,
-		EXPIRED
+		EXPIRED,
+		AVAILABLE
 	}
 
 	public enum BundleType

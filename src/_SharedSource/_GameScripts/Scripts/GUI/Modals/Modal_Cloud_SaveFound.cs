@@ -124,15 +124,13 @@ public class Modal_CloudSaveFound : MonoBehaviour
 		string button1 = I2.Loc.ScriptLocalization.Script.RetrieveCloudSave_ConfirmButton;
 		string cancelButton = I2.Loc.ScriptLocalization.Script.Button_Cancel;
 
-		GuiManager.ShowModal_2Button(headerText		: header, 
-		                             bodyText		: body, 
-		                             greenButtonText	: button1, 
-		                             redButtonText	: cancelButton, 
+		GuiManager.ShowModal_2Button(headerText			: header, 
+		                             bodyText			: body, 
+		                             greenButtonText  		: button1, 
+		                             redButtonText 		: cancelButton, 
 		                             greenButtonCallback	: Event_RetrieveCloudSave_Confirmed_Step1, 
 		                             redButtonCallback	: null, 
-		                             closedCallback 	: Event_RetrieveCloudSave_DialogCancelled1, 
-		                             closeWithExternalTap	: true, 
-		                             obscureScreen	: true);
+		                             closedCallback 	: Event_RetrieveCloudSave_DialogCancelled1);
 	}
 
 	public void Event_RetrieveCloudSave_Confirmed_Step1()
@@ -144,15 +142,13 @@ public class Modal_CloudSaveFound : MonoBehaviour
 		string button1 = I2.Loc.ScriptLocalization.Script.Button_Continue;
 		string cancelButton = I2.Loc.ScriptLocalization.Script.Button_Cancel;
 
-		GuiManager.ShowModal_2Button(headerText		: header, 
-		                             bodyText		: body, 
-		                             greenButtonText	: button1, 
-		                             redButtonText	: cancelButton, 
+		GuiManager.ShowModal_2Button(headerText			: header, 
+		                             bodyText			: body, 
+		                             greenButtonText  		: button1, 
+		                             redButtonText 		: cancelButton, 
 		                             greenButtonCallback	: Event_RetrieveCloudSave_Confirmed_Step2, 
 		                             redButtonCallback	: null, 
-		                             closedCallback 	: Event_RetrieveCloudSave_DialogCancelled2, 
-		                             closeWithExternalTap	: true, 
-		                             obscureScreen	: true);
+		                             closedCallback 	: Event_RetrieveCloudSave_DialogCancelled2);
 	}
 
 	private void Event_RetrieveCloudSave_DialogCancelled1()

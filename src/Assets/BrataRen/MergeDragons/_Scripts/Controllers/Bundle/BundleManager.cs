@@ -332,7 +332,7 @@ namespace BrataRen.MergeDragons
 
         private BundleStatus resolveBundleStatus(String i_id)
         {
-            return (BundleStatus)GGServices.GetDB().GetInt("bundlestatus/" + i_id, (int)BundleStatus.ACTIVE);
+            return (BundleStatus)GGServices.GetDB().GetInt("bundlestatus/" + i_id, (int)BundleStatus.AVAILABLE);
         }
 
         private void constructStatListenerData()
@@ -373,7 +373,7 @@ namespace BrataRen.MergeDragons
                             Singleton<AudioManager>.Instance.PlayAt(Singleton<AudioManager>.Instance.SFX_StarImpact, drawnObj.Root);
                         }
 
-                        GGServices.GetDB().SetInt(bundle.ID, (int)BundleStatus.ACTIVE, false);
+                        GGServices.GetDB().SetInt(bundle.ID, (int)BundleStatus.AVAILABLE, false);
 
                         StartBundleTimer(bundle.ID, true);
                     }
