@@ -56,7 +56,7 @@ namespace MergeDragons.Tests
 			PlayerLoop.Step(30);
 
 			Assert.Equal(saved, m_camera.transform.position);
-			Assert.Equal(7f, m_camera.Zoom);
+			Assert.Equal(7f, CameraManager.Camera.orthographicSize);
 			Assert.Equal(1.4f, m_camera.ZoomCounteractionScale, 5);
 		}
 	}

@@ -82,7 +82,7 @@ namespace MergeDragons.Tests
 			db.SetInt("sttg/premiumland2state", 3, true);
 			db.SetBool("sttg/questenabled", true, false);
 			db.SetString("save/folder", "a", false);
-			db.SetLong("time", 1L << 40, false);
+			((PersistencyService)db).SetLong("time", 1L << 40, false);
 			db.Remove("save/folder");
 			db.PersistData();
 			db.SetInt("unflushed", 1, false);

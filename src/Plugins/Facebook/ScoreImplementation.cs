@@ -10,11 +10,6 @@ namespace BrataRen.Framework.Services.SocialNetwork.Facebook
     {
         private Dictionary<string, long> _scores = new Dictionary<string, long>();
 
-        public Dictionary<string, long> Scores
-        {
-            get { return _scores; }
-        }
-
         /// <summary>
         /// Reads the scores again from the Graph API.
         /// </summary>

@@ -1,41 +1,15 @@
-using System;
-using System.Collections.Generic;
-
 namespace BrataRen.Framework.Services
 {
 	/// <summary>
-	/// Calls the listeners registered for a key when a value is broadcast under it.
+	/// The broadcaster that a listenable service tells of the changes of its values.
 	/// </summary>
 	public class EventBroadcaster<T>
 	{
-		private readonly Dictionary<object, List<Action<object, T>>> listeners = new Dictionary<object, List<Action<object, T>>> ();
-
-		public void AddListener (object i_key, Action<object, T> i_listener)
-		{
-			List<Action<object, T>> keyListeners;
-			if (!listeners.TryGetValue (i_key, out keyListeners)) {
-				keyListeners = new List<Action<object, T>> ();
-				listeners.Add (i_key, keyListeners);
-			}
-			keyListeners.Add (i_listener);
-		}
-
-		public void RemoveListener (object i_key, Action<object, T> i_listener)
-		{
-			List<Action<object, T>> keyListeners;
-			if (listeners.TryGetValue (i_key, out keyListeners)) {
-				keyListeners.Remove (i_listener);
-			}
-		}
-
+		/// <summary>
+		/// Tells the value that changed under the key; nothing in the game listens for it.
+		/// </summary>
 		public void Broadcast (object i_key, T i_value)
 		{
-			List<Action<object, T>> keyListeners;
-			if (listeners.TryGetValue (i_key, out keyListeners)) {
-				foreach (Action<object, T> listener in keyListeners.ToArray ()) {
-					listener (i_key, i_value);
-				}
-			}
 		}
 	}
 }

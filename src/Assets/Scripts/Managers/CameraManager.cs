@@ -43,7 +43,6 @@ public class CameraManager : Singleton<CameraManager>
     /// The camera's orthographic size: larger shows more of the world.
     /// </summary>
     public float Zoom {
-        get { return m_camera.orthographicSize; }
         set { m_camera.orthographicSize = value; }
     }
 

@@ -7,8 +7,6 @@ namespace BrataRen.Framework.Services.Database
 	{
 		void SetInt (object key, int valueToSet, bool flush = false);
 
-		void SetLong (object key, long valueToSet, bool flush = false);
-
 		void SetString (object key, string valueToSet, bool flush = false);
 
 		void SetBool (object key, bool valueToSet, bool flush = false);

@@ -42,7 +42,7 @@ namespace BrataRen.Framework.Services.User
 		}
 
 		/// <summary>
-		/// The device's advertising id: the headless device has none.
+		/// The device's advertising id, which the game does not collect: always empty.
 		/// </summary>
 		public string GetIDFA ()
 		{

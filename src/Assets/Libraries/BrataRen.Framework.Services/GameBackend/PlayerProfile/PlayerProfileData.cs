@@ -5,11 +5,5 @@ namespace BrataRen.Framework.Services.GameBackend.PlayerProfile
 	/// </summary>
 	public class PlayerProfileData
 	{
-		public string DisplayName;
-
-		public PlayerProfileData (string i_displayName)
-		{
-			DisplayName = i_displayName;
-		}
 	}
 }

@@ -34,7 +34,7 @@ namespace BrataRen.Framework.Services.GameBackend.PlayerProfile.GameSparks
 			request.Send ((response) => {
 				if (!response.HasErrors) {
 					try {
-						onSuccess (new PlayerProfileData (response.ScriptData.GetGSData ("result").GetGSData ("data").GetString (Constants.GS_EVENT_DISPLAY_NAME_KEY)));
+						onSuccess (new PlayerProfileData ());
 					} catch (Exception e) {
 						onError (new GameBackendServiceException ("Could not read the player profile. Error details: " + e.Message));
 					}

@@ -22,7 +22,7 @@ namespace BrataRen.Framework.Services.GameBackend.PlayerProfile.Mock
 
 		public void GetPlayerProfileData (Action<PlayerProfileData> onSuccess, Action<GameBackendServiceException> onError)
 		{
-			onSuccess (new PlayerProfileData (_displayName));
+			onSuccess (new PlayerProfileData ());
 		}
 	}
 }

@@ -7,11 +7,5 @@ namespace BrataRen.Framework.Services.GameService
 	/// </summary>
 	public class RankContainer : EventArgs
 	{
-		public readonly int rank;
-
-		public RankContainer (int i_rank)
-		{
-			rank = i_rank;
-		}
 	}
 }
