@@ -61,12 +61,12 @@ public static class FloatingText
 	}
 
 	/// <summary>
-	/// Currency gained or lost, at a point, in the points text, bigger for higher levels.
+	/// Currency gained or lost, at a point, in that currency's amount text, bigger for higher levels.
 	/// </summary>
 	public static void CreateCurrencyFloatingText(string text, CurrencyID currency, Vector3 position, int itemLevel)
 	{
 		GameObject[] prefabs = Singleton<FloatingTextManager>.Instance.PointsAmountPrefabs;
-		Create(prefabs[0], text, new Vector3(position.x, position.y, position.z + k_textZPush), null, itemLevel, k_riseSeconds, k_riseUnits);
+		Create(prefabs[(int)currency], text, new Vector3(position.x, position.y, position.z + k_textZPush), null, itemLevel, k_riseSeconds, k_riseUnits);
 	}
 	#endregion
 

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds the text prefabs that floating points amounts are made from (the first one for ordinary amounts).
+/// Holds the text prefabs that floating amounts are made from: one a currency, in CurrencyID's order, the first (no
+/// currency) for points.
 /// </summary>
 public class FloatingTextManager : Singleton<FloatingTextManager>
 {
