@@ -65,7 +65,7 @@ namespace UnityEngine
 			return hits.Length > 0 ? hits[0] : new RaycastHit2D();
 		}
 
-		/// <summary>Every enabled collider whose bounds hold the point (a ray with no direction, as the game casts it).</summary>
+		/// <summary>Every enabled collider whose bounds hold the point (a ray with no direction, as the game casts it), the one centred nearest the point first.</summary>
 		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
 		{
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
@@ -75,6 +75,7 @@ namespace UnityEngine
 				if (collider.enabled && origin.x >= bounds.min.x && origin.x <= bounds.max.x && origin.y >= bounds.min.y && origin.y <= bounds.max.y)
 					hits.Add(new RaycastHit2D { collider = collider });
 			}
+			hits.Sort((a, b) => Vector2.Distance(origin, a.collider.bounds.center).CompareTo(Vector2.Distance(origin, b.collider.bounds.center)));
 			return hits.ToArray();
 		}
 	}
