@@ -1,6 +1,4 @@
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -10,44 +8,8 @@ namespace MergeDragons.Tests
 	/// The game as the start plays it, on the data and scenes it ships: the first scene's loader and game, Game's own load
 	/// of every data step, the world map, a level entered from its node and left again, and the modal queue.
 	/// </summary>
-	public class GameLaunchTests : GameDataFixture
+	public class GameLaunchTests : StartFixture
 	{
-		const string k_worldMapUI = "UI Root/Camera/WorldMap_UIEventHandler";
-
-		public override void Dispose()
-		{
-			TilesetManager.Instance.Tilesets.Remove("Land");
-			Component_FilledWithDeath.LowToHighDeadLevels.Clear();
-			GuiManager.ModalDialogs.Clear();
-			base.Dispose();
-		}
-
-		/// <summary>The start's first scene, then frames until the scene is loaded (the A/B test request to this machine is answered first, however long it takes).</summary>
-		static void LaunchTo(SceneID scene)
-		{
-			if (Game.Instance == null)
-				Scenes.BuildFirstScene();
-			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 20 && (Application.loadedLevelName != scene.ToString() || Game.IsChangingScenes); Thread.Sleep(1))
-				PlayerLoop.Step();
-			PlayerLoop.Step(30);
-		}
-
-		/// <summary>A tap on the active object at the path, as the start gives it.</summary>
-		static void Tap(string path)
-		{
-			GameObject target = GameObject.Find(path);
-			Assert.True(target != null, "nothing active at " + path);
-			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-			PlayerLoop.Step(10);
-		}
-
-		static void EnterLevel(string nodePath)
-		{
-			Tap(nodePath);
-			Tap(k_worldMapUI + "/LevelInfoPanel/PlayButton");
-			LaunchTo(SceneID.Scene_Level);
-		}
-
 		[Fact]
 		public void TheFirstSceneLoadsEveryDataStepWithItsBarThenGoesToTheWorldMapsNodes()
 		{
@@ -85,8 +47,8 @@ namespace MergeDragons.Tests
 			Assert.Equal("Level_Grasslands_2", Game.Instance.CurrentLevel.ID);
 			Assert.Equal(LevelStateID.Playing, Game.Instance.CurrentLevel.State);
 			Assert.Equal(30, Board.Instance.AllCells.Count);
-			Assert.Equal(3, Board.Instance.DeadCells.Count);
-			Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length);
+			Assert.Single(Board.Instance.DeadCells);
+			Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length);
 		}
 
 		[Fact]

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace MergeDragons.Tests
+{
+	/// <summary>Play on a level's board with the finger, as the start gives it: merging, and tapping objects for their loot.</summary>
+	public class BoardPlayTests : StartFixture
+	{
+		const string k_sprout = "Flower_1_Root";
+		const string k_flower = "Flower_2_Root";
+
+		/// <summary>The cell the object stands on (objects stand off the grid, on the cell under them).</summary>
+		static Cell CellOf(DrawnObject drawn)
+		{
+			return Board.Instance.GetCell(drawn.Position2D.x, drawn.Position2D.y);
+		}
+
+		static bool HoldsA(Cell cell, string prefabName)
+		{
+			return Array.Exists(UnityEngine.Object.FindObjectsOfType<DrawnObject>(), drawn => drawn.Definition.PrefabName == prefabName && CellOf(drawn) == cell);
+		}
+
+		static bool HoldsAnything(Cell cell)
+		{
+			return Array.Exists(UnityEngine.Object.FindObjectsOfType<DrawnObject>(), drawn => CellOf(drawn) == cell);
+		}
+
+		static List<Cell> Neighbours(Cell cell)
+		{
+			return new List<Cell> { cell.m_left, cell.m_right, cell.m_up, cell.m_down }.FindAll(neighbour => neighbour != null);
+		}
+
+		/// <summary>A sprout with no sprout beside it, and the empty living cell beside the most of the other sprouts (and beside nothing else).</summary>
+		static void LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target)
+		{
+			lone = null;
+			target = null;
+			int mostBeside = 0;
+			foreach (DrawnObject sprout in Objects(k_sprout))
+			{
+				Cell sproutCell = CellOf(sprout);
+				if (Neighbours(sproutCell).Exists(cell => HoldsA(cell, k_sprout)))
+					continue;
+				foreach (Cell cell in Board.Instance.AllCells)
+				{
+					if (cell.Dead || HoldsAnything(cell) || !Neighbours(cell).TrueForAll(neighbour => neighbour == sproutCell || !HoldsAnything(neighbour) || HoldsA(neighbour, k_sprout)))
+						continue;
+					int beside = Neighbours(cell).FindAll(neighbour => neighbour != sproutCell && HoldsA(neighbour, k_sprout)).Count;
+					if (beside > mostBeside)
+					{
+						mostBeside = beside;
+						lone = sprout;
+						target = cell;
+					}
+				}
+			}
+		}
+
+		[Fact]
+		public void ThreeSproutsDraggedTogetherMergeIntoAFlowerForPoints()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/EzrasLevel");
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+
+			Drag(lone, target);
+
+			Assert.Empty(Objects(k_sprout));
+			Assert.Single(Objects(k_flower));
+			Assert.True(Game.Instance.CurrentLevel.Points > 0);
+		}
+
+		[Fact]
+		public void FiveSproutsMergeIntoTwoFlowers()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_2");
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+
+			Drag(lone, target);
+
+			Assert.Empty(Objects(k_sprout));
+			Assert.Equal(2, Objects(k_flower).Length);
+		}
+
+		[Fact]
+		public void ASproutDroppedOnAStoneMatchesNothingAndTheStoneStays()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_2");
+			DrawnObject stone = Objects("Stone_1_Root")[0];
+			Cell stoneCell = CellOf(stone);
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell unused);
+
+			Drag(lone, stoneCell);
+
+			Assert.Equal(5, Objects(k_sprout).Length);
+			Assert.Empty(Objects(k_flower));
+			Assert.Same(stoneCell, CellOf(stone));
+			Assert.NotSame(stoneCell, CellOf(lone));
+		}
+
+		[Fact]
+		public void TappedCurrencyFliesToTheWalletWithItsOwnTextAndChestsPourOutTheirLoot()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_3");
+			int coins = Currencies.GetCurrencyAmount(CurrencyID.Emblems);
+			int stone = Currencies.GetCurrencyAmount(CurrencyID.Stone);
+			int gems = Currencies.GetCurrencyAmount(CurrencyID.Premium);
+
+			FingerTap(Objects("Magic_Coin_1_Root")[0], 5);
+			Assert.Equal("+$1", GameObject.Find("FloatingTextPro_CoinsAmount(Clone)").GetComponent<Localization_TextObjectToggler>().GetText());
+			PlayerLoop.Step(85);
+			Assert.Equal(coins + 1, Currencies.GetCurrencyAmount(CurrencyID.Emblems));
+			FingerTap(Objects("Stone_1_Root")[0]);
+			Assert.Equal(stone + 2, Currencies.GetCurrencyAmount(CurrencyID.Stone));
+			FingerTap(Objects("Premium_1_Root")[0]);
+			Assert.Equal(gems + 1, Currencies.GetCurrencyAmount(CurrencyID.Premium));
+
+			int before = UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length;
+			FingerTap(Objects("Chest_1_Root")[0]);
+			Assert.Empty(Objects("Chest_1_Root"));
+			Assert.Equal(before - 1 + 3, UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length);	// the chest for its three drops
+		}
+
+		[Fact]
+		public void ALootChestDropsLootOrbsThatPourOutWhatTheyHold()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_3");
+
+			FingerTap(Objects("Chest_2_Root")[0]);
+			List<DrawnObject> orbs = new List<DrawnObject>(Array.FindAll(UnityEngine.Object.FindObjectsOfType<DrawnObject>(), drawn => drawn.GetComponent<LootOrb>() != null));
+			Assert.NotEmpty(orbs);
+			int held = orbs[0].CustomLootBundle.Count;
+			Assert.True(held > 0);
+			int before = UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length;
+
+			FingerTap(orbs[0]);
+
+			Assert.False(orbs[0]);
+			Assert.Equal(before - 1 + held, UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length);
+		}
+	}
+}

@@ -1,0 +1,84 @@
+using System.Diagnostics;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace MergeDragons.Tests
+{
+	/// <summary>
+	/// The game as the start plays it, on the data and scenes it ships: the first scene built, frames until a scene has
+	/// loaded, taps on the UI and the finger on the screen.
+	/// </summary>
+	public abstract class StartFixture : GameDataFixture
+	{
+		protected const string k_worldMapUI = "UI Root/Camera/WorldMap_UIEventHandler";
+
+		public override void Dispose()
+		{
+			TilesetManager.Instance.Tilesets.Remove("Land");
+			Component_FilledWithDeath.LowToHighDeadLevels.Clear();
+			GuiManager.ModalDialogs.Clear();
+			base.Dispose();
+		}
+
+		/// <summary>The start's first scene, then frames until the scene is loaded (the A/B test request to this machine is answered first, however long it takes).</summary>
+		protected static void LaunchTo(SceneID scene)
+		{
+			if (Game.Instance == null)
+				Scenes.BuildFirstScene();
+			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 20 && (Application.loadedLevelName != scene.ToString() || Game.IsChangingScenes); Thread.Sleep(1))
+				PlayerLoop.Step();
+			PlayerLoop.Step(30);
+		}
+
+		/// <summary>A tap on the active object at the path, as the start gives it.</summary>
+		protected static void Tap(string path)
+		{
+			GameObject target = GameObject.Find(path);
+			Assert.True(target != null, "nothing active at " + path);
+			target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			PlayerLoop.Step(10);
+		}
+
+		/// <summary>From the world map, Play on the level of the node at the path.</summary>
+		protected static void EnterLevel(string nodePath)
+		{
+			Tap(nodePath);
+			Tap(k_worldMapUI + "/LevelInfoPanel/PlayButton");
+			LaunchTo(SceneID.Scene_Level);
+		}
+
+		protected static Vector3 ScreenPoint(Vector3 world)
+		{
+			return Camera.main.WorldToScreenPoint(world);
+		}
+
+		/// <summary>The finger down on the object and up a frame later, then the frames its effects take.</summary>
+		protected static void FingerTap(DrawnObject target, int frames = 90)
+		{
+			Input.PutFingerAt(ScreenPoint(target.transform.position));
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			PlayerLoop.Step(frames);
+		}
+
+		/// <summary>The finger down on the object, moved in steps to the cell and lifted there, then the frames the drop takes.</summary>
+		protected static void Drag(DrawnObject target, Cell to)
+		{
+			Vector3 from = ScreenPoint(target.transform.position);
+			Vector3 end = ScreenPoint(to.Center);
+			for (int step = 0; step <= 10; step++)
+			{
+				Input.PutFingerAt(Vector3.Lerp(from, end, step / 10f));
+				PlayerLoop.Step();
+			}
+			Input.LiftFinger();
+			PlayerLoop.Step(90);
+		}
+
+		protected static DrawnObject[] Objects(string prefabName)
+		{
+			return System.Array.FindAll(Object.FindObjectsOfType<DrawnObject>(), drawn => drawn.Definition.PrefabName == prefabName);
+		}
+	}
+}
