@@ -144,5 +144,35 @@ namespace MergeDragons.Tests
 			Assert.False(orbs[0]);
 			Assert.Equal(before - 1 + held, UnityEngine.Object.FindObjectsOfType<DrawnObject>().Length);
 		}
+
+		[Fact]
+		public void TheCampsDragonHarvestsTheBushAndTakesTheNameTypedInTheDragonBook()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			int sprouts = Objects(k_sprout).Length;
+			PlayerLoop.Step(600);
+			Assert.True(Objects(k_sprout).Length > sprouts);		// harvested from the berry bush
+
+			// the book shows the dragons that the camp loads from its save
+			Tap(ui + "/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Tap(ui + "/Obj_DragonBookButton");
+			Tap(ui + "/Modal_DragonBook/m_grid/NGUI_DragonBook_ScrollItem(Clone)/NameButton");
+			UIInput input = GameObject.Find(ui + "/ModalSetDragonName/m_input").GetComponent<UIInput>();
+			input.value = "Sir Puff";		// typed and submitted, as the start's type does
+			input.Submit();
+			PlayerLoop.Step(10);
+
+			Assert.Equal("\"Sir Puff\"", Monster.Monsters[0].FirstName);
+			Assert.Equal("\"Sir Puff\"", GameObject.Find(ui + "/Modal_DragonBook/m_grid/NGUI_DragonBook_ScrollItem(Clone)/NameButton/m_dragonName").GetComponent<UILabel>().text);
+
+			Tap(ui + "/Modal_DragonBook/CloseButton");
+			Tap(ui + "/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.Contains(BrataRen.MergeDragons.GGSaveLoad.LoadMonsters().OwnedMonsters.Values, saved => saved.m_monsterData.m_name == "\"Sir Puff\"");
+		}
 	}
 }
