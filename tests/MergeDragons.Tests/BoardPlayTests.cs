@@ -11,7 +11,7 @@ namespace MergeDragons.Tests
 		const string k_sprout = "Flower_1_Root";
 		const string k_flower = "Flower_2_Root";
 
-		/// <summary>The cell the object stands on (objects stand off the grid, on the cell under them).</summary>
+		/// <summary>The cell the object stands on.</summary>
 		static Cell CellOf(DrawnObject drawn)
 		{
 			return Board.Instance.GetCell(drawn.Position2D.x, drawn.Position2D.y);
@@ -86,7 +86,7 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
-		public void ASproutDroppedOnAStoneMatchesNothingAndTheStoneStays()
+		public void ASproutDroppedOnAStoneMatchesNothingAndTakesItsCellPushingTheStoneAside()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/Level_Grasslands_2");
@@ -98,8 +98,9 @@ namespace MergeDragons.Tests
 
 			Assert.Equal(5, Objects(k_sprout).Length);
 			Assert.Empty(Objects(k_flower));
-			Assert.Same(stoneCell, CellOf(stone));
-			Assert.NotSame(stoneCell, CellOf(lone));
+			Assert.Same(stoneCell, CellOf(lone));
+			Assert.NotSame(stoneCell, CellOf(stone));
+			Assert.Same(stone, CellOf(stone).Occupant);
 		}
 
 		[Fact]
