@@ -175,5 +175,28 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_WorldMap);
 			Assert.Contains(BrataRen.MergeDragons.GGSaveLoad.LoadMonsters().OwnedMonsters.Values, saved => saved.m_monsterData.m_name == "\"Sir Puff\"");
 		}
+
+		[Fact]
+		public void MakingTheWinObjectWinsTheLevelWithItsStarsSavedAndShownOnItsNode()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/EzrasLevel");
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+
+			Drag(lone, target);
+			Assert.Equal(LevelStateID.Complete, Game.Instance.CurrentLevel.State);
+			PlayerLoop.Step(1200);		// healing sweep, banner, stars slammed, points tallied
+			Assert.True(GameObject.Find("UI Root/Camera/InLevel_UIEventHandler/Win_Star1_Full") != null);
+			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			LevelData won = LevelDataManager.LevelData["Level_Grasslands_1"];
+			Assert.Equal(1, won.TimesWon);
+			Assert.Equal(2, won.DisplayStars);		// both of its goals met
+			Assert.Equal(2, Array.FindAll(GameObject.Find("WorldMapManager/EzrasLevel/StarSet").GetComponentsInChildren<Component_MapStarPair>(), pair => pair.Star_Filled.activeSelf).Length);
+			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(m_PersistentDataPath, "Level_Grasslands_1_stats.txt")));
+		}
 	}
 }
