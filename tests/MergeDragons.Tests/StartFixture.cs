@@ -18,6 +18,14 @@ namespace MergeDragons.Tests
 			TilesetManager.Instance.Tilesets.Remove("Land");
 			Component_FilledWithDeath.LowToHighDeadLevels.Clear();
 			GuiManager.ModalDialogs.Clear();
+			// the load steps that add to tables the next launch fills again
+			ProjectileDefinition.Definitions.Clear();
+			EnemyScenarioDefinition.Scenarios.Clear();
+			Shouts.ShoutSets.Clear();
+			Component_NGUI_TimedShopMenu.Slot1MenuItemDefinitions.Clear();
+			Component_NGUI_TimedShopMenu.Slot2MenuItemDefinitions.Clear();
+			Component_NGUI_TimedShopMenu.Slot3MenuItemDefinitions.Clear();
+			Component_NGUI_TimedShopMenu.SlotMysteryMenuItemDefinitions.Clear();
 			base.Dispose();
 		}
 
