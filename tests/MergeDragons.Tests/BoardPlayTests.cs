@@ -198,5 +198,29 @@ namespace MergeDragons.Tests
 			Assert.Equal(2, Array.FindAll(GameObject.Find("WorldMapManager/EzrasLevel/StarSet").GetComponentsInChildren<Component_MapStarPair>(), pair => pair.Star_Filled.activeSelf).Length);
 			Assert.True(System.IO.File.Exists(System.IO.Path.Combine(m_PersistentDataPath, "Level_Grasslands_1_stats.txt")));
 		}
+
+		[Fact]
+		public void ZomblinsFromTheCaveKillLandUntilTheDragonKillsThemForTheGoal()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			int deadAtStart = Board.Instance.DeadCells.Count;
+			Goal killZomblins = new List<Goal>(GoalManager.StarGoals).Find(goal => goal.GoalType == GoalTypeID.KillZomblins);
+			Assert.False(killZomblins.Complete);
+
+			int mostZomblins = 0;
+			int mostDead = deadAtStart;
+			for (int second = 0; second < 150 && !(killZomblins.Complete && Enemy.GetNumLivingEnemies() == 0 && mostDead > deadAtStart); second++)
+			{
+				PlayerLoop.Step(30);
+				mostZomblins = Math.Max(mostZomblins, Enemy.GetNumLivingEnemies());
+				mostDead = Math.Max(mostDead, Board.Instance.DeadCells.Count);
+			}
+
+			Assert.True(mostZomblins > 0);
+			Assert.True(mostDead > deadAtStart);		// dark magic killed land
+			Assert.True(killZomblins.Complete);
+			Assert.Equal(0, Enemy.GetNumLivingEnemies());
+		}
 	}
 }
