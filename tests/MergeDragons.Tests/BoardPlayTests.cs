@@ -222,5 +222,36 @@ namespace MergeDragons.Tests
 			Assert.True(killZomblins.Complete);
 			Assert.Equal(0, Enemy.GetNumLivingEnemies());
 		}
+
+		[Fact]
+		public void SproutsMergedOnDeadLandHealIt()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			DrawnObject[] sprouts = Objects(k_sprout);
+			Cell dead = Board.Instance.DeadCells.Find(cell => Neighbours(cell).FindAll(neighbour => HoldsA(neighbour, k_sprout)).Count == 2);
+			DrawnObject lone = Array.Find(sprouts, sprout => !Neighbours(dead).Contains(CellOf(sprout)));
+
+			Drag(lone, dead);
+
+			Assert.Empty(Objects(k_sprout));
+			Assert.False(dead.Dead);
+		}
+
+		[Fact]
+		public void ALevelThatLoadsWithNoLivingLandIsLost()
+		{
+			string row = "<tile gid=\"1\"/><tile gid=\"1\"/><tile gid=\"1\"/>";
+			string deadRow = "<tile gid=\"3\"/><tile gid=\"3\"/><tile gid=\"3\"/>";
+			WriteResource("Levels/Level_Grasslands_2.xml", "<?xml version=\"1.0\"?>\n<map><tileset firstgid=\"1\" source=\"Land.tsx\"/>"
+				+ "<layer name=\"Ground\" width=\"3\" height=\"2\"><data>" + row + row + "</data></layer>"
+				+ "<layer name=\"Death\" width=\"3\" height=\"2\"><data>" + deadRow + deadRow + "</data></layer></map>");
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			EnterLevel("WorldMapManager/Level_Grasslands_2");
+
+			Assert.Empty(Board.Instance.LivingCells);
+			Assert.Equal(LevelStateID.Defeat, Game.Instance.CurrentLevel.State);
+		}
 	}
 }
