@@ -253,5 +253,18 @@ namespace MergeDragons.Tests
 			Assert.Empty(Board.Instance.LivingCells);
 			Assert.Equal(LevelStateID.Defeat, Game.Instance.CurrentLevel.State);
 		}
+
+		[Fact]
+		public void ALifeFlowerOnLivingLandHealsTheDeadLandAroundIt()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			List<Cell> deadAround = Neighbours(CellOf(Objects("Healer_1_Root")[0])).FindAll(cell => cell.Dead);
+			Assert.Equal(2, deadAround.Count);
+
+			PlayerLoop.Step(400);		// its pulse comes ten seconds after it lives
+
+			Assert.True(deadAround.TrueForAll(cell => !cell.Dead));
+		}
 	}
 }
