@@ -266,5 +266,19 @@ namespace MergeDragons.Tests
 
 			Assert.True(deadAround.TrueForAll(cell => !cell.Dead));
 		}
+
+		[Fact]
+		public void TheCampsFogOpensOnATapOnceItsDragonPowerGoalIsMet()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Assert.Equal(3, Objects("Fog_Purple").Length);
+			int cells = Board.Instance.AllCells.Count;
+
+			FingerTap(Objects("FloatingTextPro_Fog_Goal")[0]);		// the green dragon's power of 5 meets its goal
+
+			Assert.Empty(Objects("Fog_Purple"));
+			Assert.Equal(cells + 3, Board.Instance.AllCells.Count);		// the land under it
+		}
 	}
 }

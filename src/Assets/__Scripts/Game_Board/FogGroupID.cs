@@ -1,5 +1,5 @@
 // Fog groups, named in the level maps' "Fog" and "KeyObject" tile properties and the goals sheet.
-// The Key_ groups are the Cloud Dungeons, which share their names with CloudDungeonFogGroupID.
+// The Key_ groups are the Cloud Dungeons, which share their names with CloudDungeonFogGroupID; A is the fog that a goal clears.
 public enum FogGroupID
 {
 	NONE,
@@ -16,5 +16,6 @@ public enum FogGroupID
 	Key_K,
 	Key_L,
 	Key_M,
-	Key_N
+	Key_N,
+	A
 }
