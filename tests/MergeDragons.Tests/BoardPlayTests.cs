@@ -200,25 +200,53 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void WhatIsChosenToBringHomeAfterAWinDropsInTheCampAsALootOrb()
+		{
+			const string menu = "UI Root/Camera/InLevel_UIEventHandler/BringHomeMenu_Container";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_3");
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+			Drag(lone, target);
+			PlayerLoop.Step(1200);
+			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue, to the menu
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			PlayerLoop.Step(200);
+
+			Tap(menu + "/BringHomeMenu_Grid/NGUI_BringHomeMenu_Scroll_Item(Clone)");		// the free chest
+			Assert.StartsWith("1/", GameObject.Find(menu + "/BringHomeMenu_SelectedObjectCount").GetComponent<UILabel>().text);
+			Tap(menu + "/DoneButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.Single(BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData().m_drawnObjectsData);
+			EnterLevel("WorldMapManager/Location_Home");
+
+			Assert.Null(BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData());
+			int chests = Objects("Chest_1_Root").Length;
+			FingerTap(UnityEngine.Object.FindObjectOfType<LootOrb>().GetComponent<DrawnObject>());
+			Assert.Equal(chests + 1, Objects("Chest_1_Root").Length);
+		}
+
+		[Fact]
 		public void ZomblinsFromTheCaveKillLandUntilTheDragonKillsThemForTheGoal()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/Level_Grove_1");
-			int deadAtStart = Board.Instance.DeadCells.Count;
+			int dead = Board.Instance.DeadCells.Count;
 			Goal killZomblins = new List<Goal>(GoalManager.StarGoals).Find(goal => goal.GoalType == GoalTypeID.KillZomblins);
 			Assert.False(killZomblins.Complete);
 
 			int mostZomblins = 0;
-			int mostDead = deadAtStart;
-			for (int second = 0; second < 150 && !(killZomblins.Complete && Enemy.GetNumLivingEnemies() == 0 && mostDead > deadAtStart); second++)
+			bool landKilled = false;		// the healer heals meanwhile
+			for (int frame = 0; frame < 4500 && !(killZomblins.Complete && Enemy.GetNumLivingEnemies() == 0 && landKilled); frame++)
 			{
-				PlayerLoop.Step(30);
+				PlayerLoop.Step();
 				mostZomblins = Math.Max(mostZomblins, Enemy.GetNumLivingEnemies());
-				mostDead = Math.Max(mostDead, Board.Instance.DeadCells.Count);
+				landKilled |= Board.Instance.DeadCells.Count > dead;
+				dead = Board.Instance.DeadCells.Count;
 			}
 
 			Assert.True(mostZomblins > 0);
-			Assert.True(mostDead > deadAtStart);		// dark magic killed land
+			Assert.True(landKilled);		// dark magic killed land
 			Assert.True(killZomblins.Complete);
 			Assert.Equal(0, Enemy.GetNumLivingEnemies());
 		}
