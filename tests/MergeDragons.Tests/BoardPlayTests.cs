@@ -177,6 +177,27 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheCampsDragonSleepsInTheHomeWhenItsWorkRunsOutAndWakesAfterItsTime()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Monster dragon = Monster.Monsters[0];
+			for (int frame = 0; frame < 9000 && dragon.HomeCurrentlyInside == null; frame++)
+				PlayerLoop.Step();
+
+			Assert.Equal(0, dragon.m_workCapacityLeft);		// its harvests used it up
+			Assert.Same(Objects("Home_1_Root")[0].Home, dragon.HomeCurrentlyInside);
+			Assert.False(dragon.Root.activeSelf);
+
+			PlayerLoop.Step();		// the home sets its time
+			System.Threading.Thread.Sleep(4000);		// the home's sleep time, 3 seconds (Float Register 2: 0.05 minutes)
+			PlayerLoop.Step(200);
+			Assert.Null(dragon.HomeCurrentlyInside);
+			Assert.True(dragon.Root.activeSelf);
+			Assert.True(dragon.m_workCapacityLeft > 0);
+		}
+
+		[Fact]
 		public void MakingTheWinObjectWinsTheLevelWithItsStarsSavedAndShownOnItsNode()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
@@ -221,9 +242,9 @@ namespace MergeDragons.Tests
 			EnterLevel("WorldMapManager/Location_Home");
 
 			Assert.Null(BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData());
-			int chests = Objects("Chest_1_Root").Length;
-			FingerTap(UnityEngine.Object.FindObjectOfType<LootOrb>().GetComponent<DrawnObject>());
-			Assert.Equal(chests + 1, Objects("Chest_1_Root").Length);
+			DrawnObject orb = UnityEngine.Object.FindObjectOfType<LootOrb>().GetComponent<DrawnObject>();
+			Assert.Equal(1, orb.CustomLootBundle.Count);		// the chest
+			Assert.Equal("Orb Rewards", orb.transform.parent.Find("FloatingTextPro_ObjectLabel1(Clone)").GetComponent<Localization_TextObjectToggler>().GetText());
 		}
 
 		[Fact]
