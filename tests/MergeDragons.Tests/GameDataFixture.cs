@@ -73,12 +73,17 @@ namespace MergeDragons.Tests
 					File.Delete(file.Key);
 				else
 					File.WriteAllText(file.Key, file.Value);
+			base.Dispose();
+		}
+
+		protected override void ForgetTheLaunch()
+		{
 			ClearLoadedData();
 			LevelDataManager.LevelData.Clear();
 			GoalManager.AllGoals.Clear();
 			Game.Instance = null;
 			GGSaveLoad.localManager = null;
-			base.Dispose();
+			base.ForgetTheLaunch();
 		}
 
 		protected void WriteResource(string path, string text)

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -63,6 +64,23 @@ namespace MergeDragons.Tests
 			Assert.Equal(GameStateID.WorldMap, Game.GameState);
 			Assert.True(File.Exists(Path.Combine(m_PersistentDataPath, "Level_Grasslands_1.txt")));
 			Assert.Equal(1, LevelDataManager.LevelData["Level_Grasslands_1"].TimesExitedWithoutEnd);
+		}
+
+		[Fact]
+		public void QuittingInsideALevelStartsAgainInItWithTheBoardAsItWasLeft()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/EzrasLevel");
+			DrawnObject sprout = Objects("Flower_1_Root")[0];
+			Cell empty = Board.Instance.AllCells.Find(cell => !cell.Dead && cell.Occupant == null && new[] { cell.m_left, cell.m_right, cell.m_up, cell.m_down }.All(next => next == null || next.Occupant == null));
+			Drag(sprout, empty);
+			Vector2 moved = sprout.Position2D;
+
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_Level);
+
+			Assert.Equal("Level_Grasslands_1", Game.Instance.CurrentLevel.ID);
+			Assert.Contains(Objects("Flower_1_Root"), drawn => drawn.Position2D == moved);
 		}
 
 		[Fact]

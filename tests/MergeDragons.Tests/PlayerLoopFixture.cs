@@ -23,11 +23,29 @@ namespace MergeDragons.Tests
 
 		public virtual void Dispose()
 		{
-			PlayerLoop.Reset("");
-			// a Game's Awake put the game's services on the locator (GGServices.Init); the tests after this one start without them
-			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			EndTheLaunch("");
 			if (Directory.Exists(m_PersistentDataPath))
 				Directory.Delete(m_PersistentDataPath, true);
+		}
+
+		/// <summary>The start's quit, then a new start on the same save folder, as a second run of the player is.</summary>
+		protected void QuitAndStartAgain()
+		{
+			PlayerLoop.Quit();
+			EndTheLaunch(m_PersistentDataPath);
+		}
+
+		void EndTheLaunch(string nextPersistentDataPath)
+		{
+			ForgetTheLaunch();
+			PlayerLoop.Reset(nextPersistentDataPath);
+			// a Game's Awake put the game's services on the locator (GGServices.Init); the next launch starts without them
+			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		}
+
+		/// <summary>Empties what a launch left in static tables, which a new process starts without.</summary>
+		protected virtual void ForgetTheLaunch()
+		{
 		}
 	}
 }

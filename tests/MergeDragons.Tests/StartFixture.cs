@@ -13,7 +13,7 @@ namespace MergeDragons.Tests
 	{
 		protected const string k_worldMapUI = "UI Root/Camera/WorldMap_UIEventHandler";
 
-		public override void Dispose()
+		protected override void ForgetTheLaunch()
 		{
 			TilesetManager.Instance.Tilesets.Remove("Land");
 			Component_FilledWithDeath.LowToHighDeadLevels.Clear();
@@ -26,7 +26,7 @@ namespace MergeDragons.Tests
 			Component_NGUI_TimedShopMenu.Slot2MenuItemDefinitions.Clear();
 			Component_NGUI_TimedShopMenu.Slot3MenuItemDefinitions.Clear();
 			Component_NGUI_TimedShopMenu.SlotMysteryMenuItemDefinitions.Clear();
-			base.Dispose();
+			base.ForgetTheLaunch();
 		}
 
 		/// <summary>The start's first scene, then frames until the scene is loaded (the A/B test request to this machine is answered first, however long it takes).</summary>
