@@ -84,6 +84,24 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheSettingsSoundToggleTurnsSoundOffAndTheNextSaveKeepsItForTheNextStart()
+		{
+			const string settings = k_worldMapUI + "/SettingsDialogTransitioner";
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/SettingsButton");
+			Tap(settings + "/SoundToggle");
+			Assert.False(AudioManager.Instance.IsSoundOn);
+			Assert.Equal("Off", GameObject.Find(settings + "/SoundToggle/Label").GetComponent<UILabel>().text);
+			Tap(settings + "/DoneButton");
+			EnterLevel("WorldMapManager/EzrasLevel");		// the level's save holds the settings with the other essentials
+
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_Level);
+
+			Assert.False(AudioManager.Instance.IsSoundOn);
+		}
+
+		[Fact]
 		public void AModalOfTheQueueShowsItsTextsAndClosesByItsButtonOrAnOutsideTap()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
