@@ -1,12 +1,10 @@
-// Stand-in for NGUI: UIPanel, which holds widgets and clips them to a region; keeps the offset of its clipping region and the render queue it draws from (nothing is drawn).
+// Stand-in for NGUI: UIPanel, which holds widgets and clips them to a region; keeps the offset of its clipping region; its widgets draw from render queue 3000 (nothing is drawn).
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
-	internal const int k_DefaultStartingRenderQueue = 3000;
+	/// <summary>The render queue its widgets are drawn from.</summary>
+	internal const int k_StartingRenderQueue = 3000;
 
 	public Vector2 clipOffset { get; set; }
-
-	/// <summary>The render queue its widgets are drawn from.</summary>
-	public int startingRenderQueue { get; set; } = k_DefaultStartingRenderQueue;
 }

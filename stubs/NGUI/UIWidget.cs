@@ -62,8 +62,7 @@ public class UIWidget : MonoBehaviour
 	{
 		get
 		{
-			UIPanel panel = GetComponentInParent<UIPanel>();
-			return new UIDrawCall { renderQueue = (panel != null ? panel.startingRenderQueue : UIPanel.k_DefaultStartingRenderQueue) + depth };
+			return new UIDrawCall { renderQueue = UIPanel.k_StartingRenderQueue + depth };
 		}
 	}
 
