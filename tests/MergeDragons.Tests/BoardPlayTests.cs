@@ -27,11 +27,6 @@ namespace MergeDragons.Tests
 			return Array.Exists(UnityEngine.Object.FindObjectsOfType<DrawnObject>(), drawn => CellOf(drawn) == cell);
 		}
 
-		static List<Cell> Neighbours(Cell cell)
-		{
-			return new List<Cell> { cell.m_left, cell.m_right, cell.m_up, cell.m_down }.FindAll(neighbour => neighbour != null);
-		}
-
 		/// <summary>A sprout with no sprout beside it, and the empty living cell beside the most of the other sprouts (and beside nothing else).</summary>
 		static void LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target)
 		{

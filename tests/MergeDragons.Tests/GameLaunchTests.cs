@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -72,7 +71,7 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/EzrasLevel");
 			DrawnObject sprout = Objects("Flower_1_Root")[0];
-			Cell empty = Board.Instance.AllCells.Find(cell => !cell.Dead && cell.Occupant == null && new[] { cell.m_left, cell.m_right, cell.m_up, cell.m_down }.All(next => next == null || next.Occupant == null));
+			Cell empty = Board.Instance.AllCells.Find(cell => !cell.Dead && cell.Occupant == null && Neighbours(cell).TrueForAll(next => next.Occupant == null));
 			Drag(sprout, empty);
 			Vector2 moved = sprout.Position2D;
 

@@ -88,5 +88,10 @@ namespace MergeDragons.Tests
 		{
 			return System.Array.FindAll(Object.FindObjectsOfType<DrawnObject>(), drawn => drawn.Definition.PrefabName == prefabName);
 		}
+
+		protected static System.Collections.Generic.List<Cell> Neighbours(Cell cell)
+		{
+			return new System.Collections.Generic.List<Cell> { cell.m_left, cell.m_right, cell.m_up, cell.m_down }.FindAll(neighbour => neighbour != null);
+		}
 	}
 }
