@@ -381,7 +381,7 @@ public static class Currencies
     public static void ShowNotEnoughEnergyDialog(int energyCost)
     {
         GuiManager.ShowModal_2Button(ScriptLocalization.Script.Dialog_NotEnoughChalices_Title,
-                                     ScriptLocalization.Script.Dialog_NotEnoughChalices_BodyA + " " + ScriptLocalization.Script.Dialog_NotEnoughChalices_BodyB,
+                                     string.Format(ScriptLocalization.Script.Dialog_NotEnoughChalices_BodyA, energyCost) + " " + ScriptLocalization.Script.Dialog_NotEnoughChalices_BodyB,
                                      ScriptLocalization.Script.Dialog_RefillChalices_Title,
                                      true,
                                      ShowRefillEnergyDialog);
