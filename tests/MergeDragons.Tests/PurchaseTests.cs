@@ -74,5 +74,86 @@ namespace MergeDragons.Tests
 			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Energy]);
 			Assert.Equal(SceneID.Scene_WorldMap.ToString(), Application.loadedLevelName);
 		}
+	
+		const string k_levelUI = "UI Root/Camera/InLevel_UIEventHandler";
+
+		static int OnTheBoard(CategoryID category)
+		{
+			return DrawnObject.CategoryObjects.ContainsKey(category) ? DrawnObject.CategoryObjects[category].Count : 0;
+		}
+
+		/// <summary>The camp with what the wallet has earned, then the shop button and the UberShop's tab.</summary>
+		static void OpenCampShopTab(string tab, CurrencyID currency, int earned)
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Currencies.Credit(currency, earned);
+			Tap(k_levelUI + "/UberShopButton");
+			Tap(k_levelUI + "/UberShop/" + tab);
+		}
+
+		[Fact]
+		public void TheBuildTabChargesStoneForABuildSiteThatTheDragonWorksIntoTheItem()
+		{
+			const string item = k_levelUI + "/BuildMenu_Container/BuildMenu_Grid/NGUI_BuildMenu_Scroll_Item(Clone)";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			FingerTap(Objects("Stone_1_Root")[0]);
+			Tap(k_levelUI + "/UberShopButton");
+			Tap(k_levelUI + "/UberShop/Tab_Build");
+			Assert.Equal("Dragon Home", Text(item + "/m_buildingName"));
+			Assert.Equal("2", Text(item + "/m_cost"));		// one home in the camp already
+
+			Tap(item);
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Stone]);
+			Assert.Single(DrawnObject.Buildables);
+			Input.ReleaseKey(KeyCode.Escape);		// the shop closed
+			for (int frame = 0; frame < 9000 && DrawnObject.Buildables.Count > 0; frame++)
+				PlayerLoop.Step();
+			PlayerLoop.Step(30);
+
+			Assert.Empty(DrawnObject.Buildables);
+			Assert.Equal(2, OnTheBoard(CategoryID.MonsterHouse));
+			Assert.Equal(3, Component_NGUI_BuildMenu.MenuItemDefinitions[0].GetCurrentCost());
+		}
+
+		[Fact]
+		public void AGemItemAsksFirstChargesNothingWhenGemsAreShortAndCostsMoreForEachEggInTheCamp()
+		{
+			const string item = k_levelUI + "/EggMenu_Container/EggMenu_Grid/NGUI_ShopMenu_Scroll_Item(Clone)";
+			OpenCampShopTab("Tab_Eggs", CurrencyID.Premium, 0);
+			Assert.Equal("10", Text(item + "/m_cost"));
+			Tap(item);
+			Assert.Equal("Not Enough Gems", Text(k_modalPanel + "ModalDialogGeneric2Button(Clone)/m_header"));
+			Tap(k_modalPanel + "ModalDialogGeneric2Button(Clone)/RedButton");
+			Assert.Equal(0, OnTheBoard(CategoryID.Eggs));
+
+			Currencies.Credit(CurrencyID.Premium, 12);		// gems count as affordable whatever the wallet holds
+			Tap(item);
+			Assert.Equal("10", Text(k_modalPanel + "ModalDialogConfirmPurchase(Clone)/m_confirmButton/m_costLabel"));
+			Assert.Equal(0, OnTheBoard(CategoryID.Eggs));
+			Tap(k_modalPanel + "ModalDialogConfirmPurchase(Clone)/m_confirmButton");
+
+			Assert.Equal(2, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal(1, OnTheBoard(CategoryID.Eggs));
+			Tap(k_levelUI + "/UberShop/Tab_Shop");
+			Tap(k_levelUI + "/UberShop/Tab_Eggs");
+			Assert.Equal("15", Text(item + "/m_cost"));
+		}
+
+		[Fact]
+		public void EachChestBoughtRaisesTheNextOnesCostUpToItsCap()
+		{
+			const string item = k_levelUI + "/ShopMenu_Container/ShopMenu_Grid/NGUI_ShopMenu_Scroll_Item(Clone)";
+			OpenCampShopTab("Tab_Shop", CurrencyID.Emblems, 10);
+			foreach (string cost in new[] { "1", "2", "3", "3" })
+			{
+				Assert.Equal(cost, Text(item + "/m_cost"));
+				Tap(item);
+			}
+
+			Assert.Equal(1, Currencies.CurrencyAmounts[CurrencyID.Emblems]);
+			Assert.Equal(4, OnTheBoard(CategoryID.TreasureChests));
+		}
 	}
 }

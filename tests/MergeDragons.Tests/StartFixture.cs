@@ -26,6 +26,11 @@ namespace MergeDragons.Tests
 			Component_NGUI_TimedShopMenu.Slot2MenuItemDefinitions.Clear();
 			Component_NGUI_TimedShopMenu.Slot3MenuItemDefinitions.Clear();
 			Component_NGUI_TimedShopMenu.SlotMysteryMenuItemDefinitions.Clear();
+			// what the game clears when it leaves a level, and what a new install starts without
+			Component_NGUI_BuildMenu.SceneChangeCleanup();
+			Component_NGUI_ShopMenu.SceneChangeCleanup();
+			DrawnObject.SceneChangeCleanup();
+			PermaCostIncManager.PermaIncrements.Clear();
 			base.ForgetTheLaunch();
 		}
 
