@@ -85,7 +85,6 @@ namespace MergeDragons.Tests
 		/// <summary>The camp with what the wallet has earned, then the shop button and the UberShop's tab.</summary>
 		static void OpenCampShopTab(string tab, CurrencyID currency, int earned)
 		{
-			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/Location_Home");
 			Currencies.Credit(currency, earned);
 			Tap(k_levelUI + "/UberShopButton");
@@ -121,6 +120,7 @@ namespace MergeDragons.Tests
 		public void AGemItemAsksFirstChargesNothingWhenGemsAreShortAndCostsMoreForEachEggInTheCamp()
 		{
 			const string item = k_levelUI + "/EggMenu_Container/EggMenu_Grid/NGUI_ShopMenu_Scroll_Item(Clone)";
+			LaunchTo(SceneID.Scene_WorldMap);
 			OpenCampShopTab("Tab_Eggs", CurrencyID.Premium, 0);
 			Assert.Equal("10", Text(item + "/m_cost"));
 			Tap(item);
@@ -145,6 +145,7 @@ namespace MergeDragons.Tests
 		public void EachChestBoughtRaisesTheNextOnesCostUpToItsCap()
 		{
 			const string item = k_levelUI + "/ShopMenu_Container/ShopMenu_Grid/NGUI_ShopMenu_Scroll_Item(Clone)";
+			LaunchTo(SceneID.Scene_WorldMap);
 			OpenCampShopTab("Tab_Shop", CurrencyID.Emblems, 10);
 			foreach (string cost in new[] { "1", "2", "3", "3" })
 			{
@@ -154,6 +155,29 @@ namespace MergeDragons.Tests
 
 			Assert.Equal(1, Currencies.CurrencyAmounts[CurrencyID.Emblems]);
 			Assert.Equal(4, OnTheBoard(CategoryID.TreasureChests));
+		}
+	
+		[Fact]
+		public void KalasTimedShopOpensOnTheSecondCampEntryAndSellsItsItemsForGemsWithinTheirLimit()
+		{
+			const string item = k_levelUI + "/TimedShopMenu_Container/TimedShopMenu_Grid/NGUI_TimedShopMenu_Scroll_Item(Clone)";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Tap(k_levelUI + "/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			OpenCampShopTab("Tab_TimedShop", CurrencyID.Premium, 5);
+			Assert.Equal(4, Component_NGUI_TimedShopMenu.smartTimedShopIds.Count);		// a slot each and the mystery item
+			Assert.Equal("Dragon Sprout", Text(item + "/m_container_unlockedItems/m_itemName"));
+			Assert.Equal("2 left", Text(item + "/m_container_unlockedItems/m_quantityLeft"));
+			int sprouts = Objects("Flower_1_Root").Length;
+
+			Tap(item);
+			Tap(k_modalPanel + "ModalDialogConfirmPurchase(Clone)/m_confirmButton");
+
+			Assert.Equal(3, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal(sprouts + 1, Objects("Flower_1_Root").Length);
+			Assert.Equal(1, ShopSaveManager.SmartTimedShopEntries[0].m_timesPurchased);
+			Assert.Equal("1 left", Text(item + "/m_container_unlockedItems/m_quantityLeft"));
 		}
 	}
 }

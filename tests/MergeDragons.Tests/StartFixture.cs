@@ -29,6 +29,7 @@ namespace MergeDragons.Tests
 			// what the game clears when it leaves a level, and what a new install starts without
 			Component_NGUI_BuildMenu.SceneChangeCleanup();
 			Component_NGUI_ShopMenu.SceneChangeCleanup();
+			Component_NGUI_TimedShopMenu.SceneChangeCleanup();
 			DrawnObject.SceneChangeCleanup();
 			PermaCostIncManager.PermaIncrements.Clear();
 			base.ForgetTheLaunch();
