@@ -21,8 +21,10 @@ namespace MergeDragons.Tests
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
 			Tap(k_worldMapUI + "/PremiumPurchaseButton");
-			Assert.Equal("+100", Text(k_worldMapUI + "/PremiumMenu_Menu/Grid/NGUI_PremiumMenu_Scroll_Item(Clone)/m_premiumCurrencyAmount"));
-			Tap(k_worldMapUI + "/PremiumMenu_Menu/Grid/NGUI_PremiumMenu_Scroll_Item(Clone)");
+			Component_NGUI_PremiumMenuScrollItem[] packs = GameObject.Find(k_worldMapUI + "/PremiumMenu_Menu/Grid").GetComponentsInChildren<Component_NGUI_PremiumMenuScrollItem>();
+			Assert.Equal("+100", packs[1].m_premiumCurrencyAmount.text);		// after the daily pass
+			packs[1].gameObject.SendMessage("OnClick");
+			PlayerLoop.Step(10);
 		}
 
 		[Fact]
@@ -168,7 +170,8 @@ namespace MergeDragons.Tests
 			OpenCampShopTab("Tab_TimedShop", CurrencyID.Premium, 5);
 			Assert.Equal(4, Component_NGUI_TimedShopMenu.smartTimedShopIds.Count);		// a slot each and the mystery item
 			Assert.Equal("Dragon Sprout", Text(item + "/m_container_unlockedItems/m_itemName"));
-			Assert.Equal("2 left", Text(item + "/m_container_unlockedItems/m_quantityLeft"));
+			int limit = ShopSaveManager.SmartTimedShopEntries[0].m_saleLimit;		// drawn from its range, 2 or 3
+			Assert.Equal(limit + " left", Text(item + "/m_container_unlockedItems/m_quantityLeft"));
 			int sprouts = Objects("Flower_1_Root").Length;
 
 			Tap(item);
@@ -177,7 +180,37 @@ namespace MergeDragons.Tests
 			Assert.Equal(3, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 			Assert.Equal(sprouts + 1, Objects("Flower_1_Root").Length);
 			Assert.Equal(1, ShopSaveManager.SmartTimedShopEntries[0].m_timesPurchased);
-			Assert.Equal("1 left", Text(item + "/m_container_unlockedItems/m_quantityLeft"));
+			Assert.Equal(limit - 1 + " left", Text(item + "/m_container_unlockedItems/m_quantityLeft"));
+		}
+	
+		[Fact]
+		public void ADailyPassTheStoreCompletesGivesTodaysGemsAndIsKeptForTheNextDaysGemsFromTheHudButton()
+		{
+			UnityPurchasing.TestPurchasesSucceed = true;
+			try
+			{
+				LaunchTo(SceneID.Scene_WorldMap);
+				Tap(k_worldMapUI + "/PremiumPurchaseButton");
+				Tap(k_worldMapUI + "/PremiumMenu_Menu/Grid/NGUI_PremiumMenu_Scroll_Item(Clone)");
+				Assert.Equal("Get 10 gems every day for 30 days!", Text(k_worldMapUI + "/Modal_DailyPassConfirm/BodyText"));
+				Tap(k_worldMapUI + "/Modal_DailyPassConfirm/OkButton");
+			}
+			finally
+			{
+				UnityPurchasing.TestPurchasesSucceed = false;
+			}
+			Assert.Equal(10, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal("Daily gems collected on 1 days, 0 missed, 29 to go.", Text(k_worldMapUI + "/Modal_CollectDailyGems/BodyText"));
+			Assert.True(GameObject.Find(k_worldMapUI + "/DailyPassHudButton") == null);		// today's are collected
+
+			DailyPass.Debug_SetTodayAsNotCollected();		// a day later
+			EnterLevel("WorldMapManager/EzrasLevel");		// a level's start saves the shop
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_Level);
+			Tap(k_levelUI + "/DailyPassHudButton");
+
+			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal(2, DailyPass.Instance.DaysCollected);
 		}
 	}
 }

@@ -32,6 +32,7 @@ namespace MergeDragons.Tests
 			Component_NGUI_TimedShopMenu.SceneChangeCleanup();
 			DrawnObject.SceneChangeCleanup();
 			PermaCostIncManager.PermaIncrements.Clear();
+			DailyPass.Instance = null;
 			base.ForgetTheLaunch();
 		}
 
