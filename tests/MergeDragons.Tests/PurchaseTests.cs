@@ -212,5 +212,20 @@ namespace MergeDragons.Tests
 			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 			Assert.Equal(2, DailyPass.Instance.DaysCollected);
 		}
+	
+		[Fact]
+		public void WithRewardedVideosOnAndFewChalicesNoAdIsReadySoTheMapsAndCampsAdButtonsStayHidden()
+		{
+			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "ggpersistency.json"), "{\"sttg/rewardedenabled\":[\"bool\",\"true\"]}");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.True(BrataRen.MergeDragons.MergeDragonsAppConfig.REWARDED_VIDEO_ENABLED);
+			Currencies.Charge(CurrencyID.Energy, 17);
+			EnterLevel("WorldMapManager/Location_Home");
+			Assert.False(HUD_Button_Ad.Instance.gameObject.activeSelf);
+
+			Tap(k_levelUI + "/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.False(WorldMap_UIEventHandler.Instance.rewardedVideoButton.activeSelf);		// three chalices: it would show for a ready ad
+		}
 	}
 }
