@@ -27,7 +27,7 @@ namespace MergeDragons.Tests
 			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Energy]);
 			Assert.True(game != null && Game.Instance == game);		// lives on through the scene change
 			Assert.True(loader == null);							// the loader stays with the first scene
-			Assert.Equal(new[] { "Level_Home", "Level_Grasslands_1", "Level_Grasslands_2", "Level_Grasslands_3", "Level_Grove_1" },
+			Assert.Equal(new[] { "Level_Home", "Level_Grasslands_1", "Level_Grasslands_2", "Level_Grasslands_3", "Level_Grasslands_4", "Level_Grove_1" },
 				WorldMapManager.Instance.WorldMapLocations.ConvertAll(location => location.m_levelID));
 			Assert.Equal("Grasslands 1", GameObject.Find("WorldMapManager/EzrasLevel/TextToggler_LevelName/m_textMeshPro").GetComponent<TMPro.TextMeshPro>().text);
 		}

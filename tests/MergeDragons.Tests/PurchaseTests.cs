@@ -227,5 +227,31 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_WorldMap);
 			Assert.False(WorldMap_UIEventHandler.Instance.rewardedVideoButton.activeSelf);		// three chalices: it would show for a ready ad
 		}
+	
+		[Fact]
+		public void AChallengesTimerRunsOutToAnOfferOfMoreTimeTheFirstFreeThenForGems()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_4");
+			Assert.Equal("Level_Grasslands_4_Challenge", Game.Instance.CurrentLevel.ID);
+			Tap(k_levelUI + "/Component_NGUI_ModalChallengeIntro/StartButton");
+			PlayerLoop.Step(550);		// down to the last 30% of its 20 seconds: the shop tip pauses it
+			Tap(k_levelUI + "/TomeTipWindowComponent");
+			Tap(k_levelUI + "/UberShopButton");
+			Input.ReleaseKey(KeyCode.Escape);		// the shop closed, the clock runs again
+			PlayerLoop.Step(300);
+
+			Assert.Equal("0s", Text(k_levelUI + "/LevelTimer/TimerLabel"));
+			Assert.Equal("Get 30 more seconds", Text(k_levelUI + "/ModalBuyTime/TimeAddedLabel"));
+			Assert.True(GameObject.Find(k_levelUI + "/ModalBuyTime/SpecialFreeBadge") != null);
+			Tap(k_levelUI + "/ModalBuyTime/ConfirmButton");
+			Assert.InRange(GGChallengeLevelController.Instance.TimeLeftInSeconds, 29f, 30f);
+
+			PlayerLoop.Step(960);
+			Assert.Equal("50", Text(k_levelUI + "/ModalBuyTime/GemCostLabel"));
+			Tap(k_levelUI + "/ModalBuyTime/ConfirmButton");
+			Assert.Equal("Not Enough Gems", Text(k_modalPanel + "ModalDialogGeneric1Button(Clone)/m_header"));
+			Assert.Equal(0f, GGChallengeLevelController.Instance.TimeLeftInSeconds);
+		}
 	}
 }
