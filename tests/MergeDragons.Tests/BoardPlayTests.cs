@@ -72,6 +72,7 @@ namespace MergeDragons.Tests
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/Level_Grasslands_2");
+			ReadTheStartTip();
 			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
 
 			Drag(lone, target);
@@ -85,6 +86,7 @@ namespace MergeDragons.Tests
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/Level_Grasslands_2");
+			ReadTheStartTip();
 			DrawnObject stone = Objects("Stone_1_Root")[0];
 			Cell stoneCell = CellOf(stone);
 			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell unused);

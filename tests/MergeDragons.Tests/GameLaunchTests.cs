@@ -42,6 +42,7 @@ namespace MergeDragons.Tests
 
 			Tap(k_worldMapUI + "/LevelInfoPanel/PlayButton");
 			LaunchTo(SceneID.Scene_Level);
+			ReadTheStartTip();
 
 			Assert.Equal(18, Currencies.CurrencyAmounts[CurrencyID.Energy]);
 			Assert.Equal("Level_Grasslands_2", Game.Instance.CurrentLevel.ID);
@@ -98,6 +99,30 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_Level);
 
 			Assert.False(AudioManager.Instance.IsSoundOn);
+		}
+
+		[Fact]
+		public void ALevelsStartTipShowsItsPagesTapByTapAndOnceSeenIsKeptAndNotShownAgain()
+		{
+			const string tip = "UI Root/Camera/InLevel_UIEventHandler/TomeTipWindowComponent";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_2");
+			Assert.Equal("1/2", GameObject.Find(tip + "/m_obj_pageCount/m_label_pageCount").GetComponent<UILabel>().text);
+			Assert.False(Game.Instance.CurrentLevel.ShouldSimulateLevel());
+			Tap(tip);
+			Assert.Equal("Five alike make two!", GameObject.Find(tip + "/m_obj_textWide/m_label_textWide").GetComponent<UILabel>().text);
+			Tap(tip);
+			Assert.False(InLevel_UIEventHandler.Instance.TomeTipWindowComponent.IsShowing);
+			Assert.True(Game.Instance.CurrentLevel.ShouldSimulateLevel());
+
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_Level);
+			Input.ReleaseKey(KeyCode.Escape);		// back to the map, and into the level again
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_2");
+
+			Assert.Contains("Tip_Merging", TomeTip.TipsShownBefore);
+			Assert.False(InLevel_UIEventHandler.Instance.TomeTipWindowComponent.IsShowing);
 		}
 
 		[Fact]

@@ -33,6 +33,9 @@ namespace MergeDragons.Tests
 			DrawnObject.SceneChangeCleanup();
 			PermaCostIncManager.PermaIncrements.Clear();
 			DailyPass.Instance = null;
+			TomeTip.Tips.Clear();
+			typeof(TomeTip).GetField("s_currentLoadRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);		// the tips load from the first row again
+			TomeTip.TipsShownBefore.Clear();
 			base.ForgetTheLaunch();
 		}
 
@@ -61,6 +64,13 @@ namespace MergeDragons.Tests
 			Tap(nodePath);
 			Tap(k_worldMapUI + "/LevelInfoPanel/PlayButton");
 			LaunchTo(SceneID.Scene_Level);
+		}
+
+		/// <summary>Taps through the tip a level starts with, a page a tap, as a player reads it.</summary>
+		protected static void ReadTheStartTip()
+		{
+			for (int page = 0; page < 5 && InLevel_UIEventHandler.Instance.TomeTipWindowComponent.IsShowing; page++)
+				Tap("UI Root/Camera/InLevel_UIEventHandler/TomeTipWindowComponent");
 		}
 
 		protected static Vector3 ScreenPoint(Vector3 world)
