@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -123,6 +124,49 @@ namespace MergeDragons.Tests
 
 			Assert.Contains("Tip_Merging", TomeTip.TipsShownBefore);
 			Assert.False(InLevel_UIEventHandler.Instance.TomeTipWindowComponent.IsShowing);
+		}
+
+		[Fact]
+		public void ChildModeTakesOnlyTheCodeItShowsAndThenRefusesPurchases()
+		{
+			const string modal = k_worldMapUI + "/ChildModeModal";
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/SettingsButton");
+			Tap(k_worldMapUI + "/SettingsDialogTransitioner/ChildModeToggle");
+			UIInput input = GameObject.Find(modal + "/m_input").GetComponent<UIInput>();
+			string[] digits = { "Zero", "One", "Two", "Three", "Four", "Five", "Six", "Seven", "Eight", "Nine" };
+			string code = string.Concat(Array.ConvertAll(GameObject.Find(modal + "/m_codeLabel").GetComponent<UILabel>().text.Split(' '), word => Array.IndexOf(digits, word).ToString()));
+			input.value = code == "0000" ? "1111" : "0000";		// typed and submitted, as the start's type does
+			input.Submit();
+			PlayerLoop.Step(10);
+			Assert.Equal("Incorrect code. Please try again.", GameObject.Find(modal + "/m_bodyLabel").GetComponent<UILabel>().text);
+			Assert.False(Game.ChildModeOn);
+
+			code = string.Concat(Array.ConvertAll(GameObject.Find(modal + "/m_codeLabel").GetComponent<UILabel>().text.Split(' '), word => Array.IndexOf(digits, word).ToString()));
+			input.value = code;
+			input.Submit();
+			PlayerLoop.Step(10);
+			Assert.True(Game.ChildModeOn);
+			Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/Button");
+			Tap(k_worldMapUI + "/PremiumPurchaseButton");
+
+			Assert.Equal("Child Mode", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
+			Assert.True(GameObject.Find(k_worldMapUI + "/PremiumPurchaseButton/m_childLockIcon") != null);
+		}
+
+		[Fact]
+		public void TheLanguageChosenInTheSettingsTranslatesTheTextsAndIsKeptForTheNextStart()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/SettingsButton");
+			GameObject.Find(k_worldMapUI + "/SettingsDialogTransitioner/LanguagePopup").GetComponent<UIPopupList>().value = "Russian";		// as the start's choose does
+			PlayerLoop.Step(10);
+			Assert.Equal("Вкл.", GameObject.Find(k_worldMapUI + "/SettingsDialogTransitioner/SoundToggle/Label").GetComponent<UILabel>().text);
+
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			Assert.Equal("Луга 1", GameObject.Find("WorldMapManager/EzrasLevel/TextToggler_LevelName/Text").GetComponent<TextMesh>().text);
 		}
 
 		[Fact]

@@ -33,6 +33,8 @@ namespace MergeDragons.Tests
 			DrawnObject.SceneChangeCleanup();
 			PermaCostIncManager.PermaIncrements.Clear();
 			DailyPass.Instance = null;
+			Game.ChildModeOn = false;
+			I2.Loc.LocalizationManager.CurrentLanguage = "English";
 			TomeTip.Tips.Clear();
 			typeof(TomeTip).GetField("s_currentLoadRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);		// the tips load from the first row again
 			TomeTip.TipsShownBefore.Clear();
