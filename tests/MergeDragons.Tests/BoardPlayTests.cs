@@ -326,5 +326,37 @@ namespace MergeDragons.Tests
 			Assert.Empty(Objects("Fog_Purple"));
 			Assert.Equal(cells + 3, Board.Instance.AllCells.Count);		// the land under it
 		}
+
+		[Fact]
+		public void KalasShipComesOnTheSecondCampVisitAndHerRewardIsCollectedForTheItemsSheWants()
+		{
+			const string quest = "UI Root/Camera/InLevel_UIEventHandler/DailyQuestModal";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Assert.Empty(Objects("Kala_Ship"));
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			DrawnObject ship = Objects("Kala_Ship")[0];
+			int wanted = Game.Instance.DailyQuestManager.GetRequestItemCount();
+			for (int flower = 0; flower < wanted; flower++)
+				DrawnObject.CreateInFreeCell(PrefabDB.GetPrefab(k_flower), null, false);		// flowers made in the camp
+			PlayerLoop.Step(60);
+
+			FingerTap(ship);
+			Assert.Equal("Dragon Flower", GameObject.Find(quest + "/requestedItemNameLabel").GetComponent<UILabel>().text);
+			Assert.Equal("0/" + wanted, GameObject.Find(quest + "/requestedItemProgressLabel").GetComponent<UILabel>().text);
+			Tap(quest + "/giveNowButton");
+			PlayerLoop.Step(90);		// the flowers fly to the ship
+			Assert.Empty(Objects(k_flower));
+
+			FingerTap(ship);		// the ship is still selected: this tap lets it go, the next opens the quest again
+			FingerTap(ship);
+			Assert.True(Game.Instance.DailyQuestManager.IsCompleted());
+			Tap(quest + "/collectRewardButton");
+			PlayerLoop.Step(60);
+			FingerTap(Objects("QuestGiver_Rucksack")[0]);
+			Assert.Equal(2, Objects("Premium_1_Root").Length);		// the reward: two gems
+		}
 	}
 }
