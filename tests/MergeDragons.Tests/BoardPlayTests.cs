@@ -358,5 +358,23 @@ namespace MergeDragons.Tests
 			FingerTap(Objects("QuestGiver_Rucksack")[0]);
 			Assert.Equal(2, Objects("Premium_1_Root").Length);		// the reward: two gems
 		}
+
+		[Fact]
+		public void TheCampsPlinthGivesTheDaysChestOnceADay()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			DrawnObject plinth = Objects("DailyChestPlinth_Root")[0];
+			int collected = BrataRen.MergeDragons.GGDailyChestsManager.GetTotalChestsCollected();
+
+			FingerTap(plinth);
+			Assert.Single(Objects("Chest_1_Root"));		// the first day's chest
+			FingerTap(plinth);		// lets the plinth go
+			FingerTap(plinth);
+
+			Assert.Single(Objects("Chest_1_Root"));
+			Assert.Equal(collected + 1, BrataRen.MergeDragons.GGDailyChestsManager.GetTotalChestsCollected());
+			Assert.False(BrataRen.MergeDragons.GGDailyChestsManager.IsDailyChestUnlocked());
+		}
 	}
 }

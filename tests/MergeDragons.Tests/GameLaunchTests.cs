@@ -14,6 +14,7 @@ namespace MergeDragons.Tests
 		[Fact]
 		public void TheFirstSceneLoadsEveryDataStepWithItsBarThenGoesToTheWorldMapsNodes()
 		{
+			Game.IsShuttingDown = false;
 			Scenes.BuildFirstScene();
 			GameLoader loader = UnityEngine.Object.FindObjectOfType<GameLoader>();
 			Game game = Game.Instance;

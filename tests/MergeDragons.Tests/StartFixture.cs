@@ -38,6 +38,7 @@ namespace MergeDragons.Tests
 			TomeTip.Tips.Clear();
 			typeof(TomeTip).GetField("s_currentLoadRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);		// the tips load from the first row again
 			TomeTip.TipsShownBefore.Clear();
+			Game.IsShuttingDown = true;		// the launch is over: its objects go as at the app's quit, and a dragon drops nothing it carries
 			base.ForgetTheLaunch();
 		}
 
@@ -45,7 +46,10 @@ namespace MergeDragons.Tests
 		protected static void LaunchTo(SceneID scene)
 		{
 			if (Game.Instance == null)
+			{
+				Game.IsShuttingDown = false;		// a new process
 				Scenes.BuildFirstScene();
+			}
 			for (Stopwatch wait = Stopwatch.StartNew(); wait.Elapsed.TotalSeconds < 20 && (Application.loadedLevelName != scene.ToString() || Game.IsChangingScenes); Thread.Sleep(1))
 				PlayerLoop.Step();
 			PlayerLoop.Step(30);
