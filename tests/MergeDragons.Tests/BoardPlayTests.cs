@@ -376,5 +376,39 @@ namespace MergeDragons.Tests
 			Assert.Equal(collected + 1, BrataRen.MergeDragons.GGDailyChestsManager.GetTotalChestsCollected());
 			Assert.False(BrataRen.MergeDragons.GGDailyChestsManager.IsDailyChestUnlocked());
 		}
+
+		[Fact]
+		public void AWonLevelsVictoryChestUnlocksOverItsTimeInTheChestRoomAndIsCollectedIntoTheCamp()
+		{
+			const string room = "UI Root/Camera/InLevel_UIEventHandler/VictoryChestRoom";
+			LaunchTo(SceneID.Scene_WorldMap);
+			foreach (string level in new[] { "Level_Grasslands_3", "Level_Grasslands_2" })		// rewards come once Grasslands 3 is won
+			{
+				EnterLevel("WorldMapManager/" + level);
+				ReadTheStartTip();
+				LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+				Drag(lone, target);
+				PlayerLoop.Step(1200);
+				Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue, to the menu, where Grasslands 2's victory chest goes to its room
+				PlayerLoop.Step();
+				Input.LiftFinger();
+				PlayerLoop.Step(200);
+				Tap("UI Root/Camera/InLevel_UIEventHandler/BringHomeMenu_Container/DoneButton");
+				LaunchTo(SceneID.Scene_WorldMap);
+			}
+			Assert.Equal("VictoryChest_T1", BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.chestsInventory[0].m_chestPrefabName);
+			EnterLevel("WorldMapManager/Location_Home");
+
+			Tap("UI Root/Camera/VictoryChestsEntryButton");
+			Tap(room + "/Chest1/buttonStartUnlocking");
+			Assert.True(GameObject.Find(room + "/Chest1/buttonCollect") == null);
+			System.Threading.Thread.Sleep(5500);		// its 5 seconds
+			PlayerLoop.Step(10);
+			Tap(room + "/Chest1/buttonCollect");
+			PlayerLoop.Step(60);
+
+			Assert.Single(Objects("VictoryChest_T1"));
+			Assert.False(BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.chestsInventory[0].IsNotEmpty());
+		}
 	}
 }

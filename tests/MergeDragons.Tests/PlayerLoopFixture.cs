@@ -41,6 +41,8 @@ namespace MergeDragons.Tests
 			PlayerLoop.Reset(nextPersistentDataPath);
 			// a Game's Awake put the game's services on the locator (GGServices.Init); the next launch starts without them
 			typeof(ServiceLocator).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			// and without the settings its context put there (A/B features read from the save folder)
+			typeof(BrataRen.Framework.Context.Context).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		}
 
 		/// <summary>Empties what a launch left in static tables, which a new process starts without.</summary>
