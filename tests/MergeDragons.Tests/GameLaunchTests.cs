@@ -171,6 +171,30 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheCloudSettingsOfferTheFirstTimeGemsButFacebookSignsNoOneInAndTheFailureShows()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/CloudButton");
+			Assert.Equal("+25", GameObject.Find(k_worldMapUI + "/CloudSaveSettings/Container_FirstTimeGemBonus/Label_FirstTimeGemBounsAmount").GetComponent<UILabel>().text);
+			Assert.True(GameObject.Find(k_worldMapUI + "/CloudSaveSettings/Container_Connected_Facebook") == null);
+			Tap(k_worldMapUI + "/CloudSaveSettings/Container_NotConnected/ConnectButton");
+
+			Assert.Equal("Connection Failed", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
+			Assert.True(GameObject.Find(k_worldMapUI + "/CloudButton/Container_Disconnected") != null);
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+		}
+
+		[Fact]
+		public void WithTheServerAnsweringTheVersionCheckTheLiveVersionIsKept()
+		{
+			File.WriteAllText(Path.Combine(m_PersistentDataPath, "GameSparks.json"), "{\"DeviceAuthenticationRequest\": {\"userId\": \"u1\"}, "
+				+ "\"commonGetApplicationSettings\": {\"scriptData\": {\"result\": {\"data\": {\"settings\": {\"CurrentVersion\": \"99.0.0\", \"ForceUpdate\": true}}}}}}");
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			Assert.Equal("99.0.0", BrataRen.MergeDragons.GGServices.GetDB().GetString("liveAppVersion"));
+		}
+
+		[Fact]
 		public void AModalOfTheQueueShowsItsTextsAndClosesByItsButtonOrAnOutsideTap()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
