@@ -195,6 +195,20 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void AnABTestTheServerAssignsTurnsOnItsVariantsFeaturesWhichTheGameKeeps()
+		{
+			using (MockHttpApi api = new MockHttpApi())
+			{
+				api.Answer("/v2/register", 200, "{\"testKey\":\"rewarded\",\"variantKey\":\"b\",\"variantData\":{\"rv_enabled\":\"true\"},\"testInstanceStatus\":\"ASSIGNED\"}");
+				api.Answer("/v2/test/rewarded/notify-status", 200, "{\"status\":\"ok\",\"testKey\":\"rewarded\",\"testInstanceStatus\":\"ACCEPTED\"}");
+				LaunchTo(SceneID.Scene_WorldMap);
+
+				Assert.True(BrataRen.MergeDragons.MergeDragonsAppConfig.REWARDED_VIDEO_ENABLED);
+				Assert.True(BrataRen.MergeDragons.GGServices.GetDB().GetBool("sttg/rewardedenabled", false));
+			}
+		}
+
+		[Fact]
 		public void AModalOfTheQueueShowsItsTextsAndClosesByItsButtonOrAnOutsideTap()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
