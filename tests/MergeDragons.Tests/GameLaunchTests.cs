@@ -209,6 +209,19 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheRatePromptNeverComesSoTheRateButtonStaysHiddenAndSupportOpensOutsideTheGame()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.False(WorldMap_UIEventHandler.Instance.RateButtonObj.activeSelf);
+			Tap(k_worldMapUI + "/SettingsButton");
+			Tap(k_worldMapUI + "/SettingsDialogTransitioner/ContactUsButton");
+			PlayerLoop.Step(30);
+
+			Assert.Null(GuiManager.m_currentModal);
+			Assert.False(WorldMap_UIEventHandler.Instance.Modal_RateApp.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void AModalOfTheQueueShowsItsTextsAndClosesByItsButtonOrAnOutsideTap()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
