@@ -410,5 +410,28 @@ namespace MergeDragons.Tests
 			Assert.Single(Objects("VictoryChest_T1"));
 			Assert.False(BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.chestsInventory[0].IsNotEmpty());
 		}
+
+		[Fact]
+		public void ANewlyMadeItemIsDiscoveredShownByTheDiscoveryButtonAndKeptAsSeen()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			PlayerLoop.Step(300);
+			Assert.NotEmpty(Menu_ItemsDiscovered.NewDiscoveryList);
+			MatchObjectDefinition discovered = Menu_ItemsDiscovered.NewDiscoveryList[0];
+			Assert.Equal(DiscoveryItemStateID.JustDiscoveredAndUnlockable, discovered.m_discoveryState);
+
+			Tap(ui + "/DiscoveryHudButtonObj");
+			Assert.Equal(discovered.ChainName, GameObject.Find(ui + "/DiscoveryMenu/m_labelChain").GetComponent<UILabel>().text);
+			Tap(ui + "/DiscoveryMenu/m_grid/NGUI_ItemDiscovered_Scroll_Item(Clone)");		// the chain's first, the one just made
+			Tap(ui + "/DiscoveryMenu/CloseButton");
+			Assert.Equal(DiscoveryItemStateID.Discovered, discovered.m_discoveryState);
+			Assert.DoesNotContain(discovered, Menu_ItemsDiscovered.NewDiscoveryList);
+
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_Level);
+			Assert.Equal(DiscoveryItemStateID.Discovered, MatchObjectDefinition.Definitions[discovered.PrefabName].m_discoveryState);
+		}
 	}
 }

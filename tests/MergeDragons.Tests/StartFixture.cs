@@ -33,6 +33,7 @@ namespace MergeDragons.Tests
 			DrawnObject.SceneChangeCleanup();
 			PermaCostIncManager.PermaIncrements.Clear();
 			DailyPass.Instance = null;
+			Menu_ItemsDiscovered.NewDiscoveryList.Clear();
 			BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.DeleteChestsInventory();
 			Game.ChildModeOn = false;
 			I2.Loc.LocalizationManager.CurrentLanguage = "English";
