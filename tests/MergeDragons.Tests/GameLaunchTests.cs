@@ -222,6 +222,21 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void WithDragonSleepingOnTheMapsMasteryHudOpensItsInfoFromTheSleepingTimeSheet()
+		{
+			File.WriteAllText(Path.Combine(m_PersistentDataPath, "ggpersistency.json"), "{\"sttg/dragonsleepingversion\":[\"int\",\"1\"]}");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.True(GameObject.Find(k_worldMapUI + "/Component_NGUI_MasteryHUD") == null);		// until the camp is open
+			EnterLevel("WorldMapManager/Location_Home");
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/Component_NGUI_MasteryHUD");
+
+			Assert.Equal("0/5", GameObject.Find(k_worldMapUI + "/Component_NGUI_ModalMastery/Component_NGUI_MasteryHUD/MasteryProgress").GetComponent<UILabel>().text);
+			Assert.Equal("5", GameObject.Find(k_worldMapUI + "/Component_NGUI_ModalMastery/StaminaLabel").GetComponent<UILabel>().text);		// the sheet's work at 0 stars
+		}
+
+		[Fact]
 		public void AModalOfTheQueueShowsItsTextsAndClosesByItsButtonOrAnOutsideTap()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
