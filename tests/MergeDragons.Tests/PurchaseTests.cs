@@ -5,7 +5,8 @@ using Xunit;
 namespace MergeDragons.Tests
 {
 	/// <summary>
-	/// Spending and buying as the start plays it: the world map's gem button, the premium menu's packs and the store's answer.
+	/// Spending and buying as the start plays it: the gem button's premium menu and the store's answer, the daily pass, the
+	/// camp's shop and build menus, Kala's timed shop, chalice refills, a challenge's extra time, and the ads that never come.
 	/// </summary>
 	public class PurchaseTests : StartFixture
 	{
