@@ -433,5 +433,29 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_Level);
 			Assert.Equal(DiscoveryItemStateID.Discovered, MatchObjectDefinition.Definitions[discovered.PrefabName].m_discoveryState);
 		}
+
+		[Fact]
+		public void AChallengeWonInItsTimeGivesItsRewardAndItsNodeThenPlaysTheRegularLevel()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_4");
+			Tap(ui + "/Component_NGUI_ModalChallengeIntro/StartButton");
+			PlayerLoop.Step(100);		// its countdown
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+			Drag(lone, target);
+			PlayerLoop.Step(300);
+			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			PlayerLoop.Step(100);
+			Assert.Equal("Treasure Chest", GameObject.Find(ui + "/ChallengeVictory/RewardDescription").GetComponent<UILabel>().text);
+
+			Tap(ui + "/ChallengeVictory/OKButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.Single(BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData().m_drawnObjectsData);		// the reward, for the camp
+			Tap("WorldMapManager/Level_Grasslands_4");
+			Assert.Equal("Play", GameObject.Find(k_worldMapUI + "/LevelInfoPanel/Label_PlayButtonText").GetComponent<UILabel>().text);
+		}
 	}
 }
