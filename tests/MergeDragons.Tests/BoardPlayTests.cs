@@ -457,5 +457,33 @@ namespace MergeDragons.Tests
 			Tap("WorldMapManager/Level_Grasslands_4");
 			Assert.Equal("Play", GameObject.Find(k_worldMapUI + "/LevelInfoPanel/Label_PlayButtonText").GetComponent<UILabel>().text);
 		}
+
+		[Fact]
+		public void ABloomMadeInTheCampComesWithADupeCaseWhoseCopyIsBoughtForGems()
+		{
+			const string offer = "UI Root/Camera/InLevel_UIEventHandler/Modal_ProgressionDupeOffer";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Predicate<Cell> free = cell => cell != null && !cell.Dead && !HoldsAnything(cell);
+			Cell left = Board.Instance.AllCells.Find(cell => free(cell) && free(cell.m_right) && free(cell.m_right.m_right));
+			DrawnObject.CreateInFreeCell(PrefabDB.GetPrefab(k_flower), null, false, false, true, left.Center);		// two flowers made a cell apart
+			DrawnObject.CreateInFreeCell(PrefabDB.GetPrefab(k_flower), null, false, false, true, left.m_right.m_right.Center);
+			DrawnObject third = DrawnObject.CreateInFreeCell(PrefabDB.GetPrefab(k_flower), null, false, false);
+			PlayerLoop.Step(60);
+
+			Drag(third, left.m_right);
+			Assert.True(HoldsA(left.m_right, "Flower_3_Root"));
+			DrawnObject dupeCase = Objects("ProgressionDupe_Case_1x1")[0];		// its dupe chance is certain
+			Currencies.Credit(CurrencyID.Premium, 4);
+			FingerTap(dupeCase);
+			Assert.Equal("Dragon Bloom (Lv. 3)", GameObject.Find(offer + "/itemName").GetComponent<UILabel>().text);
+			Assert.Equal("4", GameObject.Find(offer + "/PurchaseButton/purchaseButtonLabel").GetComponent<UILabel>().text);
+			Tap(offer + "/PurchaseButton");
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+
+			FingerTap(Objects("ProgressionDupe_Case_Purchased_1x1")[0]);
+			PlayerLoop.Step(60);		// the glass breaks
+			Assert.Equal(2, Board.Instance.AllCells.FindAll(cell => HoldsA(cell, "Flower_3_Root")).Count);
+		}
 	}
 }
