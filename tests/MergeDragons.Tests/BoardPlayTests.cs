@@ -396,18 +396,19 @@ namespace MergeDragons.Tests
 				Tap("UI Root/Camera/InLevel_UIEventHandler/BringHomeMenu_Container/DoneButton");
 				LaunchTo(SceneID.Scene_WorldMap);
 			}
-			Assert.Equal("VictoryChest_T1", BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.chestsInventory[0].m_chestPrefabName);
+			string chest = BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.chestsInventory[0].m_chestPrefabName;
+			Assert.StartsWith("VictoryChest_T1", chest);		// the big one by chance
 			EnterLevel("WorldMapManager/Location_Home");
 
 			Tap("UI Root/Camera/VictoryChestsEntryButton");
 			Tap(room + "/Chest1/buttonStartUnlocking");
 			Assert.True(GameObject.Find(room + "/Chest1/buttonCollect") == null);
-			System.Threading.Thread.Sleep(5500);		// its 5 seconds
+			System.Threading.Thread.Sleep(MatchObjectDefinition.Definitions[chest].TimedUnlockSeconds * 1000 + 500);		// its 5 seconds, a big one's 10
 			PlayerLoop.Step(10);
 			Tap(room + "/Chest1/buttonCollect");
 			PlayerLoop.Step(60);
 
-			Assert.Single(Objects("VictoryChest_T1"));
+			Assert.Single(Objects(chest));
 			Assert.False(BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.chestsInventory[0].IsNotEmpty());
 		}
 
