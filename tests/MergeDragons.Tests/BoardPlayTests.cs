@@ -413,6 +413,26 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TenCampStarsWithAlarmBonusesOnBringAnAlarmClockWhoseOfferGoesToTheStore()
+		{
+			const string modal = "UI Root/Camera/InLevel_UIEventHandler/TimedBonusModal";
+			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "ggpersistency.json"), "{\"sttg/alarmbonusenabled\":[\"bool\",\"true\"]}");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EarnCampStars(9);
+			Assert.Empty(Objects("Alarm_Bonus_0"));
+
+			EarnCampStars(10);
+			Assert.Single(Objects("Alarm_Bonus_0"));
+			FingerTap(Objects("Alarm_Bonus_0")[0]);
+			Assert.Equal("Wake your dragons sooner: they sleep 15% less, for good.", GameObject.Find(modal + "/m_label_body").GetComponent<UILabel>().text);
+			Assert.Equal("-75%", GameObject.Find(modal + "/m_discountAmount").GetComponent<UILabel>().text);
+			Tap(modal + "/PurchaseButton");
+
+			Assert.Equal("Purchase Declined", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
+			Assert.Equal(0, BrataRen.MergeDragons.GGAlarmClockManager.GetSleepReduction());
+		}
+
+		[Fact]
 		public void ANewlyMadeItemIsDiscoveredShownByTheDiscoveryButtonAndKeptAsSeen()
 		{
 			const string ui = "UI Root/Camera/InLevel_UIEventHandler";

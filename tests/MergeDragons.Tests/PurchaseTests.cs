@@ -59,6 +59,33 @@ namespace MergeDragons.Tests
 		}
 	
 		[Fact]
+		public void TenCampStarsDropATimedBundleChestThatGemsUnlockAndThatThenPoursOutTheBundle()
+		{
+			const string modal = k_levelUI + "/ModalTimedBundle";
+			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "ggpersistency.json"), "{\"sttg/timedchestbundlesenabled\":[\"bool\",\"true\"],\"sttg/premiumtimedbundlecheststate\":[\"int\",\"1\"]}");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EarnCampStars(10);
+			DrawnObject chest = Assert.Single(Objects("TimedBundleChest_1"));
+			Assert.True(chest.IsLockedTimedBundleChest());
+
+			FingerTap(chest);
+			Assert.Equal("Grass Dragon Nest x4", Text(modal + "/Item2/Name"));
+			Assert.Equal("100", Text(modal + "/PurchaseButton/buttonLabel"));
+			Currencies.Credit(CurrencyID.Premium, 100);
+			int gems = Currencies.CurrencyAmounts[CurrencyID.Premium];
+			Tap(modal + "/PurchaseButton");
+			Assert.Equal(gems - 100, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.False(chest.IsLockedTimedBundleChest());
+
+			FingerTap(chest);
+			FingerTap(chest, 300);		// selected, then opened
+
+			Assert.Empty(Objects("TimedBundleChest_1"));
+			LootOrb bundle = System.Array.Find(Object.FindObjectsOfType<LootOrb>(), orb => orb.GetComponent<DrawnObject>().CustomLootBundle.Count == 7);
+			Assert.Equal("Dreamflower_5", bundle.GetComponent<DrawnObject>().CustomLootBundle.GetPrefabAtIndex(0).name);
+		}
+
+		[Fact]
 		public void TooFewChalicesForALevelOfferARefillThatChargesGemsForEachMissingChalice()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);

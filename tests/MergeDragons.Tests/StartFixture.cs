@@ -40,6 +40,7 @@ namespace MergeDragons.Tests
 			TomeTip.Tips.Clear();
 			typeof(TomeTip).GetField("s_currentLoadRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);		// the tips load from the first row again
 			TomeTip.TipsShownBefore.Clear();
+			BrataRen.MergeDragons.GGAlarmClockManager.OnLoad(new SaveData_PlayerData());
 			Game.IsShuttingDown = true;		// the launch is over: its objects go as at the app's quit, and a dragon drops nothing it carries
 			base.ForgetTheLaunch();
 		}
@@ -107,6 +108,31 @@ namespace MergeDragons.Tests
 			}
 			Input.LiftFinger();
 			PlayerLoop.Step(90);
+		}
+
+		/// <summary>Camp visits until the camp has the stars, each goal it shows skipped for its gems (a new camp shows its goals from the second visit on).</summary>
+		protected static void EarnCampStars(int stars)
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			Currencies.Credit(CurrencyID.Premium, 5 * stars);
+			for (int visit = 0; visit < 8 && !(Game.InAHomeArea && Game.Instance.CurrentLevel.Data.GoalsCompleteInAllChains >= stars); visit++)
+			{
+				if (Game.InAHomeArea)
+				{
+					Tap(ui + "/Obj_HomeArea_ExitToWorldButton");
+					LaunchTo(SceneID.Scene_WorldMap);
+				}
+				EnterLevel("WorldMapManager/Location_Home");
+				for (int goal = 0; goal < Game.Instance.CurrentLevel.Data.ActiveStarGoals.Count && Game.Instance.CurrentLevel.Data.GoalsCompleteInAllChains < stars; goal++)
+				{
+					if (Game.Instance.CurrentLevel.Data.ActiveStarGoals[goal].Complete)
+						continue;
+					Tap(ui + "/Goal" + (goal + 1));
+					Tap(ui + "/Universal_Goals_InfoPanel/SkipQuestPanel/SkipButton");
+					Tap(ui + "/Goal" + (goal + 1));
+				}
+			}
+			PlayerLoop.Step(60);
 		}
 
 		protected static DrawnObject[] Objects(string prefabName)

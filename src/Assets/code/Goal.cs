@@ -190,6 +190,13 @@ public class Goal
         {
             Singleton<InLevel_UIEventHandler>.Instance.CompleteGoal(uiIndex, this, k_completeFeedbackDelay);
         }
+
+        // A camp goal is a camp star: the timed bundles and the alarm bonuses wait on the count.
+        if (ChainID != GoalChainID.NONE && Game.InAHomeArea)
+        {
+            BrataRen.MergeDragons.GGServices.GetStatsManager().Update(BrataRen.MergeDragons.StatsKeys.HOME_TOTAL_STAR, LevelDataManager.LevelData[m_levelID].GoalsCompleteInAllChains);
+            BrataRen.MergeDragons.GGAlarmClockManager.OnStarCountUpdated();
+        }
     }
 
     /// <summary>
