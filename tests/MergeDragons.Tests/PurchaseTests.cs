@@ -86,6 +86,26 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheCampsGoldenChestDropsTheStarterPacksVaultWhoseOfferGoesToTheStore()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			FingerTap(Assert.Single(Objects("StarterPack_GoldChest")), 120);
+			Assert.Single(Objects("Dragon_Grass_Chest"));
+			DrawnObject vault = Assert.Single(Objects("Gold_Vault_1"));
+			Assert.True(vault.IsLockedStarterBundleObject());
+
+			FingerTap(vault, 30);
+			FingerTap(vault, 30);		// selected, then opened
+			Assert.Equal("Pegasus Dragon Nest x3", Text(k_levelUI + "/ModalTimedBundle/Item3/Name"));
+			Tap(k_levelUI + "/ModalTimedBundle/PurchaseButton");
+
+			Assert.Equal("Purchase Declined", Text(k_modal + "/m_header"));
+			Assert.False(ShopSaveManager.DidPurchaseStarterPack);
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+		}
+
+		[Fact]
 		public void TooFewChalicesForALevelOfferARefillThatChargesGemsForEachMissingChalice()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
@@ -177,6 +197,7 @@ namespace MergeDragons.Tests
 			const string item = k_levelUI + "/ShopMenu_Container/ShopMenu_Grid/NGUI_ShopMenu_Scroll_Item(Clone)";
 			LaunchTo(SceneID.Scene_WorldMap);
 			OpenCampShopTab("Tab_Shop", CurrencyID.Emblems, 10);
+			int chests = OnTheBoard(CategoryID.TreasureChests);		// the camp's golden chest
 			foreach (string cost in new[] { "1", "2", "3", "3" })
 			{
 				Assert.Equal(cost, Text(item + "/m_cost"));
@@ -184,7 +205,7 @@ namespace MergeDragons.Tests
 			}
 
 			Assert.Equal(1, Currencies.CurrencyAmounts[CurrencyID.Emblems]);
-			Assert.Equal(4, OnTheBoard(CategoryID.TreasureChests));
+			Assert.Equal(chests + 4, OnTheBoard(CategoryID.TreasureChests));
 		}
 	
 		[Fact]

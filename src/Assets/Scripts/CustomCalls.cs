@@ -218,7 +218,7 @@ static public class CustomCalls
 		{
 			for (int i = 0; i < data.BundleItems.Count; ++i)
 			{
-				if (data.BundleItems[i].Type == BrataRen.MergeDragons.BundleItemType.GEM)
+				if (data.BundleItems[i].Type == BrataRen.MergeDragons.BundleItemType.IN_GAME_ITEM)
 				{
 					i_drawnObjectCreated.CustomLootBundle.AddLoot(PrefabDB.GetPrefab(data.BundleItems[i].BundleItemID));
 				}
