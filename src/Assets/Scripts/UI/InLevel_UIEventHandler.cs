@@ -500,7 +500,7 @@ public class InLevel_UIEventHandler : Singleton<InLevel_UIEventHandler>
                                                 GGEventManager.Instance.DoesCurrentAndActiveEventExist() && isHome);
             }
 
-            EventTimedOfferButton.GetComponentInChildren<UILabel>().text =
+            EventTimedOfferButton.GetComponentInChildren<UILabel>(true).text =
                 GGEventDefinition.FormatTimeSpanWithUnits(currentEvent.GetTimeUntilEventEnds());
         }
         else
