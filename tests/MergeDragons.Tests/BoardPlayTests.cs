@@ -432,6 +432,61 @@ namespace MergeDragons.Tests
 			Assert.Equal(0, BrataRen.MergeDragons.GGAlarmClockManager.GetSleepReduction());
 		}
 
+		/// <summary>The server's answers: the active live event, collecting moonstones in its level for five reward tiers, ending in the seconds given.</summary>
+		void AnswerTheLiveEvent(long endsInSeconds)
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			string tiers = string.Join(", ", Array.ConvertAll(new[] { "5 Chest_1_Root", "10 Premium_1_Root", "15 Chest_2_Root", "20 Flower_2_Root", "40 Flower_3_Root" },
+				tier => "{\"Tier\": " + tier.Split(' ')[0] + ", \"RewardObjectID\": \"" + tier.Split(' ')[1] + "\"}"));
+			string gacha = string.Join(", ", Array.ConvertAll(new[] { "small", "medium", "large" },
+				size => "\"" + size + "\": {\"PrefabName\": \"Chest_1_Root\", \"Cost\": 5, \"MinResource\": 5, \"MaxResource\": 10, \"MinRewards\": 1, \"MaxRewards\": 1, \"Items\": [{\"RewardId\": \"Flower_2_Root\", \"Weight\": 1, \"Quantity\": 1}, {\"RewardId\": \"Magic_Coin_1_Root\", \"Weight\": 1, \"Quantity\": 1}]}"));
+			string liveEvent = "{\"ID\": \"spring_1\", \"Name\": \"Spring Festival\", \"StartDateTimestamp\": " + (now - 3600) + ", \"EndDateTimestamp\": " + (now + endsInSeconds)
+				+ ", \"RewardData\": {\"Tiers\": [" + tiers + "]}, \"GachaData\": {\"GachaTierMap\": {" + gacha + "}}, \"ResourceIcon\": \"EventCurrency_1\", \"CurrencyToPrefabNameDict\": {\"1\": \"EventCurrency_1\"}"
+				+ ", \"CustomData\": \"{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}\"}";
+			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "GameSparks.json"),
+				"{\"DeviceAuthenticationRequest\": {\"userId\": \"u1\"}, \"liveEventGetActive\": {\"scriptData\": {\"result\": {\"data\": {\"liveEventData\": " + liveEvent + "}}}}}");
+		}
+
+		[Fact]
+		public void ALiveEventOpensOnceGrove1IsWonItsMoonstonesEarnItsTiersAndItsEndOffersTheNextReward()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			AnswerTheLiveEvent(2 * 24 * 3600);
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.Null(GameObject.Find(k_worldMapUI + "/EventButton"));		// events open once Grove 1 is won
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+			Drag(lone, target);		// the second Dragon Flower
+			PlayerLoop.Step(1200);
+			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			LaunchTo(SceneID.Scene_WorldMap);
+			PlayerLoop.Step(60);
+
+			Assert.StartsWith("Ends in 1 days", GameObject.Find(k_worldMapUI + "/EventButton/Label").GetComponent<UILabel>().text);
+			Tap(k_worldMapUI + "/LiveEventModal/PlayButton");		// the event's start shows its modal
+			LaunchTo(SceneID.Scene_Level);
+			Assert.Equal("Level_Event_1", Game.Instance.CurrentLevel.ID);
+			DrawnObject[] moonstones = Objects("EventCurrency_1");
+			foreach (DrawnObject moonstone in moonstones)
+			{
+				FingerTap(moonstone, 120);
+				if (GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)") != null)
+					Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..."
+			}
+			Assert.Equal(5 * moonstones.Length, BrataRen.MergeDragons.GGEventManager.Instance.GetCurrentEventCurrency());
+			Assert.Equal("5/20", GameObject.Find(ui + "/EventProgressBar/progressLabel").GetComponent<UILabel>().text);
+
+			QuitAndStartAgain();
+			AnswerTheLiveEvent(-60);		// over
+			LaunchTo(SceneID.Scene_WorldMap);
+			PlayerLoop.Step(60);
+			Assert.Equal("The Spring Festival is over!", GameObject.Find(k_worldMapUI + "/LiveEventModal_EventOver/titleLabel").GetComponent<UILabel>().text);
+			Assert.Equal("Get Dragon Bloom before the event ends!", GameObject.Find(k_worldMapUI + "/LiveEventModal_EventOver/EventOverItemDescription").GetComponent<UILabel>().text);
+			Assert.Equal(25, BrataRen.MergeDragons.GGEventManager.GetEventSaveDataById("Level_Event_1").m_eventProgress);		// read back from the save
+		}
+
 		[Fact]
 		public void ANewlyMadeItemIsDiscoveredShownByTheDiscoveryButtonAndKeptAsSeen()
 		{

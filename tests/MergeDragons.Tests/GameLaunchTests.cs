@@ -185,6 +185,16 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void WithoutTheServerNoLiveEventLoadsAndTheMapShowsNoEventButton()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			Assert.True(BrataRen.MergeDragons.GGEventManager.Instance.IsEventLoaded());
+			Assert.Null(BrataRen.MergeDragons.GGEventManager.Instance.GetCurrentEvent());
+			Assert.Null(GameObject.Find(k_worldMapUI + "/EventButton"));
+		}
+
+		[Fact]
 		public void WithTheServerAnsweringTheVersionCheckTheLiveVersionIsKept()
 		{
 			File.WriteAllText(Path.Combine(m_PersistentDataPath, "GameSparks.json"), "{\"DeviceAuthenticationRequest\": {\"userId\": \"u1\"}, "
