@@ -441,10 +441,28 @@ namespace MergeDragons.Tests
 			string gacha = string.Join(", ", Array.ConvertAll(new[] { "small", "medium", "large" },
 				size => "\"" + size + "\": {\"PrefabName\": \"Chest_1_Root\", \"Cost\": 5, \"MinResource\": 5, \"MaxResource\": 10, \"MinRewards\": 1, \"MaxRewards\": 1, \"Items\": [{\"RewardId\": \"Flower_2_Root\", \"Weight\": 1, \"Quantity\": 1}, {\"RewardId\": \"Magic_Coin_1_Root\", \"Weight\": 1, \"Quantity\": 1}]}"));
 			string liveEvent = "{\"ID\": \"spring_1\", \"Name\": \"Spring Festival\", \"StartDateTimestamp\": " + (now - 3600) + ", \"EndDateTimestamp\": " + (now + endsInSeconds)
-				+ ", \"RewardData\": {\"Tiers\": [" + tiers + "]}, \"GachaData\": {\"GachaTierMap\": {" + gacha + "}}, \"ResourceIcon\": \"EventCurrency_1\", \"CurrencyToPrefabNameDict\": {\"1\": \"EventCurrency_1\"}"
+				+ ", \"RewardData\": {\"Tiers\": [" + tiers + "]}, \"GachaData\": {\"GachaTierMap\": {" + gacha + "}}, \"ResourceIcon\": \"EventCurrency_1\", \"CurrencyToPrefabNameDict\": {\"5\": \"EventCurrency_1\"}"
 				+ ", \"CustomData\": \"{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}\"}";
 			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "GameSparks.json"),
 				"{\"DeviceAuthenticationRequest\": {\"userId\": \"u1\"}, \"liveEventGetActive\": {\"scriptData\": {\"result\": {\"data\": {\"liveEventData\": " + liveEvent + "}}}}}");
+		}
+
+		/// <summary>Grove 1 won (its second Dragon Flower), which opens the events, then Play on the modal the event's start shows.</summary>
+		static void WinGrove1AndEnterTheLiveEvent()
+		{
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+			Drag(lone, target);
+			PlayerLoop.Step(1200);
+			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			LaunchTo(SceneID.Scene_WorldMap);
+			PlayerLoop.Step(60);
+			Assert.StartsWith("Ends in 1 days", GameObject.Find(k_worldMapUI + "/EventButton/Label").GetComponent<UILabel>().text);
+			Tap(k_worldMapUI + "/LiveEventModal/PlayButton");
+			LaunchTo(SceneID.Scene_Level);
+			Assert.Equal("Level_Event_1", Game.Instance.CurrentLevel.ID);
 		}
 
 		[Fact]
@@ -454,20 +472,7 @@ namespace MergeDragons.Tests
 			AnswerTheLiveEvent(2 * 24 * 3600);
 			LaunchTo(SceneID.Scene_WorldMap);
 			Assert.Null(GameObject.Find(k_worldMapUI + "/EventButton"));		// events open once Grove 1 is won
-			EnterLevel("WorldMapManager/Level_Grove_1");
-			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
-			Drag(lone, target);		// the second Dragon Flower
-			PlayerLoop.Step(1200);
-			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
-			PlayerLoop.Step();
-			Input.LiftFinger();
-			LaunchTo(SceneID.Scene_WorldMap);
-			PlayerLoop.Step(60);
-
-			Assert.StartsWith("Ends in 1 days", GameObject.Find(k_worldMapUI + "/EventButton/Label").GetComponent<UILabel>().text);
-			Tap(k_worldMapUI + "/LiveEventModal/PlayButton");		// the event's start shows its modal
-			LaunchTo(SceneID.Scene_Level);
-			Assert.Equal("Level_Event_1", Game.Instance.CurrentLevel.ID);
+			WinGrove1AndEnterTheLiveEvent();
 			DrawnObject[] moonstones = Objects("EventCurrency_1");
 			foreach (DrawnObject moonstone in moonstones)
 			{
@@ -476,7 +481,7 @@ namespace MergeDragons.Tests
 					Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..."
 			}
 			Assert.Equal(5 * moonstones.Length, BrataRen.MergeDragons.GGEventManager.Instance.GetCurrentEventCurrency());
-			Assert.Equal("5/20", GameObject.Find(ui + "/EventProgressBar/progressLabel").GetComponent<UILabel>().text);
+			Assert.Equal("10/20", GameObject.Find(ui + "/EventProgressBar/progressLabel").GetComponent<UILabel>().text);
 
 			QuitAndStartAgain();
 			AnswerTheLiveEvent(-60);		// over
@@ -484,7 +489,35 @@ namespace MergeDragons.Tests
 			PlayerLoop.Step(60);
 			Assert.Equal("The Spring Festival is over!", GameObject.Find(k_worldMapUI + "/LiveEventModal_EventOver/titleLabel").GetComponent<UILabel>().text);
 			Assert.Equal("Get Dragon Bloom before the event ends!", GameObject.Find(k_worldMapUI + "/LiveEventModal_EventOver/EventOverItemDescription").GetComponent<UILabel>().text);
-			Assert.Equal(25, BrataRen.MergeDragons.GGEventManager.GetEventSaveDataById("Level_Event_1").m_eventProgress);		// read back from the save
+			Assert.Equal(30, BrataRen.MergeDragons.GGEventManager.GetEventSaveDataById("Level_Event_1").m_eventProgress);		// read back from the save
+		}
+
+		[Fact]
+		public void TheEventsGachaGivesAChestOfMoonstonesAndARewardFreeOnceThenForGems()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			AnswerTheLiveEvent(2 * 24 * 3600);
+			LaunchTo(SceneID.Scene_WorldMap);
+			WinGrove1AndEnterTheLiveEvent();
+			Tap(ui + "/GachaButton");
+			Assert.Equal("0", GameObject.Find(ui + "/GachaShop/Small/costLabel_Small").GetComponent<UILabel>().text);		// the free one
+			Func<DrawnObject[]> chestsOnTheBoard = () => Array.FindAll(Objects("Chest_1_Root"), chest => !chest.IsIcon);
+			int chests = chestsOnTheBoard().Length;
+
+			Tap(ui + "/GachaShop/Small");
+			DrawnObject[] prizes = chestsOnTheBoard();
+			Assert.Equal(chests + 1, prizes.Length);
+			LootBundle loot = prizes[prizes.Length - 1].CustomLootBundle;
+			Assert.Equal("EventCurrency_1", loot.GetPrefabAtIndex(0).name);		// 5 to 10 moonstone points, a moonstone 5
+			Assert.Contains(loot.GetPrefabAtIndex(loot.Count - 1).name, new[] { "Flower_2_Root", "Magic_Coin_1_Root" });
+
+			Currencies.Credit(CurrencyID.Premium, 25);
+			Tap(ui + "/GachaButton");
+			Assert.Equal("5", GameObject.Find(ui + "/GachaShop/Small/costLabel_Small").GetComponent<UILabel>().text);
+			Tap(ui + "/GachaShop/Small");
+			Tap("UI Root/Camera/ModalPanel/ModalDialogConfirmPurchase(Clone)/m_confirmButton");
+			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal(chests + 2, chestsOnTheBoard().Length);
 		}
 
 		[Fact]

@@ -41,6 +41,7 @@ namespace MergeDragons.Tests
 			typeof(TomeTip).GetField("s_currentLoadRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);		// the tips load from the first row again
 			TomeTip.TipsShownBefore.Clear();
 			BrataRen.MergeDragons.GGAlarmClockManager.OnLoad(new SaveData_PlayerData());
+			BrataRen.MergeDragons.GGEventManager.OnLoad(new SaveData_PlayerData());
 			Game.IsShuttingDown = true;		// the launch is over: its objects go as at the app's quit, and a dragon drops nothing it carries
 			base.ForgetTheLaunch();
 		}
