@@ -432,8 +432,13 @@ namespace MergeDragons.Tests
 			Assert.Equal(0, BrataRen.MergeDragons.GGAlarmClockManager.GetSleepReduction());
 		}
 
-		/// <summary>The server's answers: the active live event, collecting moonstones in its level for five reward tiers, ending in the seconds given.</summary>
-		void AnswerTheLiveEvent(long endsInSeconds)
+		const string k_moonstoneEvent = "{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}";
+		const string k_competition = "{\\\"level_name\\\": \\\"Level_Competition_1\\\", \\\"event_type\\\": \\\"challenge_level\\\", \\\"leaderboard_key\\\": \\\"lb_spring\\\", \\\"live_event_id\\\": \\\"comp_1\\\""
+			+ ", \\\"level_thresholds\\\": [30, 60, 120], \\\"leaderboard_rewards\\\": [{\\\"object_id\\\": \\\"Chest_2_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 1, \\\"ranking_required\\\": 1}, {\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 2, \\\"ranking_required\\\": 10}]"
+			+ ", \\\"generator_items\\\": [{\\\"object_id\\\": \\\"Flower_1_Root\\\", \\\"weight\\\": 1}, {\\\"object_id\\\": \\\"Stone_1_Root\\\", \\\"weight\\\": 1}]}";
+
+		/// <summary>The server's answers: the active live event (by its custom data, collecting moonstones in its level for five reward tiers unless said), ending in the seconds given, and a leaderboard.</summary>
+		void AnswerTheLiveEvent(long endsInSeconds, string customData = k_moonstoneEvent)
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			string tiers = string.Join(", ", Array.ConvertAll(new[] { "5 Chest_1_Root", "10 Premium_1_Root", "15 Chest_2_Root", "20 Flower_2_Root", "40 Flower_3_Root" },
@@ -442,13 +447,24 @@ namespace MergeDragons.Tests
 				size => "\"" + size + "\": {\"PrefabName\": \"Chest_1_Root\", \"Cost\": 5, \"MinResource\": 5, \"MaxResource\": 10, \"MinRewards\": 1, \"MaxRewards\": 1, \"Items\": [{\"RewardId\": \"Flower_2_Root\", \"Weight\": 1, \"Quantity\": 1}, {\"RewardId\": \"Magic_Coin_1_Root\", \"Weight\": 1, \"Quantity\": 1}]}"));
 			string liveEvent = "{\"ID\": \"spring_1\", \"Name\": \"Spring Festival\", \"StartDateTimestamp\": " + (now - 3600) + ", \"EndDateTimestamp\": " + (now + endsInSeconds)
 				+ ", \"RewardData\": {\"Tiers\": [" + tiers + "]}, \"GachaData\": {\"GachaTierMap\": {" + gacha + "}}, \"ResourceIcon\": \"EventCurrency_1\", \"CurrencyToPrefabNameDict\": {\"5\": \"EventCurrency_1\"}"
-				+ ", \"CustomData\": \"{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}\"}";
+				+ ", \"CustomData\": \"" + customData + "\"}";
 			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "GameSparks.json"),
-				"{\"DeviceAuthenticationRequest\": {\"userId\": \"u1\"}, \"liveEventGetActive\": {\"scriptData\": {\"result\": {\"data\": {\"liveEventData\": " + liveEvent + "}}}}}");
+				"{\"DeviceAuthenticationRequest\": {\"userId\": \"u1\"}, \"liveEventGetActive\": {\"scriptData\": {\"result\": {\"data\": {\"liveEventData\": " + liveEvent + "}}}}"
+				+ ", \"getLeaderboard\": {\"scriptData\": {\"result\": {\"data\": [{\"rank\": 1, \"displayName\": \"Ezra\", \"score\": 120}, {\"rank\": 2, \"displayName\": \"You\", \"score\": 40, \"isCurrentUser\": true}]}}}"
+				+ ", \"setScoreFromClient\": {\"scriptData\": {}}}");
 		}
 
 		/// <summary>Grove 1 won (its second Dragon Flower), which opens the events, then Play on the modal the event's start shows.</summary>
 		static void WinGrove1AndEnterTheLiveEvent()
+		{
+			WinGrove1();
+			Assert.StartsWith("Ends in 1 days", GameObject.Find(k_worldMapUI + "/EventButton/Label").GetComponent<UILabel>().text);
+			Tap(k_worldMapUI + "/LiveEventModal/PlayButton");
+			LaunchTo(SceneID.Scene_Level);
+			Assert.Equal("Level_Event_1", Game.Instance.CurrentLevel.ID);
+		}
+
+		static void WinGrove1()
 		{
 			EnterLevel("WorldMapManager/Level_Grove_1");
 			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
@@ -459,10 +475,23 @@ namespace MergeDragons.Tests
 			Input.LiftFinger();
 			LaunchTo(SceneID.Scene_WorldMap);
 			PlayerLoop.Step(60);
-			Assert.StartsWith("Ends in 1 days", GameObject.Find(k_worldMapUI + "/EventButton/Label").GetComponent<UILabel>().text);
-			Tap(k_worldMapUI + "/LiveEventModal/PlayButton");
+		}
+
+		/// <summary>Grove 1 won, then the competition entered from its welcome: its score-puzzle level, its magic button tapped once.</summary>
+		static void EnterTheCompetition()
+		{
+			WinGrove1();
+			Tap(k_worldMapUI + "/CompetitionEventButton");
+			Assert.Equal("Loot Chest", GameObject.Find(k_worldMapUI + "/CompetitionWelcome/Reward1/rewardDescription").GetComponent<UILabel>().text);
+			Tap(k_worldMapUI + "/CompetitionWelcome/EnterButton");
 			LaunchTo(SceneID.Scene_Level);
-			Assert.Equal("Level_Event_1", Game.Instance.CurrentLevel.ID);
+			Assert.Equal("Level_Competition_1", Game.Instance.CurrentLevel.ID);
+			FingerTap(Objects("ScorePuzzle_Generator")[0], 150);
+		}
+
+		static List<DrawnObject> InThePlayArea()
+		{
+			return new List<DrawnObject>(Array.FindAll(UnityEngine.Object.FindObjectsOfType<DrawnObject>(), drawn => !drawn.IsIcon && drawn.m_metaCell != null && !drawn.m_metaCell.Anchor.IsSticky && drawn.Definition.PrefabName != "ScorePuzzle_Generator"));
 		}
 
 		[Fact]
@@ -518,6 +547,60 @@ namespace MergeDragons.Tests
 			Tap("UI Root/Camera/ModalPanel/ModalDialogConfirmPurchase(Clone)/m_confirmButton");
 			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 			Assert.Equal(chests + 2, chestsOnTheBoard().Length);
+		}
+
+		[Fact]
+		public void ACompetitionsMagicButtonGivesItsItemsAndOnTheMapItsLeaderboardShowsTheServersRanks()
+		{
+			const string board = k_worldMapUI + "/CompetitionLeaderboardModal/View";
+			AnswerTheLiveEvent(2 * 24 * 3600, k_competition);
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterTheCompetition();
+			List<DrawnObject> given = InThePlayArea();
+			Assert.Equal(3, given.Count);
+			Assert.All(given, item => Assert.Contains(item.Definition.PrefabName, new[] { "Flower_1_Root", "Stone_1_Root" }));
+
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_NormalLevel_ExitButton");
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Modal_LevelOptions/WorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/CompetitionEventButton");		// entered: the enter modal and the leaderboard
+			PlayerLoop.Step(30);
+			Assert.Equal("Ezra", GameObject.Find(board + "/Row1/labelName").GetComponent<UILabel>().text);
+			Assert.Equal("40", GameObject.Find(board + "/Row2/labelScore").GetComponent<UILabel>().text);
+			Assert.True(GameObject.Find(board + "/Row2/bgPlayer") != null);		// the player's own row
+			Assert.Equal("---", GameObject.Find(board + "/Row3/labelName").GetComponent<UILabel>().text);
+		}
+
+		[Fact]
+		public void InTheScorePuzzleTheShovelAndSwapperWorkOnTheStickyRowAndTheBoosterShopSellsMoreForGems()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			AnswerTheLiveEvent(2 * 24 * 3600, k_competition);
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterTheCompetition();
+			List<Cell> sticky = Board.Instance.AllCells.FindAll(cell => cell.IsSticky);
+			List<DrawnObject> given = InThePlayArea();
+			Drag(given[0], sticky[0]);
+			Drag(given[1], sticky[3]);
+			Drag(given[2], sticky[5]);
+			string[] before = { sticky[3].Occupant.Definition.PrefabName, sticky[5].Occupant.Definition.PrefabName };
+
+			Tap(ui + "/HUD_BoosterShovelButton");
+			FingerTap(sticky[0].Occupant);
+			Assert.False(sticky[0].Occupied);
+			Assert.Equal(2, Currencies.CurrencyAmounts[CurrencyID.Booster_Shovel]);
+			Tap(ui + "/HUD_BoosterSwapperButton");
+			FingerTap(sticky[3].Occupant);
+			FingerTap(sticky[5].Occupant);
+			Assert.Equal(new[] { before[1], before[0] }, new[] { sticky[3].Occupant.Definition.PrefabName, sticky[5].Occupant.Definition.PrefabName });
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Booster_Swapper]);
+
+			Tap(ui + "/HUD_BoosterSwapperButton");		// none left: the shop
+			Assert.Equal("5", GameObject.Find(ui + "/Modal_BoosterShop/labelCostOfOne").GetComponent<UILabel>().text);
+			Currencies.Credit(CurrencyID.Premium, 7);
+			Tap(ui + "/Modal_BoosterShop/BuyOneButton");
+			Assert.Equal(2, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal(1, Currencies.CurrencyAmounts[CurrencyID.Booster_Swapper]);
 		}
 
 		[Fact]
