@@ -434,7 +434,7 @@ namespace MergeDragons.Tests
 
 		const string k_moonstoneEvent = "{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}";
 		const string k_competition = "{\\\"level_name\\\": \\\"Level_Competition_1\\\", \\\"event_type\\\": \\\"challenge_level\\\", \\\"leaderboard_key\\\": \\\"lb_spring\\\", \\\"live_event_id\\\": \\\"comp_1\\\""
-			+ ", \\\"level_thresholds\\\": [30, 60, 120], \\\"leaderboard_rewards\\\": [{\\\"object_id\\\": \\\"Chest_2_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 1, \\\"ranking_required\\\": 1}, {\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 2, \\\"ranking_required\\\": 10}]"
+			+ ", \\\"level_thresholds\\\": [30, 60, 120, 240], \\\"leaderboard_rewards\\\": [{\\\"object_id\\\": \\\"Chest_2_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 1, \\\"ranking_required\\\": 1}, {\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 2, \\\"ranking_required\\\": 10}]"
 			+ ", \\\"generator_items\\\": [{\\\"object_id\\\": \\\"Flower_1_Root\\\", \\\"weight\\\": 1}, {\\\"object_id\\\": \\\"Stone_1_Root\\\", \\\"weight\\\": 1}]}";
 
 		/// <summary>The server's answers: the active live event (by its custom data, collecting moonstones in its level for five reward tiers unless said), ending in the seconds given, and a leaderboard.</summary>
@@ -559,6 +559,8 @@ namespace MergeDragons.Tests
 			List<DrawnObject> given = InThePlayArea();
 			Assert.Equal(3, given.Count);
 			Assert.All(given, item => Assert.Contains(item.Definition.PrefabName, new[] { "Flower_1_Root", "Stone_1_Root" }));
+			PlayerLoop.Step();
+			Assert.Equal("30", GameObject.Find("UI Root/Camera/InLevel_UIEventHandler/ScoreThreshold/labelScoreAmount").GetComponent<UILabel>().text);		// the first score threshold
 
 			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_NormalLevel_ExitButton");
 			Tap("UI Root/Camera/InLevel_UIEventHandler/Modal_LevelOptions/WorldButton");
