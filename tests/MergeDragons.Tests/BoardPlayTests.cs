@@ -574,6 +574,25 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void WhenAnEnteredCompetitionEndsTheMapGivesTheRewardForThePlayersRank()
+		{
+			AnswerTheLiveEvent(12, k_competition);		// ends in 12 seconds
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterTheCompetition();
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_NormalLevel_ExitButton");
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Modal_LevelOptions/WorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.Null(GameObject.Find(k_worldMapUI + "/CompetitionOverModal"));
+
+			System.Threading.Thread.Sleep(Math.Max(0, (int)BrataRen.MergeDragons.GGEventManager.Instance.GetCompetitionDefinition().GetTimeUntilEventEnds().TotalMilliseconds) + 500);
+			PlayerLoop.Step(90);
+
+			Assert.Equal("Treasure Chest", GameObject.Find(k_worldMapUI + "/CompetitionOverModal/RewardItem/rewardDescription").GetComponent<UILabel>().text);		// second place: the second tier's reward
+			Assert.Equal("Final Results", GameObject.Find(k_worldMapUI + "/CompetitionLeaderboardModal/View/timer").GetComponent<UILabel>().text);
+			Assert.True(BrataRen.MergeDragons.GGEventManager.GetEventSaveDataById_Challenge("lb_spring").m_hasPlayerReceivedFinalReward);
+		}
+
+		[Fact]
 		public void InTheScorePuzzleTheShovelAndSwapperWorkOnTheStickyRowAndTheBoosterShopSellsMoreForGems()
 		{
 			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
