@@ -550,7 +550,7 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
-		public void ACompetitionsMagicButtonGivesItsItemsAndOnTheMapItsLeaderboardShowsTheServersRanks()
+		public void ACompetitionsMagicButtonGivesItsItemsAndOnTheMapItsLeaderboardShowsTheServersRanksAndAPlayCostsALife()
 		{
 			const string board = k_worldMapUI + "/CompetitionLeaderboardModal/View";
 			AnswerTheLiveEvent(2 * 24 * 3600, k_competition);
@@ -571,6 +571,11 @@ namespace MergeDragons.Tests
 			Assert.Equal("40", GameObject.Find(board + "/Row2/labelScore").GetComponent<UILabel>().text);
 			Assert.True(GameObject.Find(board + "/Row2/bgPlayer") != null);		// the player's own row
 			Assert.Equal("---", GameObject.Find(board + "/Row3/labelName").GetComponent<UILabel>().text);
+
+			Tap(k_worldMapUI + "/CompetitionEnterModal/EnterButton");		// a play costs a life
+			LaunchTo(SceneID.Scene_Level);
+			Assert.Equal("Level_Competition_1", Game.Instance.CurrentLevel.ID);
+			Assert.Equal(Currencies.CurrencyCaps[CurrencyID.Life] - 1, Currencies.CurrencyAmounts[CurrencyID.Life]);
 		}
 
 		[Fact]
