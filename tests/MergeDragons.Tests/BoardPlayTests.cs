@@ -433,7 +433,7 @@ namespace MergeDragons.Tests
 		}
 
 		const string k_moonstoneEvent = "{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}";
-		const string k_competition = "{\\\"level_name\\\": \\\"Level_Competition_1\\\", \\\"event_type\\\": \\\"challenge_level\\\", \\\"leaderboard_key\\\": \\\"lb_spring\\\", \\\"live_event_id\\\": \\\"comp_1\\\""
+		const string k_competition = "{\\\"level_name\\\": \\\"Level_Event_ScorePuzzle_1\\\", \\\"event_type\\\": \\\"challenge_level\\\", \\\"leaderboard_key\\\": \\\"lb_spring\\\", \\\"live_event_id\\\": \\\"comp_1\\\""
 			+ ", \\\"level_thresholds\\\": [30, 60, 120, 240], \\\"leaderboard_rewards\\\": [{\\\"object_id\\\": \\\"Chest_2_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 1, \\\"ranking_required\\\": 1}, {\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 2, \\\"ranking_required\\\": 10}]"
 			+ ", \\\"generator_items\\\": [{\\\"object_id\\\": \\\"Flower_1_Root\\\", \\\"weight\\\": 1}, {\\\"object_id\\\": \\\"Stone_1_Root\\\", \\\"weight\\\": 1}]}";
 
@@ -485,7 +485,7 @@ namespace MergeDragons.Tests
 			Assert.Equal("Loot Chest", GameObject.Find(k_worldMapUI + "/CompetitionWelcome/Reward1/rewardDescription").GetComponent<UILabel>().text);
 			Tap(k_worldMapUI + "/CompetitionWelcome/EnterButton");
 			LaunchTo(SceneID.Scene_Level);
-			Assert.Equal("Level_Competition_1", Game.Instance.CurrentLevel.ID);
+			Assert.Equal("Level_Event_ScorePuzzle_1", Game.Instance.CurrentLevel.ID);
 			FingerTap(Objects("ScorePuzzle_Generator")[0], 150);
 		}
 
@@ -574,7 +574,7 @@ namespace MergeDragons.Tests
 
 			Tap(k_worldMapUI + "/CompetitionEnterModal/EnterButton");		// a play costs a life
 			LaunchTo(SceneID.Scene_Level);
-			Assert.Equal("Level_Competition_1", Game.Instance.CurrentLevel.ID);
+			Assert.Equal("Level_Event_ScorePuzzle_1", Game.Instance.CurrentLevel.ID);
 			Assert.Equal(Currencies.CurrencyCaps[CurrencyID.Life] - 1, Currencies.CurrencyAmounts[CurrencyID.Life]);
 		}
 
@@ -627,6 +627,54 @@ namespace MergeDragons.Tests
 			Tap(ui + "/Modal_BoosterShop/BuyOneButton");
 			Assert.Equal(2, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 			Assert.Equal(1, Currencies.CurrencyAmounts[CurrencyID.Booster_Swapper]);
+		}
+
+		[Fact]
+		public void WithNoMoveLeftTheScorePuzzleEndsSendsItsScoreAndItsWheelGivesAReward()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			string wheel = string.Join(", ", Array.ConvertAll(new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, slot => "{\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"weight\\\": 1, \\\"level\\\": -1, \\\"slot\\\": " + slot + "}"));
+			AnswerTheLiveEvent(2 * 24 * 3600, k_competition.Replace("Flower_1_Root", "Magic_Coin_1_Root").TrimEnd('}')
+				+ ", \\\"standard_spinner_items\\\": [" + wheel + "], \\\"premium_spinner_items\\\": [" + wheel + "]}");		// stones and coins, which never merge
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterTheCompetition();
+			DrawnObject generator = Objects("ScorePuzzle_Generator")[0];
+			List<Cell> sticky = Board.Instance.AllCells.FindAll(cell => cell.IsSticky);
+			Currencies.Credit(CurrencyID.Booster_Bomb, 30);
+			for (int round = 0; round < 30 && GameObject.Find(ui + "/HUD_NoMovesBannerAndButton_Transitioner") == null; round++)
+			{
+				if (InThePlayArea().Count == 0)
+					FingerTap(generator, 150);
+				foreach (DrawnObject item in InThePlayArea())		// stones and coins by turns along the sticky row
+				{
+					Cell free = sticky.Find(cell => !cell.Occupied && sticky.IndexOf(cell) % 2 == (item.Definition.PrefabName == "Stone_1_Root" ? 0 : 1));
+					if (free != null)
+						Drag(item, free);
+				}
+				if (GameObject.Find(ui + "/HUD_NoMovesBannerAndButton_Transitioner") == null && InThePlayArea().Count > 0)
+				{
+					Tap(ui + "/HUD_BoosterBombButton");		// the bomb clears what fits nowhere
+					FingerTap(generator);
+				}
+			}
+
+			Tap(ui + "/HUD_NoMovesBannerAndButton_Transitioner/FinishButton");
+			Assert.Equal("0", GameObject.Find(ui + "/Win_Label_YourScore").GetComponent<UILabel>().text);
+			Assert.Equal(40, BrataRen.MergeDragons.GGEventManager.Instance.GetCurrentCompetitionSaveData().m_cumulativeScore);		// the leaderboard's 40 and this game's 0
+			Tap(ui + "/ScorePuzzleOverBanner/NextButton");
+			Assert.Equal("Free!", GameObject.Find(ui + "/CompetitionRewards/SpinButton/ButtonDescription").GetComponent<UILabel>().text);
+			for (int spin = 0; spin < 2 && GameObject.Find(ui + "/CompetitionRewards/CollectButton") == null; spin++)
+			{
+				Tap(ui + "/CompetitionRewards/SpinButton");		// the empty slot moves on to the premium wheel, free once too
+				PlayerLoop.Step(150);
+			}
+			Tap(ui + "/CompetitionRewards/CollectButton");
+			Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");
+			Tap(ui + "/CompetitionSetNameModal/SubmitButton");		// the first play asks for the leaderboard's name
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			Assert.Contains(BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData().m_drawnObjectsData, item => item.m_prefabName == "Chest_1_Root");
+			Assert.True(GameObject.Find(k_worldMapUI + "/CompetitionEnterModal") != null);		// the map shows the leaderboard again
 		}
 
 		[Fact]
