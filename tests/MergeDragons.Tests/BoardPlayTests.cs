@@ -670,6 +670,7 @@ namespace MergeDragons.Tests
 			}
 			Tap(ui + "/CompetitionRewards/CollectButton");
 			Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");
+			Assert.DoesNotContain("DragonName", GameObject.Find(ui + "/CompetitionSetNameModal/PlayerName").GetComponent<UILabel>().text);		// a dragon's name drawn from the terms
 			Tap(ui + "/CompetitionSetNameModal/SubmitButton");		// the first play asks for the leaderboard's name
 			LaunchTo(SceneID.Scene_WorldMap);
 

@@ -52,7 +52,7 @@ namespace MergeDragons.Tests
 			LanguageManager.PlayerSelectedNewLanguage("Russian");
 
 			Assert.Equal("Facebook", ScriptLocalization.Script.Platform_Facebook);
-			Assert.Equal("DragonName/Name_7", ScriptLocalization.Get("DragonName/Name_7"));
+			Assert.Equal("DragonName/Name_279", ScriptLocalization.Get("DragonName/Name_279"));
 		}
 	}
 }
