@@ -2,6 +2,8 @@
 // reads the device's touch screen and buttons from standard input: `frames N`, `tap PATH`, `down X Y`, `move X Y`, `up`,
 // `type PATH TEXT`, `choose PATH ITEM`, `back`, `pause`, `resume`, `screen`, `quit`.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -136,7 +138,7 @@ static class Program
 	static string SplitPath(string argument, out string path)
 	{
 		for (int end = argument.LastIndexOf(' '); end > 0; end = argument.LastIndexOf(' ', end - 1))
-			if (GameObject.Find(argument.Substring(0, end)) != null)
+			if (FindAtPath(argument.Substring(0, end)) != null)
 			{
 				path = argument.Substring(0, end);
 				return argument.Substring(end + 1);
@@ -147,20 +149,58 @@ static class Program
 
 	static GameObject Find(string path)
 	{
-		GameObject target = GameObject.Find(path);
+		GameObject target = FindAtPath(path);
 		if (target == null)
 			Console.WriteLine("nothing active at " + path);
 		return target;
+	}
+
+	/// <summary>The active object at the path as `screen` writes it: `Name#N` is the Nth active sibling of that name, `Name` the first.</summary>
+	static GameObject FindAtPath(string path)
+	{
+		IEnumerable siblings = PlayerLoop.RootGameObjects().ConvertAll(root => root.transform);
+		Transform found = null;
+		foreach (string part in path.TrimStart('/').Split('/'))
+		{
+			int hash = part.LastIndexOf('#');
+			int place;
+			if (hash <= 0 || !int.TryParse(part.Substring(hash + 1), out place))
+			{
+				hash = part.Length;
+				place = 1;
+			}
+			found = null;
+			foreach (Transform sibling in siblings)
+				if (sibling.gameObject.activeSelf && sibling.name == part.Substring(0, hash) && --place == 0)
+				{
+					found = sibling;
+					break;
+				}
+			if (found == null)
+				return null;
+			siblings = found;
+		}
+		return found.gameObject;
 	}
 
 	/// <summary>The active objects, a line each with its path, the text of its label where it has one, and where a drawn object shows on the screen.</summary>
 	static string Screen()
 	{
 		StringBuilder screen = new StringBuilder();
+		Dictionary<string, int> names = new Dictionary<string, int>();
 		foreach (GameObject root in PlayerLoop.RootGameObjects())
 			if (root.activeInHierarchy)
-				Write(root.transform, root.name, screen);
+				Write(root.transform, PlaceOf(root.name, names), screen);
 		return screen.ToString();
+	}
+
+	/// <summary>The name, and for the second and later active siblings of that name, its place: `Name#2`.</summary>
+	static string PlaceOf(string name, Dictionary<string, int> names)
+	{
+		int place;
+		names.TryGetValue(name, out place);
+		names[name] = ++place;
+		return place == 1 ? name : name + "#" + place;
 	}
 
 	static void Write(Transform t, string path, StringBuilder screen)
@@ -178,8 +218,9 @@ static class Program
 			screen.Append("  @ " + Mathf.RoundToInt(point.x) + "," + Mathf.RoundToInt(point.y));
 		}
 		screen.AppendLine();
+		Dictionary<string, int> names = new Dictionary<string, int>();
 		foreach (Transform child in t)
 			if (child.gameObject.activeSelf)
-				Write(child, path + "/" + child.name, screen);
+				Write(child, path + "/" + PlaceOf(child.name, names), screen);
 	}
 }
