@@ -432,6 +432,20 @@ namespace MergeDragons.Tests
 			Assert.Equal(0, BrataRen.MergeDragons.GGAlarmClockManager.GetSleepReduction());
 		}
 
+		[Fact]
+		public void KalasShipAndTheAlarmClockAreKeptWithTheCampAcrossAVisit()
+		{
+			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "ggpersistency.json"), "{\"sttg/alarmbonusenabled\":[\"bool\",\"true\"]}");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EarnCampStars(10);
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_HomeArea_ExitToWorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+
+			Assert.Single(Objects("Kala_Ship"));
+			Assert.Single(Objects("Alarm_Bonus_0"));
+		}
+
 		const string k_moonstoneEvent = "{\\\"level_name\\\": \\\"Level_Event_1\\\", \\\"event_type\\\": \\\"resource_collection\\\"}";
 		const string k_competition = "{\\\"level_name\\\": \\\"Level_Event_ScorePuzzle_1\\\", \\\"event_type\\\": \\\"challenge_level\\\", \\\"leaderboard_key\\\": \\\"lb_spring\\\", \\\"live_event_id\\\": \\\"comp_1\\\""
 			+ ", \\\"level_thresholds\\\": [30, 60, 120, 240], \\\"leaderboard_rewards\\\": [{\\\"object_id\\\": \\\"Chest_2_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 1, \\\"ranking_required\\\": 1}, {\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 2, \\\"ranking_required\\\": 10}]"
