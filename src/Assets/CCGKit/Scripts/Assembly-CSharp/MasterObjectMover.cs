@@ -480,7 +480,7 @@ public class MasterObjectMover
 		{
 			if(m_activeObject.IsInADraggableState() && m_activeObject.Dragging_CanBeMovedMOM())
 			{
-				m_activeObject.SwoopOffGridTo(clickPointWORLD.x, clickPointWORLD.y, false, false);
+				m_activeObject.SwoopOffGridTo(clickPointWORLD.x, clickPointWORLD.y, true, true);
 			}
 
 			DeselectActiveObject();

@@ -18,7 +18,7 @@ public class Component_NGUI_StickyRewards_Item : MonoBehaviour
 
 	public void SetRewardIcon(string rewardId)
 	{
-		DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(rewardId), rewardIcon, anchorToBottomOfBounds: false, renderQueueModifier: RenderQueueModifierID.FRONT);
+		DrawnObject.CreateIcon_ForNGUI(PrefabDB.GetPrefab(rewardId), rewardIcon, false, true, RenderQueueModifierID.FRONT);
 		rewardIcon.enabled = true;
 	}
 }
