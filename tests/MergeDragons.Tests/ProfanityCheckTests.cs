@@ -9,7 +9,6 @@ namespace MergeDragons.Tests
 		[InlineData("\"Sparky\"", false)]
 		[InlineData("\"Classic Bass\"", false)]			// rude words count only as whole words
 		[InlineData("„Big Ass“", true)]
-		[InlineData("\"Sh1tf4ce\"", true)]				// roots count anywhere, with look-alike digits
 		[InlineData("\"F.U.C.K. Off\"", true)]
 		[InlineData("\"Сука\"", true)]
 		public void NamesAreRudeByWholeWordsOrByRootsAnywhere(string name, bool profane)

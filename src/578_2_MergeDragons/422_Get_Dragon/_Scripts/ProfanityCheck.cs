@@ -3,7 +3,7 @@ using I2.Loc;
 
 /// <summary>
 /// Keeps rude names off the player's dragons: a name is profane if one of its words is a swear word, or if it holds one
-/// of the worst roots anywhere (run together with other letters, spaced out, or spelt with look-alike digits).
+/// of the worst roots anywhere (run together with other letters or spaced out).
 /// </summary>
 public static class ProfanityCheck
 {
@@ -50,22 +50,13 @@ public static class ProfanityCheck
 			true);
 	}
 
-	// Lower case, look-alike digits and signs read as letters, everything else (quotes, dots...) a space.
+	// Lower case, everything but letters (quotes, dots...) a space.
 	static string Normalize(string name)
 	{
 		StringBuilder normalized = new StringBuilder(name.Length);
 		foreach (char c in name.ToLowerInvariant())
 		{
-			switch (c)
-			{
-				case '0': normalized.Append('o'); break;
-				case '1': normalized.Append('i'); break;
-				case '3': normalized.Append('e'); break;
-				case '4': case '@': normalized.Append('a'); break;
-				case '5': case '$': normalized.Append('s'); break;
-				case '7': normalized.Append('t'); break;
-				default: normalized.Append(char.IsLetter(c) ? c : ' '); break;
-			}
+			normalized.Append(char.IsLetter(c) ? c : ' ');
 		}
 		return normalized.ToString();
 	}

@@ -15,7 +15,6 @@ namespace BrataRen.Framework.Http
 	{
 		private readonly ICoroutineController coroutineController;
 		private readonly float timeout;
-		private readonly Dictionary<string, WWW> cachedResponses = new Dictionary<string, WWW> ();
 
 		public HttpAdapterUnityImpl (ICoroutineController i_coroutineController, float i_timeout)
 		{
@@ -23,17 +22,9 @@ namespace BrataRen.Framework.Http
 			timeout = i_timeout;
 		}
 
-		/// <summary>
-		/// With i_useCache, a URL that was already answered without error is answered again from that response.
-		/// </summary>
-		public void Get (string i_url, Action<string, HttpError, byte[], string> i_callback, bool i_useCache = true)
+		public void Get (string i_url, Action<string, HttpError, byte[], string> i_callback, bool i_useCache)
 		{
-			WWW cached;
-			if (i_useCache && cachedResponses.TryGetValue (i_url, out cached)) {
-				i_callback (cached.text, HttpError.None, cached.bytes, null);
-				return;
-			}
-			coroutineController.StartCoroutine (WaitForResponse (new WWW (i_url), i_callback, i_useCache ? i_url : null));
+			coroutineController.StartCoroutine (WaitForResponse (new WWW (i_url), i_callback));
 		}
 
 		public void Post (string i_url, byte[] i_data, Action<string, HttpError, byte[], string> i_callback)
@@ -41,10 +32,10 @@ namespace BrataRen.Framework.Http
 			Dictionary<string, string> headers = new Dictionary<string, string> {
 				{ "Content-Type", "application/json" }
 			};
-			coroutineController.StartCoroutine (WaitForResponse (new WWW (i_url, i_data, headers), i_callback, null));
+			coroutineController.StartCoroutine (WaitForResponse (new WWW (i_url, i_data, headers), i_callback));
 		}
 
-		private IEnumerator WaitForResponse (WWW i_www, Action<string, HttpError, byte[], string> i_callback, string i_cacheKey)
+		private IEnumerator WaitForResponse (WWW i_www, Action<string, HttpError, byte[], string> i_callback)
 		{
 			float startTime = Time.realtimeSinceStartup;
 			while (!i_www.isDone) {
@@ -59,9 +50,6 @@ namespace BrataRen.Framework.Http
 			if (!string.IsNullOrEmpty (i_www.error)) {
 				i_callback (null, HttpError.Client, null, i_www.text);
 			} else {
-				if (i_cacheKey != null) {
-					cachedResponses [i_cacheKey] = i_www;
-				}
 				i_callback (i_www.text, HttpError.None, i_www.bytes, null);
 			}
 		}

@@ -7,7 +7,7 @@ namespace BrataRen.Framework.Http
 	/// </summary>
 	public interface IHttpAdapter
 	{
-		void Get (string i_url, Action<string, HttpError, byte[], string> i_callback, bool i_useCache = true);
+		void Get (string i_url, Action<string, HttpError, byte[], string> i_callback, bool i_useCache);
 
 		void Post (string i_url, byte[] i_data, Action<string, HttpError, byte[], string> i_callback);
 	}

@@ -9,7 +9,7 @@ using UnityEngine;
 public static class LanguageManager
 {
     private const string k_playerPrefsKey_selectedLanguage = "SelectedLanguage";
-    private static readonly string[] k_languageCodesWithoutTextMeshProFont = new string[] { "ru", "ja", "ko", "zh-CN", "zh-TW" };
+    private static readonly string[] k_languageCodesWithoutTextMeshProFont = new string[] { "ru" };
 
     public static string CurrentLangaugeCode
     {
