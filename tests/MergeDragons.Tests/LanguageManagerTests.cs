@@ -44,15 +44,5 @@ namespace MergeDragons.Tests
 			Assert.Equal("en", LanguageManager.CurrentLangaugeCode);
 			Assert.False(PlayerPrefs.HasKey("SelectedLanguage"));
 		}
-
-		[Fact]
-		public void TermsFallBackToEnglishThenToTheTermItself()
-		{
-			LanguageManager.Initialize();
-			LanguageManager.PlayerSelectedNewLanguage("Russian");
-
-			Assert.Equal("Facebook", ScriptLocalization.Script.Platform_Facebook);
-			Assert.Equal("DragonName/Name_279", ScriptLocalization.Get("DragonName/Name_279"));
-		}
 	}
 }

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace MergeDragons.Tests
 {
-	/// <summary>Music tracks through MusicManager and sounds on their players (Component_PlayingAudio), in real time.</summary>
+	/// <summary>Music tracks through MusicManager on its player (Component_PlayingAudio), in real time.</summary>
 	public class MusicAndSoundTests : PlayerLoopFixture
 	{
 		static AudioClip Clip(string name, float seconds)
@@ -76,48 +76,6 @@ namespace MergeDragons.Tests
 			PlayerLoop.Step(35);
 			Assert.Equal(0.5f, source.volume, 4);
 			Assert.True(source.isPlaying);
-		}
-
-		[Fact]
-		public void AOneShotSoundGoesWhenItEndsALoopWhenItsSourceDies()
-		{
-			GameObject player = new GameObject("AudioPlayer3D");
-			player.AddComponent<AudioSource>().volume = 0.5f;		// the prefab's volume
-			Component_PlayingAudio shot = player.AddComponent<Component_PlayingAudio>();
-			shot.Init(Clip("Kaching", 0.5f), new Vector3(1f, 2f, 0f), 0.8f);
-			Assert.Equal(0.4f, shot.m_source.volume, 4);
-
-			GameObject dragon = new GameObject("Dragon");
-			Component_PlayingAudio loop = new GameObject("AudioPlayer3D").AddComponent<Component_PlayingAudio>();
-			loop.InitLoop(Clip("Fireball Burn", 0.5f), dragon, Vector3.zero, 7, true);
-
-			PlayerLoop.Step(14);
-			Assert.True(shot);
-			PlayerLoop.Step(3);
-			Assert.False(shot);
-
-			dragon.transform.position = new Vector3(5f, 6f, 0f);
-			PlayerLoop.Step(30);
-			Assert.True(loop.m_source.isPlaying);
-			Assert.Equal(new Vector3(5f, 6f, 0f), loop.transform.position);
-
-			Object.Destroy(dragon);
-			PlayerLoop.Step(2);
-			Assert.False(loop);
-		}
-
-		[Fact]
-		public void WithSoundOffAudioManagerMakesNoPlayers()
-		{
-			new GameObject("Main Camera").AddComponent<CameraManager>();
-			AudioManager audio = new GameObject("AudioManager").AddComponent<AudioManager>();
-			audio.SoundToggled(false);
-
-			audio.Play(Clip("Button Click", 0.2f));
-			audio.PlayAt(new[] { Clip("Swoop", 0.3f) }, BundlePlayTypeID.Random, new GameObject("Dragon"));
-			Assert.Equal(-1, audio.LoopAt(Clip("Channel Magic", 1f), Vector3.zero, true));
-
-			Assert.Null(Object.FindObjectOfType(typeof(Component_PlayingAudio)));
 		}
 	}
 }

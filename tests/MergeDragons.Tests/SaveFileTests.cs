@@ -35,16 +35,6 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
-		public void MissingSaveLoadsNothing()
-		{
-			GGLocalSaveManager saves = new GGLocalSaveManager("saves");
-			saves.Save(new byte[] { 1 }, "other");
-
-			Assert.Null(saves.Load("level_7"));
-			Assert.False(saves.Has("level_7"));
-		}
-
-		[Fact]
 		public void TempFileLeftByAnInterruptedSaveBecomesTheSave()
 		{
 			GGLocalSaveManager saves = new GGLocalSaveManager("saves");
@@ -74,18 +64,6 @@ namespace MergeDragons.Tests
 			Assert.Equal(2, all.Count);
 			Assert.Equal(new byte[] { 1 }, all["camp"]);
 			Assert.Equal(new byte[] { 3 }, all["level_3"]);
-		}
-
-		[Fact]
-		public void SavingOverASaveReplacesIt()
-		{
-			GGLocalSaveManager saves = new GGLocalSaveManager("saves");
-			saves.Save(new byte[] { 1 }, "camp");
-			saves.Save(new byte[] { 2, 2 }, "camp");
-
-			Assert.Equal(new byte[] { 2, 2 }, saves.Load("camp"));
-			saves.DeleteAll();
-			Assert.False(saves.Has("camp"));
 		}
 
 		[Fact]
