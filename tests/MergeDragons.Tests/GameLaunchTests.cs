@@ -69,6 +69,20 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheBackButtonClosesTheLevelsOptionsAndStaysInTheLevel()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/EzrasLevel");
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_NormalLevel_ExitButton");
+
+			Input.ReleaseKey(KeyCode.Escape);
+			PlayerLoop.Step(30);
+
+			Assert.Null(GameObject.Find("UI Root/Camera/InLevel_UIEventHandler/Modal_LevelOptions"));
+			Assert.Equal(GameStateID.InLevel, Game.GameState);
+		}
+
+		[Fact]
 		public void QuittingInsideALevelStartsAgainInItWithTheBoardAsItWasLeft()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);

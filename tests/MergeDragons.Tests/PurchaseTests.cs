@@ -95,8 +95,7 @@ namespace MergeDragons.Tests
 			DrawnObject vault = Assert.Single(Objects("Gold_Vault_1"));
 			Assert.True(vault.IsLockedStarterBundleObject());
 
-			FingerTap(vault, 30);
-			FingerTap(vault, 30);		// selected, then opened
+			FingerTap(vault, 30);		// the vault drops selected: a tap opens its offer
 			Assert.Equal("Pegasus Dragon Nest x3", Text(k_levelUI + "/ModalTimedBundle/Item3/Name"));
 			Tap(k_levelUI + "/ModalTimedBundle/PurchaseButton");
 
