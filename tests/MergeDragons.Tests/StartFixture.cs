@@ -128,9 +128,10 @@ namespace MergeDragons.Tests
 				{
 					if (Game.Instance.CurrentLevel.Data.ActiveStarGoals[goal].Complete)
 						continue;
-					Tap(ui + "/Goal" + (goal + 1));
+					string slot = ui + "/Goal" + (goal + 1);
+					Tap(slot + "/Empty");
 					Tap(ui + "/Universal_Goals_InfoPanel/SkipQuestPanel/SkipButton");
-					Tap(ui + "/Goal" + (goal + 1));
+					Tap(slot + (GameObject.Find(slot + "/Full") != null ? "/Full" : "/Empty"));		// the slot shows the goal done once its feedback has played
 				}
 			}
 			PlayerLoop.Step(60);
