@@ -209,6 +209,10 @@ public class Cell : MonoBehaviour {
         }
 
         m_board.TryAddLevelDyingVFX();
+
+        if (m_board.LivingCells.Count == 0) {
+            Game.Instance.Defeated();
+        }
     }
 
     public bool TryInstantHeal() {

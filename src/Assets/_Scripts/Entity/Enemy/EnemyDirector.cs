@@ -383,6 +383,7 @@ public class EnemyDirector : Singleton<EnemyDirector>
     public void InitFromSaveData(SaveData_EnemyDirector data)
     {
         m_loadedFromSave = true;
+        Scenario = Game.Instance.CurrentLevel.Data.EnemyScenario;
         m_spawnState = data.m_spawnState;
         m_onslaughtState = data.m_onslaughtState;
         m_normalSpawnIntervalSeconds = data.m_normalSpawnIntervalSeconds;
