@@ -301,6 +301,23 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void ALevelWhoseLastLivingCellDiesIsLostAndGoesBackToTheMap()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grove_1");
+
+			foreach (Cell cell in new List<Cell>(Board.Instance.LivingCells))
+				cell.AddDeadeningProgress(1f, 1);		// dark magic, as the zomblins work it
+
+			Assert.Equal(LevelStateID.Defeat, Game.Instance.CurrentLevel.State);
+			PlayerLoop.Step(200);		// the onslaught, then the banner
+			Assert.True(GameObject.Find("UI Root/Camera/InLevel_UIEventHandler/Headline_Defeat") != null);
+			LaunchTo(SceneID.Scene_WorldMap);
+			Assert.Equal(1, LevelDataManager.LevelData["Level_Grove_1"].TimesLost);
+			Assert.False(Level.LevelSaveFileExists("Level_Grove_1"));
+		}
+
+		[Fact]
 		public void ALifeFlowerOnLivingLandHealsTheDeadLandAroundIt()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
