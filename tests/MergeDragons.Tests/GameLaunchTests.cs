@@ -215,7 +215,7 @@ namespace MergeDragons.Tests
 				+ "\"commonGetApplicationSettings\": {\"scriptData\": {\"result\": {\"data\": {\"settings\": {\"CurrentVersion\": \"99.0.0\", \"ForceUpdate\": true}}}}}}");
 			LaunchTo(SceneID.Scene_WorldMap);
 
-			Assert.Equal("99.0.0", BrataRen.MergeDragons.GGServices.GetDB().GetString("liveAppVersion"));
+			Assert.Contains("\"liveAppVersion\":[\"string\",\"99.0.0\"]", File.ReadAllText(Path.Combine(m_PersistentDataPath, "ggpersistency.json")));
 		}
 
 		[Fact]

@@ -26,27 +26,27 @@ namespace BrataRen.Framework.Services.Database
 
 		public void SetInt (object key, int valueToSet, bool flush)
 		{
-			Put (key, "int", valueToSet.ToString (CultureInfo.InvariantCulture), flush);
+			Put (key, "int", valueToSet.ToString (CultureInfo.InvariantCulture));
 		}
 
 		public void SetLong (object key, long valueToSet, bool flush)
 		{
-			Put (key, "long", valueToSet.ToString (CultureInfo.InvariantCulture), flush);
+			Put (key, "long", valueToSet.ToString (CultureInfo.InvariantCulture));
 		}
 
 		public void SetFloat (object key, float valueToSet, bool flush)
 		{
-			Put (key, "float", valueToSet.ToString ("R", CultureInfo.InvariantCulture), flush);
+			Put (key, "float", valueToSet.ToString ("R", CultureInfo.InvariantCulture));
 		}
 
 		public void SetString (object key, string valueToSet, bool flush)
 		{
-			Put (key, "string", valueToSet, flush);
+			Put (key, "string", valueToSet);
 		}
 
 		public void SetBool (object key, bool valueToSet, bool flush)
 		{
-			Put (key, "bool", valueToSet ? "true" : "false", flush);
+			Put (key, "bool", valueToSet ? "true" : "false");
 		}
 
 		public object this [object key] {
@@ -99,6 +99,7 @@ namespace BrataRen.Framework.Services.Database
 		public void Remove (object key)
 		{
 			entries.Remove (key.ToString ());
+			PersistData ();
 		}
 
 		public void DeleteAll ()
@@ -113,12 +114,10 @@ namespace BrataRen.Framework.Services.Database
 			File.WriteAllText (filePath, JsonConvert.SerializeObject (entries));
 		}
 
-		private void Put (object key, string typeName, string value, bool flush)
+		private void Put (object key, string typeName, string value)
 		{
 			entries [key.ToString ()] = new string[] { typeName, value };
-			if (flush) {
-				PersistData ();
-			}
+			PersistData ();
 		}
 
 		private void Load ()
