@@ -715,9 +715,11 @@ namespace MergeDragons.Tests
 			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
 			LaunchTo(SceneID.Scene_WorldMap);
 			EnterLevel("WorldMapManager/Location_Home");
-			PlayerLoop.Step(300);
+			Assert.Empty(Menu_ItemsDiscovered.NewDiscoveryList);		// what the camp's map places is not discovered
+			PlayerLoop.Step(600);		// the dragon harvests the bush
 			Assert.NotEmpty(Menu_ItemsDiscovered.NewDiscoveryList);
 			MatchObjectDefinition discovered = Menu_ItemsDiscovered.NewDiscoveryList[0];
+			Assert.Equal(k_sprout, discovered.PrefabName);
 			Assert.Equal(DiscoveryItemStateID.JustDiscoveredAndUnlockable, discovered.m_discoveryState);
 
 			Tap(ui + "/DiscoveryHudButtonObj");

@@ -485,6 +485,7 @@ public class MatchObjectDefinition
 	public DrawnObject CreateInMetaCell(MetaCell metaCell)
 	{
 		DrawnObject objCreated = CreateInstance();
+		objCreated.CreatedDuringFreshMapLoad = Game.Instance.CurrentLevel.State == LevelStateID.NONE;
 
 		if (RequiresCellPlacement)
 		{
