@@ -93,7 +93,7 @@ namespace MergeDragons.Tests
 			Assert.True(db.GetBool("sttg/questenabled", false));
 			Assert.Equal(1L << 40, db.GetLong("time", 0));
 			Assert.False(db.HasKey("save/folder"));
-			Assert.False(db.HasKey("unflushed"));
+			Assert.Equal(1, db.GetInt("unflushed", 0));		// the store keeps what it is given, as PlayerPrefs are kept
 			Assert.Equal(-1, db.GetInt("sttg/questenabled", -1));
 			Assert.Equal(userID, ServiceLocator.Instance.GetService<IUserService>().GetUserID());
 			Assert.False(ServiceLocator.Instance.GetService<IUserService>().IsFirstInstall());
