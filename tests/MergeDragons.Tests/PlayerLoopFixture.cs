@@ -19,6 +19,9 @@ namespace MergeDragons.Tests
 			m_PersistentDataPath = Path.Combine(Path.GetTempPath(), "MergeDragons.Tests." + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(m_PersistentDataPath);
 			PlayerLoop.Reset(m_PersistentDataPath);
+			// each test draws the same random numbers, whatever ran before it (the game seeds its own from the clock)
+			typeof(Globals).GetField("s_randomNumberGenerator", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(0));
+			typeof(UnityEngine.Random).GetField("s_Random", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Random(0));
 		}
 
 		public virtual void Dispose()
