@@ -199,6 +199,29 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void ACloudSaveThatDiffersFromTheLocalOneIsShownAndKeepingTheLocalOneTwiceLeavesTheCloudOff()
+		{
+			const string found = k_worldMapUI + "/CloudSaveFoundDialog";
+			LaunchTo(SceneID.Scene_WorldMap);
+			// what Modal_CloudSaveSettings.OnFacebookLogin shows when the cloud's save is not this one
+			WorldMap_UIEventHandler.Instance.ShowCloudSaveFoundDialog(BrataRen.MergeDragons.GGCloudHandler.CreateMismatchData(new System.Collections.Generic.Dictionary<string, string>
+				{ { "save_metadata", "{\"date\": \"2026-03-04T10:30:00\", \"stars\": 12, \"dragonPower\": 40, \"appVersion\": \"1.0.0\"}" } }));
+			PlayerLoop.Step(10);
+			Assert.Equal("Saved 04/03/2026 at 10:30", GameObject.Find(found + "/m_cloudSaveArea_normal/m_label_dateTime").GetComponent<UILabel>().text);
+			Assert.Equal("Stars: 12", GameObject.Find(found + "/m_cloudSaveArea_normal/m_label_starProgress_cloud").GetComponent<UILabel>().text);
+			Assert.Equal("Stars: 0", GameObject.Find(found + "/m_label_starProgress_local").GetComponent<UILabel>().text);
+			Assert.Equal("Cloud Save Most Progress", GameObject.Find(found + "/m_label_save_cloudHeader").GetComponent<UILabel>().text);
+
+			Tap(found + "/KeepLocalSaveButton");
+			Tap(k_worldMapUI + "/CloudSaveUploadChoiceDialog/KeepLocalButton");
+
+			Assert.False(WorldMap_UIEventHandler.Instance.CloudSaveFoundDialog.gameObject.activeSelf);
+			Assert.False(WorldMap_UIEventHandler.Instance.CloudSaveUploadChoiceDialog.gameObject.activeSelf);
+			Assert.False(Game.Instance.CloudSaveManager.isActive);
+			Assert.True(GameObject.Find(k_worldMapUI + "/CloudButton/Container_Disconnected") != null);
+		}
+
+		[Fact]
 		public void WithoutTheServerNoLiveEventLoadsAndTheMapShowsNoEventButton()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
@@ -242,6 +265,29 @@ namespace MergeDragons.Tests
 			PlayerLoop.Step(30);
 
 			Assert.Null(GuiManager.m_currentModal);
+			Assert.False(WorldMap_UIEventHandler.Instance.Modal_RateApp.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void TheRateModalAsTheGameShowsItOffersItsGemsUnderTheCrimsonDragonAndEachAnswerGoesToUniRate()
+		{
+			const string modal = k_worldMapUI + "/Modal_RateApp";
+			LaunchTo(SceneID.Scene_WorldMap);
+			WorldMap_UIEventHandler.ShowRateAppModal();		// what UniRate's prompt calls
+			PlayerLoop.Step(10);
+			Assert.Equal("+55", GameObject.Find(modal + "/m_rewardAmountLabel").GetComponent<UILabel>().text);
+			Assert.Equal("Dragon_Crimson_1_Root", GameObject.Find(modal + "/m_dragonIcon").GetComponent<Component_NGUI_DrawnObjectIcon>().PrefabNameOfDrawnObject);
+
+			Tap(modal + "/CloseBox");
+			Assert.True(UniRate.Instance.waitingByRemindLater);
+			WorldMap_UIEventHandler.ShowRateAppModal();
+			Tap(modal + "/NoButton");
+			Assert.True(UniRate.Instance.declinedAnyVersion);
+			WorldMap_UIEventHandler.ShowRateAppModal();
+			Tap(modal + "/YesButton");
+
+			Assert.True(UniRate.Instance.ratedThisVersion);
+			Assert.Equal("Thank You!", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
 			Assert.False(WorldMap_UIEventHandler.Instance.Modal_RateApp.gameObject.activeSelf);
 		}
 
