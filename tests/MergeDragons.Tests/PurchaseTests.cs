@@ -53,6 +53,9 @@ namespace MergeDragons.Tests
 
 			Assert.Equal(100, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 			Assert.True(GameObject.Find(k_worldMapUI + "/BoughtGemsModal") != null);
+			Assert.Equal("You bought 100 gems!", Text(k_worldMapUI + "/BoughtGemsModal/BodyText"));
+			Tap(k_worldMapUI + "/BoughtGemsModal/OkButton");
+			Assert.False(WorldMap_UIEventHandler.Instance.BoughtGemsModal.gameObject.activeSelf);
 			// the receipt goes to the verification server on this machine, where nothing answers: the gems stay, the failure is noted
 			MockHttpApi.StepUntil(() => InnerMetrics.HasEverFailedIapVerification);
 			Assert.Equal(100, Currencies.CurrencyAmounts[CurrencyID.Premium]);
