@@ -553,6 +553,38 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void AnEventEndedWithFourTiersEarnedOffersInTheCampToDoubleItsRewardsForGemsAndTheSpinIsCollectedHome()
+		{
+			const string offer = "UI Root/Camera/InLevel_UIEventHandler/LiveEventModal_DoubleItems";
+			AnswerTheLiveEvent(2 * 24 * 3600);
+			LaunchTo(SceneID.Scene_WorldMap);
+			WinGrove1AndEnterTheLiveEvent();
+			foreach (DrawnObject moonstone in Objects("EventCurrency_1"))
+			{
+				FingerTap(moonstone, 120);
+				if (GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)") != null)
+					Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..."
+			}
+			QuitAndStartAgain();
+			AnswerTheLiveEvent(-60);		// over, its fifth tier not reached
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			Assert.Equal("170", GameObject.Find(offer + "/PurchaseButton/ButtonDescription").GetComponent<UILabel>().text);
+
+			Currencies.Credit(CurrencyID.Premium, 170);
+			Tap(offer + "/PurchaseButton");
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			PlayerLoop.Step(60);		// the slots spin
+			Tap(offer + "/CollectButton");
+			for (int prize = 0; prize < 3; prize++)
+				Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..." a doubled reward
+			Assert.Null(GameObject.Find(offer));
+			List<SaveData_DrawnObject> home = BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData().m_drawnObjectsData;
+			Assert.Equal(3, home.Count);		// three of the four tiers' rewards doubled
+			Assert.All(home, item => Assert.Contains(item.m_prefabName, new[] { "Chest_1_Root", "Premium_1_Root", "Chest_2_Root", "Flower_2_Root" }));
+		}
+
+		[Fact]
 		public void TheEventsGachaGivesAChestOfMoonstonesAndARewardFreeOnceThenForGems()
 		{
 			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
@@ -626,6 +658,39 @@ namespace MergeDragons.Tests
 			Assert.Equal("Treasure Chest", GameObject.Find(k_worldMapUI + "/CompetitionOverModal/RewardItem/rewardDescription").GetComponent<UILabel>().text);		// second place: the second tier's reward
 			Assert.Equal("Final Results", GameObject.Find(k_worldMapUI + "/CompetitionLeaderboardModal/View/timer").GetComponent<UILabel>().text);
 			Assert.True(BrataRen.MergeDragons.GGEventManager.GetEventSaveDataById_Challenge("lb_spring").m_hasPlayerReceivedFinalReward);
+		}
+
+		[Fact]
+		public void WithItsLivesUsedUpTheCompetitionsEnterModalSellsALifeAndARefillForGems()
+		{
+			const string modal = k_worldMapUI + "/CompetitionEnterModal";
+			AnswerTheLiveEvent(2 * 24 * 3600, k_competition);
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterTheCompetition();
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Obj_NormalLevel_ExitButton");
+			Tap("UI Root/Camera/InLevel_UIEventHandler/Modal_LevelOptions/WorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+			Currencies.Charge(CurrencyID.Life, Currencies.Life);		// the lives used up
+
+			Tap(k_worldMapUI + "/CompetitionEventButton");
+			Assert.Null(GameObject.Find(modal + "/PositiveLivesUI"));
+			Assert.Equal("5", GameObject.Find(modal + "/PuchaseLivesOptions/BuyOneLifeButton/CostOfOneMoreLifeLabel").GetComponent<UILabel>().text);
+			Tap(modal + "/PuchaseLivesOptions/BuyOneLifeButton");
+			Assert.Equal("Not Enough Gems", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
+			Assert.Equal(0, Currencies.Life);
+			Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/Button");
+
+			Currencies.Credit(CurrencyID.Premium, 25);
+			Tap(k_worldMapUI + "/CompetitionEventButton");
+			Tap(modal + "/PuchaseLivesOptions/BuyOneLifeButton");
+			Assert.Equal(1, Currencies.Life);
+			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.Equal("1", GameObject.Find(modal + "/PositiveLivesUI/NumHeartsLeftLabel").GetComponent<UILabel>().text);
+			Tap(modal + "/PositiveLivesUI/purchaseLivesButton");
+			Tap(modal + "/PuchaseLivesOptions/RefillLivesButton");
+			Assert.Equal(Currencies.CurrencyCaps[CurrencyID.Life], Currencies.Life);
+			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
+			Assert.True(GameObject.Find(modal + "/PositiveLivesUI/LivesFull") != null);
 		}
 
 		[Fact]
