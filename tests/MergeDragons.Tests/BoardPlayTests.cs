@@ -759,6 +759,33 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void AChallengesExitOffersMoreTimeAndTheShopAndExitAnywayLeavesThroughTheLevelsOptionsForTheMap()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			const string exit = ui + "/ModalChallengeExit";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_4");
+			Tap(ui + "/Component_NGUI_ModalChallengeIntro/StartButton");
+			Tap(ui + "/Obj_NormalLevel_ExitButton");
+			Tap(exit + "/BuyTimeButton");
+			Assert.Equal("Get 30 more seconds", GameObject.Find(ui + "/ModalBuyTime/TimeAddedLabel").GetComponent<UILabel>().text);
+			Tap(ui + "/ModalBuyTime/CancelButton");
+			Tap(ui + "/Obj_NormalLevel_ExitButton");
+			Tap(exit + "/ShopButton");
+			Assert.NotNull(GameObject.Find(ui + "/UberShop"));
+			Input.ReleaseKey(KeyCode.Escape);		// the shop closes
+			PlayerLoop.Step(10);
+
+			Tap(ui + "/Obj_NormalLevel_ExitButton");
+			Tap(exit + "/ExitAnywayButton");
+			Assert.Null(GameObject.Find(exit));
+			Tap(ui + "/Modal_LevelOptions/WorldButton");
+			LaunchTo(SceneID.Scene_WorldMap);
+
+			Assert.Equal(GameStateID.WorldMap, Game.GameState);
+		}
+
+		[Fact]
 		public void ABloomMadeInTheCampComesWithADupeCaseWhoseCopyIsBoughtForGems()
 		{
 			const string offer = "UI Root/Camera/InLevel_UIEventHandler/Modal_ProgressionDupeOffer";

@@ -83,6 +83,29 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void TheLevelsOptionsResetStartsTheLevelOverOnceConfirmedAndItsCancelChangesNothing()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			const string confirm = "UI Root/Camera/ModalPanel/ModalDialogGeneric2Button(Clone)";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_3");
+			FingerTap(Objects("Magic_Coin_1_Root")[0]);
+			Tap(ui + "/Obj_NormalLevel_ExitButton");
+			Tap(ui + "/Modal_LevelOptions/ResetButton");
+			Tap(confirm + "/RedButton");		// Cancel
+			Assert.Equal(GameStateID.InLevel, Game.GameState);
+			Assert.Empty(Objects("Magic_Coin_1_Root"));
+
+			Tap(ui + "/Obj_NormalLevel_ExitButton");
+			Tap(ui + "/Modal_LevelOptions/ResetButton");
+			Tap(confirm + "/GreenButton");		// Reset: the level is deleted on the way to the map
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grasslands_3");
+
+			Assert.Single(Objects("Magic_Coin_1_Root"));
+		}
+
+		[Fact]
 		public void QuittingInsideALevelStartsAgainInItWithTheBoardAsItWasLeft()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
@@ -115,6 +138,28 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_Level);
 
 			Assert.False(AudioManager.Instance.IsSoundOn);
+		}
+
+		[Fact]
+		public void TheSettingsTapConfirmAndCampTogglesSwitchTheirSettingsAndTheNextSaveKeepsThemForTheNextStart()
+		{
+			const string settings = k_worldMapUI + "/SettingsDialogTransitioner";
+			LaunchTo(SceneID.Scene_WorldMap);
+			Tap(k_worldMapUI + "/SettingsButton");
+			foreach (string toggle in new[] { "TapConfirmToggle", "CampAutonomyToggle", "CampMergeOverlapToggle", "CampChainReactionsToggle" })
+				Tap(settings + "/" + toggle);
+			Assert.Equal("On", GameObject.Find(settings + "/TapConfirmToggle/Label").GetComponent<UILabel>().text);
+			Assert.Equal("Off", GameObject.Find(settings + "/CampAutonomyToggle/Label").GetComponent<UILabel>().text);
+			Tap(settings + "/DoneButton");
+			EnterLevel("WorldMapManager/EzrasLevel");		// the level's save holds them, with the settings and the player's data
+
+			QuitAndStartAgain();
+			LaunchTo(SceneID.Scene_Level);
+
+			Assert.True(Game.TapConfirmSettingOn);
+			Assert.False(Game.CampAutonomyOn);
+			Assert.True(Game.CampMergeRequiresOverlapToInitiate);
+			Assert.False(Game.CampAllowChainReactions);
 		}
 
 		[Fact]

@@ -36,6 +36,10 @@ namespace MergeDragons.Tests
 			Menu_ItemsDiscovered.NewDiscoveryList.Clear();
 			BrataRen.MergeDragons.BrataRen.Game.RetentionChests.Victory.VictoryChestManager.DeleteChestsInventory();
 			Game.ChildModeOn = false;
+			Game.TapConfirmSettingOn = false;
+			Game.CampAutonomyOn = true;
+			Game.CampMergeRequiresOverlapToInitiate = false;
+			Game.CampAllowChainReactions = true;
 			I2.Loc.LocalizationManager.CurrentLanguage = "English";
 			TomeTip.Tips.Clear();
 			typeof(TomeTip).GetField("s_currentLoadRow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);		// the tips load from the first row again
