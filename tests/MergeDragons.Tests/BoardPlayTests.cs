@@ -195,6 +195,36 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void WithDragonSleepingOnTheSleepTimersModalWakesTheDragonsForGemsAndNotWithTooFew()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			const string modal = ui + "/DragonSleepTimer/Component_NGUI_ModalDragonSleeping";
+			const string confirm = "UI Root/Camera/ModalPanel/ModalDialogConfirmPurchase(Clone)/m_confirmButton";
+			System.IO.File.WriteAllText(System.IO.Path.Combine(m_PersistentDataPath, "ggpersistency.json"), "{\"sttg/dragonsleepingversion\":[\"int\",\"1\"]}");
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			for (int frame = 0; frame < 9000 && !GGDragonSleepingController.AreDragonsSleeping(); frame++)
+				PlayerLoop.Step();
+
+			Tap(ui + "/DragonSleepTimer");
+			int cost = int.Parse(GameObject.Find(modal + "/WakeNowButton/WakeNowCostLabel").GetComponent<UILabel>().text);
+			Tap(modal + "/WakeNowButton");
+			Tap(confirm);
+			Assert.Equal("Not Enough Gems", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
+			Assert.True(GGDragonSleepingController.AreDragonsSleeping());
+
+			Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/Button");
+			Currencies.Credit(CurrencyID.Premium, cost);
+			Tap(ui + "/DragonSleepTimer");
+			Tap(modal + "/WakeNowButton");
+			Tap(confirm);
+
+			Assert.False(GGDragonSleepingController.AreDragonsSleeping());
+			Assert.Equal(0, Currencies.GetCurrencyAmount(CurrencyID.Premium));		// charged
+			Assert.True(Monster.Monsters[0].Root.activeSelf);
+		}
+
+		[Fact]
 		public void MakingTheWinObjectWinsTheLevelWithItsStarsSavedAndShownOnItsNode()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
