@@ -125,6 +125,34 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void ASproutSoldFromTheInfoBarInTheCampIsGoneForItsCoins()
+		{
+			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/EzrasLevel");		// the info bar shows once a level is won
+			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
+			Drag(lone, target);
+			PlayerLoop.Step(1200);
+			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
+			PlayerLoop.Step();
+			Input.LiftFinger();
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Location_Home");
+			int coins = Currencies.GetCurrencyAmount(CurrencyID.Emblems);
+			DrawnObject sprout = Objects(k_sprout)[0];
+
+			FingerTap(sprout, 10);		// selected
+			Assert.Equal("1", GameObject.Find(ui + "/ObjectInforBar_Container/ObjectInfoPanel/Button_Sell/Button_Sell_Amount").GetComponent<UILabel>().text);
+			Tap(ui + "/ObjectInforBar_Container/ObjectInfoPanel/Button_Sell");
+			Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric2Button(Clone)/GreenButton");		// confirmed
+			PlayerLoop.Step(60);
+
+			Assert.False(sprout);
+			Assert.Equal(coins + 1, Currencies.GetCurrencyAmount(CurrencyID.Emblems));
+			Assert.Equal((coins + 1).ToString(), GameObject.Find(ui + "/Obj_Bar_Coins/Bar_Coins/m_amountLabel").GetComponent<UILabel>().text);
+		}
+
+		[Fact]
 		public void ALootChestDropsLootOrbsThatPourOutWhatTheyHold()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);

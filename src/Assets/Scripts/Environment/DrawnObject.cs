@@ -5084,7 +5084,7 @@ public class DrawnObject : MonoBehaviour, IComparable
         if ( Definition.ConfirmSell && !disableConfirm)
         {
             string title, body, button;
-            if ( Definition.SellValue > 0 )
+            if ( SellValue > 0 )
             {
                 button = I2.Loc.ScriptLocalization.Script.Button_Sell;
                 title = I2.Loc.ScriptLocalization.Script.Dialog_SellConfirm_Title;
