@@ -289,7 +289,8 @@ namespace MergeDragons.Tests
 			Input.LiftFinger();
 			PlayerLoop.Step(200);
 
-			Tap(menu + "/BringHomeMenu_Grid/NGUI_BringHomeMenu_Scroll_Item(Clone)");		// the free chest
+			GameObject.Find(menu + "/BringHomeMenu_Grid").transform.GetChild(1).SendMessage("OnClick");		// the free chest, after the level's victory chest
+			PlayerLoop.Step(10);
 			Assert.StartsWith("1/", GameObject.Find(menu + "/BringHomeMenu_SelectedObjectCount").GetComponent<UILabel>().text);
 			Tap(menu + "/DoneButton");
 			LaunchTo(SceneID.Scene_WorldMap);
