@@ -270,6 +270,23 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void AZomblinTappedGetsTheDragonSentAtItUnderTheRedTarget()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			Monster dragon = Monster.Monsters[0];
+			Predicate<Enemy> free = enemy => enemy.BeingIsAttackable() && dragon.ActionTarget != enemy;
+			for (int frame = 0; frame < 2000 && !Enemy.Enemies.Exists(free); frame++)
+				PlayerLoop.Step();
+			Enemy zomblin = Enemy.Enemies.Find(free);
+
+			FingerTap(zomblin, 1);
+
+			Assert.Same(zomblin, dragon.ActionTarget);
+			Assert.True(GameObject.Find("RedTarget(Clone)") != null);
+		}
+
+		[Fact]
 		public void SproutsMergedOnDeadLandHealIt()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
