@@ -798,7 +798,7 @@ namespace MergeDragons.Tests
 			Tap(offer + "/PurchaseButton");
 			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 
-			FingerTap(Objects("ProgressionDupe_Case_Purchased_1x1")[0]);
+			Tap("Board/InWorldUI/NGUI_InWorld_Confirmation(Clone)");		// the popup over the opened case
 			PlayerLoop.Step(60);		// the glass breaks
 			Assert.Equal(2, Board.Instance.AllCells.FindAll(cell => HoldsA(cell, "Flower_3_Root")).Count);
 		}
