@@ -329,6 +329,23 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void AZomblinTappedGetsTheDragonSentAtItUnderTheRedTarget()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			EnterLevel("WorldMapManager/Level_Grove_1");
+			Monster dragon = Monster.Monsters[0];
+			Predicate<Enemy> free = enemy => enemy.BeingIsAttackable() && dragon.ActionTarget != enemy;
+			for (int frame = 0; frame < 2000 && !Enemy.Enemies.Exists(free); frame++)
+				PlayerLoop.Step();
+			Enemy zomblin = Enemy.Enemies.Find(free);
+
+			FingerTap(zomblin, 1);
+
+			Assert.Same(zomblin, dragon.ActionTarget);
+			Assert.True(GameObject.Find("RedTarget(Clone)") != null);
+		}
+
+		[Fact]
 		public void SproutsMergedOnDeadLandHealIt()
 		{
 			LaunchTo(SceneID.Scene_WorldMap);
@@ -932,7 +949,7 @@ namespace MergeDragons.Tests
 			Tap(offer + "/PurchaseButton");
 			Assert.Equal(0, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 
-			FingerTap(Objects("ProgressionDupe_Case_Purchased_1x1")[0]);
+			Tap("Board/InWorldUI/NGUI_InWorld_Confirmation(Clone)");		// the popup over the opened case
 			PlayerLoop.Step(60);		// the glass breaks
 			Assert.Equal(2, Board.Instance.AllCells.FindAll(cell => HoldsA(cell, "Flower_3_Root")).Count);
 		}
