@@ -129,14 +129,7 @@ namespace MergeDragons.Tests
 		{
 			const string ui = "UI Root/Camera/InLevel_UIEventHandler";
 			LaunchTo(SceneID.Scene_WorldMap);
-			EnterLevel("WorldMapManager/EzrasLevel");		// the info bar shows once a level is won
-			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
-			Drag(lone, target);
-			PlayerLoop.Step(1200);
-			Input.PutFingerAt(new Vector3(540f, 500f, 0f));		// tap to continue
-			PlayerLoop.Step();
-			Input.LiftFinger();
-			LaunchTo(SceneID.Scene_WorldMap);
+			WinTheLevel("WorldMapManager/EzrasLevel");		// the info bar shows once a level is won
 			EnterLevel("WorldMapManager/Location_Home");
 			int coins = Currencies.GetCurrencyAmount(CurrencyID.Emblems);
 			DrawnObject sprout = Objects(k_sprout)[0];
@@ -573,7 +566,13 @@ namespace MergeDragons.Tests
 
 		static void WinGrove1()
 		{
-			EnterLevel("WorldMapManager/Level_Grove_1");
+			WinTheLevel("WorldMapManager/Level_Grove_1");
+		}
+
+		/// <summary>The level of the node played and won by its lone sprout dragged beside the rest, then the tap to continue to the map.</summary>
+		static void WinTheLevel(string nodePath)
+		{
+			EnterLevel(nodePath);
 			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
 			Drag(lone, target);
 			PlayerLoop.Step(1200);
