@@ -710,7 +710,7 @@ namespace MergeDragons.Tests
 			Assert.True(GameObject.Find(board + "/Row2/bgPlayer") != null);		// the player's own row
 			Assert.Equal("---", GameObject.Find(board + "/Row3/labelName").GetComponent<UILabel>().text);
 
-			Tap(k_worldMapUI + "/CompetitionEnterModal/EnterButton");		// a play costs a life
+			Tap(k_worldMapUI + "/CompetitionEnterModal/PositiveLivesUI/EnterButton");		// a play costs a life
 			LaunchTo(SceneID.Scene_Level);
 			Assert.Equal("Level_Event_ScorePuzzle_1", Game.Instance.CurrentLevel.ID);
 			Assert.Equal(Currencies.CurrencyCaps[CurrencyID.Life] - 1, Currencies.CurrencyAmounts[CurrencyID.Life]);
@@ -749,6 +749,7 @@ namespace MergeDragons.Tests
 
 			Tap(k_worldMapUI + "/CompetitionEventButton");
 			Assert.Null(GameObject.Find(modal + "/PositiveLivesUI"));
+			Assert.DoesNotContain(GameObject.Find(modal).GetComponentsInChildren<UIButton>(), button => button.name == "EnterButton");		// no play without a life
 			Assert.Equal("5", GameObject.Find(modal + "/PuchaseLivesOptions/BuyOneLifeButton/CostOfOneMoreLifeLabel").GetComponent<UILabel>().text);
 			Tap(modal + "/PuchaseLivesOptions/BuyOneLifeButton");
 			Assert.Equal("Not Enough Gems", GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1Button(Clone)/m_header").GetComponent<UILabel>().text);
@@ -761,6 +762,7 @@ namespace MergeDragons.Tests
 			Assert.Equal(1, Currencies.Life);
 			Assert.Equal(20, Currencies.CurrencyAmounts[CurrencyID.Premium]);
 			Assert.Equal("1", GameObject.Find(modal + "/PositiveLivesUI/NumHeartsLeftLabel").GetComponent<UILabel>().text);
+			Assert.Equal("1", GameObject.Find(modal + "/PositiveLivesUI/EnterButton/CostPerPlayLabel").GetComponent<UILabel>().text);		// a play is back, for a life
 			Tap(modal + "/PositiveLivesUI/purchaseLivesButton");
 			Tap(modal + "/PuchaseLivesOptions/RefillLivesButton");
 			Assert.Equal(Currencies.CurrencyCaps[CurrencyID.Life], Currencies.Life);
@@ -915,6 +917,10 @@ namespace MergeDragons.Tests
 			Assert.NotNull(GameObject.Find(ui + "/UberShop"));
 			Input.ReleaseKey(KeyCode.Escape);		// the shop closes
 			PlayerLoop.Step(10);
+			Tap(ui + "/Obj_NormalLevel_ExitButton");
+			Input.ReleaseKey(KeyCode.Escape);		// back closes the exit modal
+			PlayerLoop.Step(10);
+			Assert.Null(GameObject.Find(exit));
 
 			Tap(ui + "/Obj_NormalLevel_ExitButton");
 			Tap(exit + "/ExitAnywayButton");
