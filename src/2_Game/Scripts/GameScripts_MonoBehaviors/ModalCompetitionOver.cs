@@ -35,6 +35,7 @@ public class Component_NGUI_ModalCompetitionOver : MonoBehaviour
 
         if( myPosition < 0 )
         {
+            _isLocked = false;
             _onSuccess.Invoke();
             return;
         }
