@@ -255,7 +255,7 @@ static public class CustomCalls
 						{
 							if (i_timerStatus == BrataRen.MergeDragons.EnumTimerStatus.EXPIRED)
 							{
-								BrataRen.MergeDragons.GGServices.GetDB().SetInt(i_timerID, (int)BrataRen.MergeDragons.BundleStatus.EXPIRED, false);
+								BrataRen.MergeDragons.GGServices.GetDB().SetInt("bundlestatus/" + i_timerID, (int)BrataRen.MergeDragons.BundleStatus.EXPIRED, false);
 								BrataRen.MergeDragons.GGAnalyticsHelper.SendTimedBundleEvent(offerType, "expired", chestId, timerData.RemainingTime);
 
 								BrataRen.MergeDragons.GGServices.GetTimerManager().StopTimer(i_timerID);

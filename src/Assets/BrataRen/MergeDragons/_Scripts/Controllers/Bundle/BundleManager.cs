@@ -373,7 +373,7 @@ namespace BrataRen.MergeDragons
                             Singleton<AudioManager>.Instance.PlayAt(Singleton<AudioManager>.Instance.SFX_StarImpact, drawnObj.Root);
                         }
 
-                        GGServices.GetDB().SetInt(bundle.ID, (int)BundleStatus.AVAILABLE, false);
+                        GGServices.GetDB().SetInt("bundlestatus/" + bundle.ID, (int)BundleStatus.AVAILABLE, false);
 
                         StartBundleTimer(bundle.ID, true);
                     }
@@ -407,7 +407,7 @@ namespace BrataRen.MergeDragons
 
             if (i_timerStatus == EnumTimerStatus.EXPIRED)
             {
-                GGServices.GetDB().SetInt(i_timerID, (int)BundleStatus.EXPIRED, false);
+                GGServices.GetDB().SetInt("bundlestatus/" + i_timerID, (int)BundleStatus.EXPIRED, false);
 
                 TimerData timer = GGServices.GetTimerManager().GetTimer(i_timerID);
 
