@@ -356,7 +356,15 @@ public class MasterObjectMover
 				else
 				{
 					DrawnObject currentlyClicked = InputManager.ObjectUnderCursor;
-					TrySelectObject(currentlyClicked);
+					if(currentlyClicked != null)
+					{
+						TrySelectObject(currentlyClicked);
+					}
+					else
+					{
+						State = ObjectMovementStateID.ObjectSelected_NoMouseDown;
+						ResetTapCountAndTimer();
+					}
 				}
 			}
 		}
