@@ -365,6 +365,11 @@ public class Enemy : Being {
     private void EnemyUpdate_BreakObject_JustArrivedAtTarget() {
         bool claimed = m_actionTarget.TryClaimForEnemyAction();
         if(!claimed || Singleton<Board>.Instance.BoardTooFullForBeingToMakeNewObjects) {
+            ClearFlipTarget();
+            m_projectileLauncher.StopShootingAt(m_actionTarget);
+            if(claimed) {
+                m_actionTarget.UnclaimByEnemy();
+            }
             SetToIdle(); // The target was claimed already.
             return;
         }
