@@ -110,7 +110,7 @@ public class ExcelCell
 			}
 			else
 			{
-				return System.Convert.ToSingle( cellData );
+				return System.Convert.ToSingle( cellData, System.Globalization.CultureInfo.InvariantCulture );
 			}
 		}
 		catch ( System.Exception e )
@@ -178,10 +178,10 @@ public class ExcelCell
 			else
 			{
 				// First number:
-				float firstNum = System.Convert.ToSingle( values[0] );
+				float firstNum = System.Convert.ToSingle( values[0], System.Globalization.CultureInfo.InvariantCulture );
 
 				// Optional second number, if not there then range will start and end at same number:
-				float secondNum = values.Length==1 ? firstNum : System.Convert.ToSingle( values[1] );
+				float secondNum = values.Length==1 ? firstNum : System.Convert.ToSingle( values[1], System.Globalization.CultureInfo.InvariantCulture );
 
 				// Pass it on!
 				return new RangeF( firstNum, secondNum );
