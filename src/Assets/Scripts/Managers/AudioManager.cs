@@ -302,10 +302,10 @@ public class AudioManager : Singleton<AudioManager>
 
         // Make it play at the right spot!
         if (sourceObject != null){
-            playerComponent.InitLoop(clip, sourceObject, Vector3.zero, m_currentLoopClipGuid, true);
+            playerComponent.InitLoop(clip, sourceObject, Vector3.zero, m_currentLoopClipGuid, killSoundWhenSourceDies);
         }
         else{
-            playerComponent.InitLoop(clip, null, new Vector3(location.x, location.y, 0f), m_currentLoopClipGuid, true);
+            playerComponent.InitLoop(clip, null, new Vector3(location.x, location.y, 0f), m_currentLoopClipGuid, killSoundWhenSourceDies);
         }
 
         m_loopedSounds.Add(m_currentLoopClipGuid, playerComponent);
@@ -336,7 +336,7 @@ public class AudioManager : Singleton<AudioManager>
         try{
             clip = (AudioClip)typeof(AudioManager).GetField(variableName).GetValue(this);
         }
-        catch (UnityException e){
+        catch (System.Exception e){
             GuiManager.ErrorMessage(e, "Could not get audio clip variable via variable name with reflection in AudioManager. Trying to find variable: " + variableName);
         }
         return clip;
@@ -347,7 +347,7 @@ public class AudioManager : Singleton<AudioManager>
         try{
             clip = (AudioClip[])typeof(AudioManager).GetField(variableName).GetValue(this);
         }
-        catch (UnityException e){
+        catch (System.Exception e){
             GuiManager.ErrorMessage(e, "Could not get audio clip bundle variable via variable name with reflection in AudioManager. Trying to find variable: " + variableName);
         }
         return clip;
