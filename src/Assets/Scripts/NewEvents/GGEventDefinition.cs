@@ -171,7 +171,7 @@ namespace BrataRen.MergeDragons
                     int reachedLevel = rewardTier.level;
                     int rewardTierCapacity = rewardTier.scoreThreshold - lastTierReached.scoreThreshold;
                     int rewardTierProgress = eventCurrency - lastTierReached.scoreThreshold;
-                    if (rewardTierProgress > rewardTierCapacity)
+                    if (rewardTierProgress >= rewardTierCapacity)
                     {
                         reachedLevel++;
                         rewardTierProgress = rewardTierCapacity;
