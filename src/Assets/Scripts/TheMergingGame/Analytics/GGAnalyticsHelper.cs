@@ -939,7 +939,7 @@ namespace BrataRen.MergeDragons
 			int dragonPower = Monster.TryGetCampDragonPower();
 			int questStars = Monster.TryGetCampTotalStars();
 			int totalStars = LevelDataManager.TotalStarsEarned;
-			long timestamp = DateTime.UtcNow.Ticks;
+			long timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.TicksPerMillisecond;
 			string framesPerSecond = GGUtils.GetFramesPerSecond();
 			int currentGem = Currencies.GetCurrencyAmount(CurrencyID.Premium);
 			int currentChalice = Currencies.GetCurrencyAmount(CurrencyID.Energy);
