@@ -894,7 +894,7 @@ namespace BrataRen.Framework.Services.Advertising
             }
 
             // Fire permanent listeners
-            foreach (var callback in _listeners[eventType])
+            foreach (var callback in _listeners[eventType].ToArray())
             {
                 callback(eventType, eventData);
             }

@@ -154,7 +154,7 @@ namespace BrataRen.Framework.Services.Advertising
                 cb(eventType, eventData);
             }
 
-            foreach(var cb in _listeners[eventType])
+            foreach(var cb in _listeners[eventType].ToArray())
             {
                 cb(eventType, eventData);
             }
