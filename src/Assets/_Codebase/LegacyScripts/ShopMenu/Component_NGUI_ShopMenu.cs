@@ -297,6 +297,13 @@ public class Component_NGUI_ShopMenu
         }
         Singleton<InLevel_UIEventHandler>.Instance.ShopMenu_Grid.repositionNow = true;
 
+        var eggT = Singleton<InLevel_UIEventHandler>.Instance.EggMenu_Grid.transform;
+        while (eggT.childCount > 0)
+        {
+            NGUITools.Destroy(eggT.GetChild(0).gameObject);
+        }
+        Singleton<InLevel_UIEventHandler>.Instance.EggMenu_Grid.repositionNow = true;
+
         SceneChangeCleanup();
     }
 }
