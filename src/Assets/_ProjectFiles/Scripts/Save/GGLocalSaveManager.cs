@@ -95,6 +95,9 @@ namespace BrataRen.MergeDragons {
 
 		public Dictionary<string, byte[]> LoadAll() {
 			var saveFolder = GetSavePath();
+			if (!GGFileHandler.ExistsFolder(saveFolder)) {
+				return new Dictionary<string, byte[]>();
+			}
 
 			// These are all save files in the directory
 			var allFiles = GGFileHandler.GetAllFiles(saveFolder).Where((string p) => GGFileUtilities.HasExtension(p, EXTENSION));
