@@ -99,6 +99,7 @@ namespace BrataRen.MergeDragons
 			}
 			else {
 				Debug.Log($"[Save] Cannot do cloud save all right now.");
+				callback?.Invoke(false);
 			}
 		}
 
@@ -114,10 +115,12 @@ namespace BrataRen.MergeDragons
 				}				
 				else {
 					Debug.Log($"[Save] There is no pending data to save.");
+					callback?.Invoke(true);
 				}
 			}
 			else {
 				Debug.Log($"[Save] Cannot do cloud save pending right now.");
+				callback?.Invoke(false);
 			}
 		}
 		#endregion Save Functions
