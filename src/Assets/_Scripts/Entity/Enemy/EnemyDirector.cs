@@ -84,6 +84,12 @@ public class EnemyDirector : Singleton<EnemyDirector>
         m_onslaughtTimer = new Timer(m_onslaughtTimeRange);
         SetUpNextOnslaught();
       }
+        else
+      {
+        m_onslaughtRapidSpawnTimer = new Timer();
+        m_onslaughtTimeRange = new RangeF(0f, 0f);
+        m_onslaughtTimer = new Timer(m_onslaughtTimeRange);
+      }
 
         Init_SetUpSpawnInterval();
     }
@@ -182,7 +188,10 @@ public class EnemyDirector : Singleton<EnemyDirector>
             return;
 
         if (Enemy.GetNumLivingEnemies() > Scenario.MaxConcurrentEnemies)
+        {
           SetUpNextSpawnInterval();
+          return;
+        }
 
         bool spawnedEnemy = TrySpawnAnEnemy();
         if (spawnedEnemy)
