@@ -130,7 +130,7 @@ public class MatchRecipe
 		}
 
 		string strWeight = (string)row["Weight " + chanceIndexAppend];
-		float weight = (strWeight == string.Empty) ? 1 : Convert.ToSingle(strWeight);
+		float weight = (strWeight == string.Empty) ? 1 : Convert.ToSingle(strWeight, System.Globalization.CultureInfo.InvariantCulture);
 
 
 
