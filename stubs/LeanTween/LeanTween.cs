@@ -95,6 +95,12 @@ public class LeanTween : MonoBehaviour
 		s_Tweens.RemoveAll(tween => tween.id == uniqueId);
 	}
 
+	/// <summary>Stops the tweens of that object without calling their completion callbacks.</summary>
+	public static void cancel(GameObject gameObject)
+	{
+		s_Tweens.RemoveAll(tween => tween.m_HasGameObject && tween.m_GameObject == gameObject);
+	}
+
 	/// <summary>Stops every tween without calling its completion callback.</summary>
 	public static void cancelAll()
 	{

@@ -6,7 +6,9 @@ public class Component_NGUI_BringHomeMenuItem : MonoBehaviour
 {
 	void OnDestroy()
 	{
-		LeanTween.cancelAll();
+		LeanTween.cancel(gameObject);
+		if (m_drawnMainIcon != null)
+			LeanTween.cancel(m_drawnMainIcon.gameObject);
 	}
 
 	
@@ -325,7 +327,7 @@ public class Component_NGUI_BringHomeMenuItem : MonoBehaviour
         m_drawnMainIconDuplicated.gameObject.SetActive(true);
         Globals.RemoveAllParticleSystemsFrom(m_drawnMainIconDuplicated.gameObject);
 
-        LeanTween.value(0, 1, 0.5f).setOnUpdate(
+        LeanTween.value(gameObject, 0, 1, 0.5f).setOnUpdate(
             (value) =>
             {
                 if(m_drawnMainIcon != null && m_drawnMainIcon.gameObject != null)
