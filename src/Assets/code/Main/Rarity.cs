@@ -71,12 +71,14 @@ public class Rarity {
 
 	public static bool operator == (Rarity r1, Rarity r2)
 	{   
+		if (object.ReferenceEquals(r1, r2)) return true;
+		if (object.ReferenceEquals(r1, null) || object.ReferenceEquals(r2, null)) return false;
 		return (r1.Rareness == r2.Rareness);
 	}
 
 	public static bool operator != (Rarity r1, Rarity r2)
 	{   
-		return (r1.Rareness != r2.Rareness);
+		return !(r1 == r2);
 	}
 	
 	public override bool Equals (object r2)	
