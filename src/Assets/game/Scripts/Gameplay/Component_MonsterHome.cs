@@ -622,6 +622,8 @@ public class Component_MonsterHome : MonoBehaviour
             ExitHome( dragon, true, false );
         }
         Sleepers.Clear();
+        m_currentSleeper = null;
+        UpdateProgressMeterPresence();
 
         foreach ( Monster dragon in Relaxers )
         {
