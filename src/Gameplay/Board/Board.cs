@@ -121,6 +121,9 @@ public class Board : Singleton<Board> {
         //--------------------------------
         var loadedCells = SaveData_Level.CurrentLoadedData.m_boardData.m_cellsData;
         foreach (var loadedCell in loadedCells) {
+            if (!InBounds(loadedCell.m_xIndex, loadedCell.m_yIndex, false)) {
+                continue;
+            }
             CellsThatHadSaveDataWithLastLoad[loadedCell.m_xIndex][loadedCell.m_yIndex] = true;
         }
     }
