@@ -277,23 +277,34 @@ public class ScrollItem_DragonBookDragon : MonoBehaviour
         InLevel_UIEventHandler.Instance.Modal_DragonBook.GetComponent<Menu_DragonBook>().CloseAndClear();
 
         List<DrawnObject> dragonToMergeList = new List<DrawnObject>();
-        dragonToMergeList.Add(m_dragon);
+        Monster leadDragon = m_dragon.IsMergeableFromDragonBookUI() ? m_dragon : null;
+        if (leadDragon != null)
+        {
+            dragonToMergeList.Add(leadDragon);
+        }
 
         int mergeNumber = GetMergeNumber0_3_5();
 
         foreach (Monster monster in DrawnObject.DrawnObjectLists[m_def])
         {
-            if (monster == m_dragon) continue; // Don't need to list our dragon twice in our matchus.
+            if (monster == leadDragon) continue; // Don't need to list our dragon twice in our matchus.
 
             if (monster.IsMergeableFromDragonBookUI())
             {
                 dragonToMergeList.Add(monster);
 
-                if (m_dragon.MatchPartners == null)
+                if (leadDragon == null)
                 {
-                    m_dragon.MatchPartners = new List<DrawnObject>();
+                    leadDragon = monster;
                 }
-                m_dragon.MatchPartners.Add(monster);
+                else
+                {
+                    if (leadDragon.MatchPartners == null)
+                    {
+                        leadDragon.MatchPartners = new List<DrawnObject>();
+                    }
+                    leadDragon.MatchPartners.Add(monster);
+                }
             }
 
             if (dragonToMergeList.Count == mergeNumber)
@@ -313,6 +324,6 @@ public class ScrollItem_DragonBookDragon : MonoBehaviour
             dragonToMergeList[i].AsMonster.TryEjectFromHome();
         }
 
-        m_dragon.TryActivateMatch();
+        leadDragon.TryActivateMatch();
     }
 }
