@@ -768,7 +768,8 @@ public class Globals : Singleton<Globals> {
 	
 	public static string GetStackTrace () {
 		string stackTrace = Environment.StackTrace;
-		stackTrace = stackTrace.Substring(stackTrace.LastIndexOf("GuiManager.cs"));
+		int guiManagerIndex = stackTrace.LastIndexOf("GuiManager.cs");
+		if (guiManagerIndex >= 0) { stackTrace = stackTrace.Substring(guiManagerIndex); }
 		stackTrace = stackTrace.Replace(System.IO.Directory.GetCurrentDirectory(), "");
 		stackTrace = stackTrace.Replace("\\Assets\\Scripts\\", "  -->  ");
 		stackTrace = "\n\n------------------------------\n\n" + stackTrace;
