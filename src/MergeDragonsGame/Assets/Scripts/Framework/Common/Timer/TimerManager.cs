@@ -342,7 +342,7 @@ namespace BrataRen.MergeDragons
             {
                 if (timerMap.ContainsKey(i_timerID))
                 {
-                    if (timerMap[i_timerID].Status != EnumTimerStatus.EXPIRED || timerMap[i_timerID].Status != EnumTimerStatus.STARTED)
+                    if (timerMap[i_timerID].Status != EnumTimerStatus.EXPIRED && timerMap[i_timerID].Status != EnumTimerStatus.STARTED)
                     {
                         timerMap[i_timerID].ActivationTime = DateTime.UtcNow;
                         timerMap[i_timerID].Status = EnumTimerStatus.STARTED;
