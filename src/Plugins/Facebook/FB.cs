@@ -136,14 +136,17 @@ namespace BrataRen.Framework.Services.SocialNetwork.Facebook
             if (www.error != null)
             {
                 _failureCallback();
+                yield break;
             }
-            else if (www.texture && www.texture.name == string.Empty && www.texture.height == 8 && www.texture.width == 8)
+            var texture = www.texture;
+            if (texture && texture.name == string.Empty && texture.height == 8 && texture.width == 8)
             {
+                UnityEngine.Object.Destroy(texture);
                 _failureCallback();
             }
-            else if (www.texture != null)
+            else if (texture != null)
             {
-                _successCallback( www.texture );
+                _successCallback( texture );
             }
         }
     }
