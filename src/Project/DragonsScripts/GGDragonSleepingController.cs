@@ -184,7 +184,7 @@ public class GGDragonSleepingController : MonoBehaviour
             }
         }
 
-        return bestHome.m_drawnObject.Definition.PrefabName;
+        return bestHome != null ? bestHome.m_drawnObject.Definition.PrefabName : "MonsterHouse_1";
     }
 
     private static System.TimeSpan GetTimeUntilDragonWakening() {
