@@ -252,6 +252,11 @@ public class Component_NGUI_TimedShopMenu
             }
         }
 
+        if (chosenItem == null && weightedItemDefinitions.Count > 0)
+        {
+            chosenItem = weightedItemDefinitions[weightedItemDefinitions.Count - 1];
+        }
+
         if (chosenItem.LootId != null)		// If this chest uses a loot table
         {
             LootTable BasicChestLootTable = Globals.TryGetLoot(chosenItem.LootId);
