@@ -14,7 +14,7 @@ namespace BrataRen.MergeDragons
 
         public static void OnLoad(SaveData_PlayerData data)
         {
-            timeOfLastDailyChest = DateTime.FromFileTimeUtc(data.timeOfLastDailyChest);
+            timeOfLastDailyChest = DateTime.FromFileTimeUtc(data.timeOfLastDailyChest).ToLocalTime();
             totalDailyFreeChestsReceived = data.totalDailyChestsReceived;
         }
 
