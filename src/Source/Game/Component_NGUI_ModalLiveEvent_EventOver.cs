@@ -25,7 +25,7 @@ public class Component_NGUI_ModalLiveEvent_EventOver : Component_NGUI_ModalLiveE
 
     private SaveData_Event eventSaveData;
 
-    private int fractionalProgressInTier;
+    private float fractionalProgressInTier;
 
     private string eventName;
 
@@ -65,7 +65,7 @@ public class Component_NGUI_ModalLiveEvent_EventOver : Component_NGUI_ModalLiveE
         SetProgress(currentTierIndex, currentAmountWithinTier, tierTargetAmount);
 
         pointsToNextItem = tierTargetAmount - currentAmountWithinTier;
-        fractionalProgressInTier = currentAmountWithinTier / tierTargetAmount;
+        fractionalProgressInTier = (float)currentAmountWithinTier / tierTargetAmount;
 
         ProgressFillPreviewImage.width = Mathf.FloorToInt(dividerDistance * (currentTierIndex + 1));
         ProgressFillPreviewImage.transform.localPosition =
