@@ -132,6 +132,8 @@ public class TiledTile
 		ID = tileXmlDataItem.AttributeInt32("id");
 
 		// Loop over all the properties for this tile and store them locally.
+		if (tileXmlDataItem.DataItems.ContainsKey("properties") == false)
+			return;
 		List<XmlDataItem> propertyNodes = tileXmlDataItem.DataItems["properties"][0].DataItems["property"];
 		if (propertyNodes.Count > 0)
 		{
