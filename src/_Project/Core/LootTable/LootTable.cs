@@ -190,8 +190,12 @@ public class LootTable
 			return;
 		}
 
-		m_valuesCachedForLevelID = Game.Instance.CurrentLevel.ID;
 		LootTable realLoot = LookUpCurrentLevelLootTable();
+		if(realLoot == null)
+		{
+			return;
+		}
+		m_valuesCachedForLevelID = Game.Instance.CurrentLevel.ID;
 
 		m_lootTable = realLoot.m_lootTable;
 		m_defaultDrop = realLoot.m_defaultDrop;
