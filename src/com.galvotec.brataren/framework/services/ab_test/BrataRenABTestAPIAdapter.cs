@@ -185,7 +185,13 @@ namespace BrataRen.Framework.Services.ABTest
 				}
 			}
 			else if (!String.IsNullOrEmpty (i_responseText)) {
-				ABTestInstanceData testData = JsonConvert.DeserializeObject<ABTestInstanceData> (i_responseText);
+				ABTestInstanceData testData = null;
+				try {
+					testData = JsonConvert.DeserializeObject<ABTestInstanceData> (i_responseText);
+				}
+				catch (Exception) {
+					testData = null;
+				}
 				
 				if (testData == null) {
 					response = new ErrorResponse ();
