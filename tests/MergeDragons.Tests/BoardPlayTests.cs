@@ -537,11 +537,11 @@ namespace MergeDragons.Tests
 			+ ", \\\"level_thresholds\\\": [30, 60, 120, 240], \\\"leaderboard_rewards\\\": [{\\\"object_id\\\": \\\"Chest_2_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 1, \\\"ranking_required\\\": 1}, {\\\"object_id\\\": \\\"Chest_1_Root\\\", \\\"quantity\\\": 1, \\\"tier\\\": 2, \\\"ranking_required\\\": 10}]"
 			+ ", \\\"generator_items\\\": [{\\\"object_id\\\": \\\"Flower_1_Root\\\", \\\"weight\\\": 1}, {\\\"object_id\\\": \\\"Stone_1_Root\\\", \\\"weight\\\": 1}]}";
 
-		/// <summary>The server's answers: the active live event (by its custom data, collecting moonstones in its level for five reward tiers unless said), ending in the seconds given, and a leaderboard.</summary>
-		void AnswerTheLiveEvent(long endsInSeconds, string customData = k_moonstoneEvent)
+		/// <summary>The server's answers: the active live event (by its custom data, collecting moonstones in its level for five reward tiers unless said, the last as given), ending in the seconds given, and a leaderboard.</summary>
+		void AnswerTheLiveEvent(long endsInSeconds, string customData = k_moonstoneEvent, string lastTier = "40 Flower_3_Root")
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-			string tiers = string.Join(", ", Array.ConvertAll(new[] { "5 Chest_1_Root", "10 Premium_1_Root", "15 Chest_2_Root", "20 Flower_2_Root", "40 Flower_3_Root" },
+			string tiers = string.Join(", ", Array.ConvertAll(new[] { "5 Chest_1_Root", "10 Premium_1_Root", "15 Chest_2_Root", "20 Flower_2_Root", lastTier },
 				tier => "{\"Tier\": " + tier.Split(' ')[0] + ", \"RewardObjectID\": \"" + tier.Split(' ')[1] + "\"}"));
 			string gacha = string.Join(", ", Array.ConvertAll(new[] { "small", "medium", "large" },
 				size => "\"" + size + "\": {\"PrefabName\": \"Chest_1_Root\", \"Cost\": 5, \"MinResource\": 5, \"MaxResource\": 10, \"MinRewards\": 1, \"MaxRewards\": 1, \"Items\": [{\"RewardId\": \"Flower_2_Root\", \"Weight\": 1, \"Quantity\": 1}, {\"RewardId\": \"Magic_Coin_1_Root\", \"Weight\": 1, \"Quantity\": 1}]}"));
@@ -562,6 +562,19 @@ namespace MergeDragons.Tests
 			Tap(k_worldMapUI + "/LiveEventModal/PlayButton");
 			LaunchTo(SceneID.Scene_Level);
 			Assert.Equal("Level_Event_1", Game.Instance.CurrentLevel.ID);
+		}
+
+		/// <summary>A tap on each moonstone of the level, and on the "You earned ..." of a tier it reaches; how many there were.</summary>
+		static int TapTheMoonstones()
+		{
+			DrawnObject[] moonstones = Objects("EventCurrency_1");
+			foreach (DrawnObject moonstone in moonstones)
+			{
+				FingerTap(moonstone, 120);
+				if (GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)") != null)
+					Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..."
+			}
+			return moonstones.Length;
 		}
 
 		static void WinGrove1()
@@ -608,14 +621,8 @@ namespace MergeDragons.Tests
 			LaunchTo(SceneID.Scene_WorldMap);
 			Assert.Null(GameObject.Find(k_worldMapUI + "/EventButton"));		// events open once Grove 1 is won
 			WinGrove1AndEnterTheLiveEvent();
-			DrawnObject[] moonstones = Objects("EventCurrency_1");
-			foreach (DrawnObject moonstone in moonstones)
-			{
-				FingerTap(moonstone, 120);
-				if (GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)") != null)
-					Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..."
-			}
-			Assert.Equal(5 * moonstones.Length, BrataRen.MergeDragons.GGEventManager.Instance.GetCurrentEventCurrency());
+			int moonstones = TapTheMoonstones();
+			Assert.Equal(5 * moonstones, BrataRen.MergeDragons.GGEventManager.Instance.GetCurrentEventCurrency());
 			Assert.Equal("10/20", GameObject.Find(ui + "/EventProgressBar/progressLabel").GetComponent<UILabel>().text);
 
 			QuitAndStartAgain();
@@ -628,18 +635,23 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void MoonstonesThatMakeTheLastTiersPointsExactlyEarnItsReward()
+		{
+			AnswerTheLiveEvent(2 * 24 * 3600, k_moonstoneEvent, "30 Flower_3_Root");		// the level's six moonstones make 30
+			LaunchTo(SceneID.Scene_WorldMap);
+			WinGrove1AndEnterTheLiveEvent();
+			TapTheMoonstones();
+			Assert.Contains(BrataRen.MergeDragons.GGSaveLoad.LoadBringHomeData().m_drawnObjectsData, item => item.m_prefabName == "Flower_3_Root");
+		}
+
+		[Fact]
 		public void AnEventEndedWithFourTiersEarnedOffersInTheCampToDoubleItsRewardsForGemsAndTheSpinIsCollectedHome()
 		{
 			const string offer = "UI Root/Camera/InLevel_UIEventHandler/LiveEventModal_DoubleItems";
 			AnswerTheLiveEvent(2 * 24 * 3600);
 			LaunchTo(SceneID.Scene_WorldMap);
 			WinGrove1AndEnterTheLiveEvent();
-			foreach (DrawnObject moonstone in Objects("EventCurrency_1"))
-			{
-				FingerTap(moonstone, 120);
-				if (GameObject.Find("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)") != null)
-					Tap("UI Root/Camera/ModalPanel/ModalDialogGeneric1ButtonFocalObj(Clone)/Button");		// "You earned ..."
-			}
+			TapTheMoonstones();
 			QuitAndStartAgain();
 			AnswerTheLiveEvent(-60);		// over, its fifth tier not reached
 			LaunchTo(SceneID.Scene_WorldMap);
