@@ -983,8 +983,8 @@ public class LevelData {
 
     private void NoSaveFile_SetDefaults()
     {
-        BestTime = k_goodTimeMultForDefaultBestTime * TimeTarget_Good;
         InitWithSaveFileData(new SaveData_LevelStats());
+        BestTime = k_goodTimeMultForDefaultBestTime * TimeTarget_Good;
     }
 
     #endregion

@@ -269,6 +269,16 @@ namespace MergeDragons.Tests
 		}
 
 		[Fact]
+		public void ALevelWonSlowerThanItsDefaultBestTimeShowsThatDefaultAsItsBestTime()
+		{
+			LaunchTo(SceneID.Scene_WorldMap);
+			WinTheLevel("WorldMapManager/EzrasLevel", 13600);		// past 7:30, one and a half times Grasslands 1's Good time of 5:00
+			Tap("WorldMapManager/EzrasLevel");
+
+			Assert.Equal("7:30.0", GameObject.Find(k_worldMapUI + "/LevelInfoPanel/TimeDragonPowerButton/Label_BestTime").GetComponent<UILabel>().text);
+		}
+
+		[Fact]
 		public void WhatIsChosenToBringHomeAfterAWinDropsInTheCampAsALootOrb()
 		{
 			const string menu = "UI Root/Camera/InLevel_UIEventHandler/BringHomeMenu_Container";
@@ -582,10 +592,11 @@ namespace MergeDragons.Tests
 			WinTheLevel("WorldMapManager/Level_Grove_1");
 		}
 
-		/// <summary>The level of the node played and won by its lone sprout dragged beside the rest, then the tap to continue to the map.</summary>
-		static void WinTheLevel(string nodePath)
+		/// <summary>The level of the node played (for the frames given first) and won by its lone sprout dragged beside the rest, then the tap to continue to the map.</summary>
+		static void WinTheLevel(string nodePath, int framesFirst = 0)
 		{
 			EnterLevel(nodePath);
+			PlayerLoop.Step(framesFirst);
 			LoneSproutAndCellBesideTheRest(out DrawnObject lone, out Cell target);
 			Drag(lone, target);
 			PlayerLoop.Step(1200);
